@@ -15,7 +15,7 @@ using game;
 namespace form
 {
 
-public class SubForm : MyFormBase , JRunnable
+public partial class SubForm : MyFormBase , JRunnable
 {
 	/// <summary>
 	/// Per-frame update for the build/shop form. processStep_ is the state: -1 chooses buy or sell,
@@ -916,15 +916,6 @@ public class SubForm : MyFormBase , JRunnable
 			}
 		}
 	}
-	public const int TYPE_PRIZE_TERM_LIST = 34;
-	public const int TYPE_DECIDE_NEW_FRIEND = 39;
-	public const int TYPE_BUILD_INFO = 40;
-	public const int TYPE_QUEST_CLEAR = 41;
-	public const int TYPE_WHARF_SHOP_SELECT = 47;
-	public const int TYPE_WHARF_SMITH = 53;
-	public const int TYPE_OPEN_QUEST = 54;
-	public const int TYPE_GET_EVENT = 56;
-	public const int TYPE_GOOD_BYE = 61;
 	public const int TYPE_WHARF_SHOP_EGG = 71;
 	public const int TYPE_EGG_HATCHIN_EVENT = 76;
 	public const int TYPE_INSTALL_BONUS = 78;
@@ -955,8 +946,5 @@ public class SubForm : MyFormBase , JRunnable
 	private Crew crew_;
 	private float camY_;
 	private WharfArea wharfArea_;
-	public XInt value1_;
-	public XInt value2_;
-	public XInt value3_;
 }
 }

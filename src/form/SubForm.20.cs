@@ -9,34 +9,21 @@ using java.util;
 
 namespace form
 {
-    public class SubForm : MyFormBase, java.lang.JRunnable
+    public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
-        public const int TYPE_BUILD_INFO = 40;
-        public const int TYPE_VISIT_CITY_EVENT = 44;
-        public const int TYPE_JOB_MASTER = 80;
         public const int TYPE_SUGOROKU_STAGE_SELECT = 98;
         public const int TYPE_MEDAL_HISTORY = 100;
         public const int TYPE_BATTLE_OPTION = 120;
 
-        private int select_;
-        private int loopCounter_;
         private int frame_;
-        public int mode_;
-        public string text_;
         public string text2_;
-        private int processStep_;
         public int[] list1_;
         public Vector ary1_;
-        private game.Crew crew_;
         private data.CourseData courceData_;
         private data.LandArea landArea_;
         private int questExp_;
         private object[] netBattleBonus_;
         private data.ShipData shipData_;
-        public XInt value1_;
-        public XInt value2_;
-        public XInt value4_;
-        public XInt value5_;
         private void InitQuestClear()
         {
             Vector vector = new Vector();

@@ -92,14 +92,6 @@ namespace form
         /// it has to cast it back to that shape.
         /// </summary>
         public object object_;
-        public bririlin.unity.secure.XInt value1_;
-        public bririlin.unity.secure.XInt value2_;
-        public bririlin.unity.secure.XInt value3_;
-        public bririlin.unity.secure.XInt value7_;
-        public bririlin.unity.secure.XInt value8_;
-        public bririlin.unity.secure.XInt value9_;
-        public bririlin.unity.secure.XInt value10_;
-        public bririlin.unity.secure.XInt value11_;
 
         /// <summary>
         /// Fills the debug menu and resets its working values. It does nothing unless Config.DEBUG

@@ -15,7 +15,7 @@ namespace form
 	
 	using UnityEngine;
 
-    public class SubForm : MyFormBase, java.lang.JRunnable
+    public partial class SubForm : MyFormBase, java.lang.JRunnable
 	{
 		private bool ProDebug() 
 		{

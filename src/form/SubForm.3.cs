@@ -22,7 +22,7 @@ using jp.zenvitia.network.campaign;
 
 namespace form
 {
-    public class SubForm : MyFormBase, java.lang.JRunnable
+    public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
         private void _draw(Graphics g, bool current)
         {

@@ -7,31 +7,12 @@ namespace form {
     /// <summary>
     /// ¥µ¥Ö¥Õ¥©¡¼¥à¥¯¥é¥¹
     /// </summary>
-    public class SubForm:MyFormBase , java.lang.JRunnable {
-	public const int TYPE_LOSE = 42;
-	public const int TYPE_VISIT_CITY_EVENT = 44;
+    public partial class SubForm:MyFormBase , java.lang.JRunnable {
 	public const int TYPE_EGG_LIST = 72;
-	public const int TYPE_CAMERA_MOVE_TO_EVENT = 107;
 	public const int TYPE_MONSTER_LOTTERY = 122;
-	public int type_;
-	int scrollValue_;	
 
 
-	int select_;
-	public int mode_;
-	public object object_;
-	int processStep_;
 	public int focus_;
-	game.Crew crew_;
-	public XInt value1_;
-	public XInt value2_;
-	public static  String BUTTONSTR_HAI_IIE =bririlin.unity.util.Language.TranslateText("ﾊｲ/ｲｲｴ", true);
-	public static String[] EGG_SHOP_MODE= new String[] {
-	    bririlin.unity.util.Language.TranslateText("農場拡張", true),
-	    bririlin.unity.util.Language.TranslateText("農場内ﾓﾝｽﾀｰ入替", true),
-	    bririlin.unity.util.Language.TranslateText("合成覚醒", true),
-		    bririlin.unity.util.Language.TranslateText("ﾓﾝｽﾀｰ培養", true)
-	};
 	const int WHARF_SHOP_EGG_PRO_SALE_DIALOG = 4;
 	const int WHARF_SHOP_EGG_PRO_MONSTER_COMMAND = 5;
 	const int WHARF_SHOP_EGG_PRO_GOOD_BYE_COMMAND = 7;
