@@ -392,6 +392,7 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
       Start = 1,
       Failed = 2,
       Disp = 3,
+      Complete = 4,
     }
   }
 
