@@ -2,7 +2,6 @@ using UnityEngine;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.unity.io;
-using bririlin.lang;
 
 namespace native
 {

@@ -1,9 +1,7 @@
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.util.tween;
-using Assets.Scripts.data;
 
-namespace panel
+namespace form.panel
 {
 	// キー入力用テキスト枠。→origin:kfw.panel.MainPanel
 	public class MainPanel : kfw.panel.MainPanel

@@ -3,7 +3,6 @@ using UnityEngine;
 using bririlin.common.cfg;
 using bririlin.unity.native;
 using bririlin.unity.ui;
-using bririlin.unity.ui.util;
 using bririlin.unity.util;
 using java.lang;
 

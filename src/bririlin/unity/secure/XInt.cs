@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using UnityEngine;
 using bririlin.unity.system;
-using bririlin.common;
 
 namespace bririlin.unity.secure
 {

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using bririlin.unity.ui;
+
+namespace bririlin.unity.form
+{
+	/// <summary>
+	/// The stack of forms: every frame Execute updates the top form and OnDraw draws it, or every
+	/// form from the bottom up when DrawAllForms was asked for during that frame.
+	/// </summary>
+	public class FormManagerBase
+	{
+		private readonly List<FormBase> forms_ = new List<FormBase> ();
+		private int targetFps_ = 30;
+		private bool drawAll_;
+
+		/// <summary>Puts form on top and runs its Init.</summary>
+		public bool Push (FormBase form)
+		{
+			forms_.Add (form);
+			form.alive_ = true;
+			form.inited_ = true;
+			return form.Init ();
+		}
+
+		/// <summary>Takes form off the stack (Finish); the form then on top is resumed.</summary>
+		public bool Pop (FormBase form)
+		{
+			if (!forms_.Remove (form)) {
+				return false;
+			}
+			form.alive_ = false;
+			form.Finish ();
+			FormBase top = GetTopForm ();
+			if (top != null) {
+				top.Resume ();
+			}
+			return true;
+		}
+
+		/// <summary>Takes the top form off the stack.</summary>
+		public bool Pop ()
+		{
+			FormBase top = GetTopForm ();
+			return top != null && Pop (top);
+		}
+
+		/// <summary>
+		/// Makes form the only one on the stack; every other form is finished. With init the form
+		/// starts anew (Init), otherwise a form already started is resumed as it was.
+		/// </summary>
+		public bool ChangeCurrentForm (FormBase form, bool init = true)
+		{
+			for (int i = forms_.Count - 1; i >= 0; i--) {
+				FormBase f = forms_ [i];
+				if (f != form) {
+					f.alive_ = false;
+					f.Finish ();
+				}
+			}
+			forms_.Clear ();
+			forms_.Add (form);
+			form.alive_ = true;
+			if (init || !form.inited_) {
+				form.inited_ = true;
+				return form.Init ();
+			}
+			return form.Resume ();
+		}
+
+		/// <summary>Finishes every form, top first, and empties the stack.</summary>
+		public bool RemoveAllForms ()
+		{
+			while (forms_.Count > 0) {
+				FormBase f = forms_ [forms_.Count - 1];
+				forms_.RemoveAt (forms_.Count - 1);
+				f.alive_ = false;
+				f.Finish ();
+			}
+			return true;
+		}
+
+		/// <summary>One frame of the top form (its Update); false when there is no form.</summary>
+		public bool Execute ()
+		{
+			drawAll_ = false;
+			FormBase top = GetTopForm ();
+			if (top == null) {
+				return false;
+			}
+			return top.Update ();
+		}
+
+		/// <summary>Draws the frame's forms on the canvas's graphics.</summary>
+		public void OnDraw ()
+		{
+			Graphics g = Canvas.GetInstance ().GetGraphics ();
+			int first = drawAll_ ? 0 : forms_.Count - 1;
+			drawAll_ = false;
+			FormBase[] forms = forms_.ToArray ();
+			for (int i = System.Math.Max (first, 0); i < forms.Length; i++) {
+				g.Reset ();
+				forms [i].Draw (g);
+			}
+		}
+
+		/// <summary>Asks that this frame draws every form on the stack, not only the top one.</summary>
+		public void DrawAllForms ()
+		{
+			drawAll_ = true;
+		}
+
+		public FormBase GetForm (int index)
+		{
+			return forms_ [index];
+		}
+
+		/// <summary>The place of form on the stack (0 is the bottom), -1 when it is not there.</summary>
+		public int GetFormIndex (FormBase form)
+		{
+			return forms_.IndexOf (form);
+		}
+
+		public int GetFormsNum ()
+		{
+			return forms_.Count;
+		}
+
+		/// <summary>The form on top, null when the stack is empty.</summary>
+		public FormBase GetTopForm ()
+		{
+			return forms_.Count == 0 ? null : forms_ [forms_.Count - 1];
+		}
+
+		public FormBase GetCurrentForm ()
+		{
+			return GetTopForm ();
+		}
+
+		/// <summary>The frame rate the forms ask for (the app hands it to the player).</summary>
+		public void SetTargetFps (int fps)
+		{
+			targetFps_ = fps;
+		}
+
+		public int GetTargetFps ()
+		{
+			return targetFps_;
+		}
+	}
+}

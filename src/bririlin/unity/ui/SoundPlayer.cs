@@ -1,0 +1,40 @@
+using bririlin.unity.sound;
+
+namespace bririlin.unity.ui
+{
+	/// <summary>
+	/// Plays sounds on channels (BGM, SE) with a volume (0 to 255) and mute per channel.
+	/// </summary>
+	public class SoundPlayer
+	{
+		public const int BGM = 0;
+		public const int SE = 1;
+
+		private static SoundPlayer instance_;
+
+		public static SoundPlayer GetInstance()
+		{
+			return instance_ ?? (instance_ = new SoundPlayer());
+		}
+
+		public void Play(SoundBase sound, int channel, bool loop)
+		{
+			UnitySoundManager.GetInstance().GetChannel(channel).Play(sound.GetClip(), loop);
+		}
+
+		public void Stop(int channel)
+		{
+			UnitySoundManager.GetInstance().GetChannel(channel).Stop();
+		}
+
+		public void SetVolume(int channel, int volume)
+		{
+			UnitySoundManager.GetInstance().GetChannel(channel).SetVolume(volume);
+		}
+
+		public void SetMute(int channel, bool mute)
+		{
+			UnitySoundManager.GetInstance().GetChannel(channel).SetMute(mute);
+		}
+	}
+}
