@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using bririlin.unity.form;
+using bririlin.unity.surface;
 using bririlin.unity.ui;
 using ext.util;
 using UnityStandIn;
@@ -99,7 +102,7 @@ namespace Tests
 			SoundBase intro = res.sound[0];
 			Assert.Equal (SoundAdapter.NONE, intro.GetState ());
 
-			intro.Play (SoundPlayer.BGM, false);
+			SoundPlayer.GetInstance ().Play (intro, SoundPlayer.BGM, false);
 			Assert.Contains ("intro", Host.Played);
 			Host.Step (1.0f);
 			Assert.NotEqual (SoundAdapter.STOPPED, intro.GetState ());
@@ -132,6 +135,104 @@ namespace Tests
 			int[] def = { 0, 0, 5 };
 			Assert.Equal (new int[] { 7, 8, 5 }, Lib.ReadIntArrayLength (@is, def));
 			Assert.Equal (new int[] { 0, 0, 5 }, def);
+		}
+
+		class TouchApp : IApplication
+		{
+			public readonly FormManagerBase forms_ = new FormManagerBase ();
+
+			public TouchApp ()
+			{
+				Init (this);
+				SetViewport (240, 240);
+			}
+
+			protected override void OnCreate () { Canvas.GetInstance ().SetDisplayCurrent (this); }
+			protected override void OnUpdate () { forms_.Execute (); }
+			protected override void OnDraw () { forms_.OnDraw (); }
+			public override FormManagerBase GetFormManager () { return forms_; }
+		}
+
+		public class TouchDriver : UnityEngine.MonoBehaviour
+		{
+			public static IApplication app_;
+			void Start () { app_.Create (this); }
+			void Update () { app_.Update (); }
+			void OnGUI () { app_.Draw (); }
+		}
+
+		/// <summary>A list form: row 5 is a touch area giving the select group 0x20000 index 5.</summary>
+		class ListForm : FormBase
+		{
+			public readonly List<string> log_ = new List<string> ();
+
+			public ListForm () : base (4) { }
+
+			public override bool Update ()
+			{
+				if (Canvas.GetInstance ().CheckKeyPulse (1 << 20)) {
+					log_.Add ("enter");
+				}
+				return true;
+			}
+
+			public override void Draw (Graphics g)
+			{
+				g.SetOrigin (0, 10);
+				surface.GameView.AddTouch (g, 3, 10, 20, 30, 40, 0x20000 | 5);
+			}
+
+			public override void SetTouchValue (int type, int value)
+			{
+				log_.Add (type.ToString ("x") + ":" + value);
+			}
+		}
+
+		/// <summary>A fresh canvas, so that the surfaces and view set here leave no trace in other tests.</summary>
+		class FreshCanvas : Canvas { }
+
+		class Surfaces : SurfaceManagerBase
+		{
+			public override void AdjustSurfaceLayout ()
+			{
+				surface.GameView view = surface.GameView.GetInstance ();
+				view.SetScaleRatio (200f);
+				view.SetSize (480, 480);
+				view.SetLocation (0, 40);
+			}
+		}
+
+		[Fact]
+		public void TappingATouchAreaGivesItsValueToTheTopFormAndPressesEnter ()
+		{
+			Host.Reset ();
+			Host.SetScreen (480, 560);
+			new FreshCanvas ();
+			TouchApp app = new TouchApp ();
+			TouchDriver.app_ = app;
+			Host.Attach<TouchDriver> ();
+			Surfaces surfaces = new Surfaces ();
+			surfaces.surfaceList_.Add (surface.GameView.GetInstance ());
+			Canvas.GetInstance ().SetSurfaceManager (surfaces);
+			ListForm form = new ListForm ();
+			app.forms_.ChangeCurrentForm (form);
+			Host.Step ();
+			Host.Step ();
+
+			// Outside the area (game 5,5 = screen 10,50): nothing.
+			Host.Tap (10, 50);
+			Host.Step ();
+			Host.Step ();
+			Assert.Empty (form.log_);
+
+			// The area is game (10, 30) 30x40 with the origin; its middle is screen (50, 140).
+			Host.Tap (50, 140);
+			Host.Step ();
+			Host.Step ();
+			Host.Step ();
+			Assert.Equal (new[] { "20000:5", "enter" }, form.log_);
+			Host.Reset ();
+			new FreshCanvas ();
 		}
 	}
 }

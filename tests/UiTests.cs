@@ -105,7 +105,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FormStack_UpdatesTheTopFormAndDrawsAllFormsWhenAsked ()
+		public void FormStack_UpdatesTheTopFormAndDrawsEveryFormEachFrame ()
 		{
 			LogForm a = new LogForm ("A", log_), b = new LogForm ("B", log_);
 			app_.forms_.ChangeCurrentForm (a);
@@ -115,8 +115,6 @@ namespace Tests
 			log_.Clear ();
 			a.Push (b);
 			Assert.Equal (new[] { "B.Init" }, log_);
-			Assert.Equal (new[] { "B.Update", "B.Draw" }, Frame ());
-			b.update_ = () => { app_.forms_.DrawAllForms (); return true; };
 			Assert.Equal (new[] { "B.Update", "A.Draw", "B.Draw" }, Frame ());
 			Assert.Equal (1, app_.forms_.GetFormIndex (b));
 			Assert.True (b.IsAlive ());

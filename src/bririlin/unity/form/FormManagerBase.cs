@@ -4,14 +4,13 @@ using bririlin.unity.ui;
 namespace bririlin.unity.form
 {
 	/// <summary>
-	/// The stack of forms: every frame Execute updates the top form and OnDraw draws it, or every
-	/// form from the bottom up when DrawAllForms was asked for during that frame.
+	/// The stack of forms: every frame Execute updates the top form and OnDraw draws every form
+	/// from the bottom up (a form under others decides itself whether it shows).
 	/// </summary>
 	public class FormManagerBase
 	{
 		private readonly List<FormBase> forms_ = new List<FormBase> ();
 		private int targetFps_ = 30;
-		private bool drawAll_;
 
 		/// <summary>Puts form on top and runs its Init.</summary>
 		public bool Push (FormBase form)
@@ -82,7 +81,6 @@ namespace bririlin.unity.form
 		/// <summary>One frame of the top form (its Update); false when there is no form.</summary>
 		public bool Execute ()
 		{
-			drawAll_ = false;
 			FormBase top = GetTopForm ();
 			if (top == null) {
 				return false;
@@ -90,23 +88,20 @@ namespace bririlin.unity.form
 			return top.Update ();
 		}
 
-		/// <summary>Draws the frame's forms on the canvas's graphics.</summary>
+		/// <summary>Draws every form, bottom first, on the canvas's graphics (reset for each).</summary>
 		public void OnDraw ()
 		{
 			Graphics g = Canvas.GetInstance ().GetGraphics ();
-			int first = drawAll_ ? 0 : forms_.Count - 1;
-			drawAll_ = false;
-			FormBase[] forms = forms_.ToArray ();
-			for (int i = System.Math.Max (first, 0); i < forms.Length; i++) {
+			foreach (FormBase form in forms_.ToArray ()) {
 				g.Reset ();
-				forms [i].Draw (g);
+				form.Draw (g);
 			}
 		}
 
-		/// <summary>Asks that this frame draws every form on the stack, not only the top one.</summary>
+		/// <summary>Asks that every form is drawn again. Unity paints every frame anew and OnDraw
+		/// draws all forms each time, so the request is always met.</summary>
 		public void DrawAllForms ()
 		{
-			drawAll_ = true;
 		}
 
 		public FormBase GetForm (int index)

@@ -6,10 +6,10 @@ namespace bririlin.unity.main
 	/// </summary>
 	public class BririlinKey
 	{
-		public const int UP = 1 << 16;
-		public const int LEFT = 1 << 17;
-		public const int DOWN = 1 << 18;
-		public const int RIGHT = 1 << 19;
+		public const int LEFT = 1 << 16;
+		public const int UP = 1 << 17;
+		public const int RIGHT = 1 << 18;
+		public const int DOWN = 1 << 19;
 		public const int ENTER = 1 << 20;
 		public const int BT_UP = 1 << 21;
 		public const int BT_DOWN = 1 << 22;

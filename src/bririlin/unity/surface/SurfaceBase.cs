@@ -16,11 +16,11 @@ namespace bririlin.unity.surface
 		public const int TOUCH_MOVE = 1;
 		public const int TOUCH_UP = 2;
 
-		public const int KEY_LEFT = 1 << 16;
-		public const int KEY_UP = 1 << 17;
-		public const int KEY_RIGHT = 1 << 18;
-		public const int KEY_DOWN = 1 << 19;
-		public const int KEY_ENTER = 1 << 20;
+		protected const int KEY_LEFT = 1 << 16;
+		protected const int KEY_UP = 1 << 17;
+		protected const int KEY_RIGHT = 1 << 18;
+		protected const int KEY_DOWN = 1 << 19;
+		protected const int KEY_ENTER = 1 << 20;
 
 		protected int x_;
 		protected int y_;
@@ -73,7 +73,7 @@ namespace bririlin.unity.surface
 			OnLayout();
 		}
 
-		public void SetHeight(int height)
+		public virtual void SetHeight(int height)
 		{
 			height_ = height;
 			OnLayout();

@@ -26,6 +26,7 @@ namespace bririlin.unity.ui
 		private readonly Queue<UiCall> uiCalls_ = new Queue<UiCall> ();
 		private int[] viewport_ = new int[] { 240, 240 };
 		private int orientation_;
+		private float resolutionScaleRatio_ = 100f;
 		private bool suspended_;
 		private bool terminated_;
 		private Dictionary<string, string> properties_;
@@ -187,6 +188,24 @@ namespace bririlin.unity.ui
 			}
 			double h = GetHeight () * 100.0 / viewport_ [1];
 			return Math.Min (w, h);
+		}
+
+		/// <summary>The resolution the game renders at, in percent of the screen's (a debug
+		/// setting; drawing positions stay in screen pixels).</summary>
+		public float GetResolutionScaleRatio ()
+		{
+			return resolutionScaleRatio_;
+		}
+
+		public void SetResolutionScaleRatio (float ratio)
+		{
+			resolutionScaleRatio_ = ratio;
+		}
+
+		/// <summary>The resolution ratio for half the screen's pixels across.</summary>
+		public float GetHalfResolutionScaleRatio ()
+		{
+			return 50f;
 		}
 
 		/// <summary>Whether the device is held sideways to its natural orientation; never here.</summary>

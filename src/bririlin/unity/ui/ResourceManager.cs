@@ -23,9 +23,9 @@ namespace bririlin.unity.ui
 	/// </summary>
 	public class ResourceManager
 	{
-		public const string DEFAULT_IMG = "img.inf";
-		public const string DEFAULT_SEB = "seb.inf";
-		public const string DEFAULT_SOUND = "sound.inf";
+		private const string DEFAULT_IMG = "img.inf";
+		private const string DEFAULT_SEB = "seb.inf";
+		private const string DEFAULT_SOUND = "sound.inf";
 
 		public Image[] img;
 		public Seb[] seb;

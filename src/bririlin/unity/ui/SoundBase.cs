@@ -10,8 +10,8 @@ namespace bririlin.unity.ui
 	{
 		private string name_;
 		private AudioClip clip_;
-		/// <summary>The channel it was last played on, or -1.</summary>
-		private int channel_ = -1;
+		/// <summary>The channel it was last played on (set by SoundPlayer.Play), or -1.</summary>
+		internal int channel_ = -1;
 
 		public SoundBase(string name, int lengthMillis)
 		{
@@ -40,7 +40,6 @@ namespace bririlin.unity.ui
 
 		public override void Play(int channel, bool loop)
 		{
-			channel_ = channel;
 			SoundPlayer.GetInstance().Play(this, channel, loop);
 		}
 

@@ -17,8 +17,10 @@ namespace bririlin.unity.ui
 			return instance_ ?? (instance_ = new SoundPlayer());
 		}
 
+		/// <summary>Plays the sound on the channel, in place of what the channel played.</summary>
 		public void Play(SoundBase sound, int channel, bool loop)
 		{
+			sound.channel_ = channel;
 			UnitySoundManager.GetInstance().GetChannel(channel).Play(sound.GetClip(), loop);
 		}
 
