@@ -110,7 +110,7 @@ namespace Tests
 			Assert.Equal (SoundAdapter.STOPPED, intro.GetState ());
 
 			// Stop ends a looping sound; a sound never ends by itself when it loops.
-			intro.Play (SoundPlayer.BGM, true);
+			SoundPlayer.GetInstance ().Play (intro, SoundPlayer.BGM, true);
 			Host.Step (5f);
 			Assert.NotEqual (SoundAdapter.STOPPED, intro.GetState ());
 			intro.Stop ();

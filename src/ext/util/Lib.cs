@@ -498,13 +498,16 @@ namespace ext.util
 			g.SetFont(font);
 		}
 
-		/// <summary>Draws a string in the current font with an anchor (Graphics.LEFT, HCENTER, RIGHT) and a line height.</summary>
-		public static void DrawString2(Graphics g, string str, int x, int y, int anchor, int lineHeight)
+		/// <summary>Draws markup text (see Graphics.DrawString2) whose &lt;br&gt; lines are space pixels further apart than the font's lines; the anchor places the whole block.</summary>
+		public static void DrawString2(Graphics g, string str, int x, int y, int anchor, int space)
 		{
-			string[] lines = str.Split('\n');
+			string[] lines = str.Split(new string[] { "<br>" }, StringSplitOptions.None);
+			int step = g.GetFont().GetHeight() + space;
+			int height = lines.Length * step - space;
+			float top = (anchor & Graphics.VCENTER) != 0 ? y - height / 2 : (anchor & Graphics.BOTTOM) != 0 ? y - height : y;
 			for (int i = 0; i < lines.Length; i++)
 			{
-				g.DrawString(lines[i], (float)x, (float)(y + i * lineHeight), anchor);
+				g.DrawString2(lines[i], (float)x, top + i * step, anchor & ~(Graphics.VCENTER | Graphics.BOTTOM));
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace bririlin.unity.graph
 	public static class Graph
 	{
 		/// <summary>Fixed-point 1.0 of a Bezier progress.</summary>
-		public const int ONE = 4096;
+		private const int ONE = 4096;
 
 		/// <summary>
 		/// The value at frame of frames going from start to end. ease is a percentage: 0 is linear,

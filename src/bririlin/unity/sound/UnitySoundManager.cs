@@ -7,7 +7,7 @@ namespace bririlin.unity.sound
 	/// </summary>
 	public class UnitySoundManager
 	{
-		public const int CHANNEL_NUM = 4;
+		private const int CHANNEL_NUM = 4;
 
 		private static UnitySoundManager instance_;
 

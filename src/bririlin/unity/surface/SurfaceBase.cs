@@ -12,9 +12,9 @@ namespace bririlin.unity.surface
 	/// </summary>
 	public abstract class SurfaceBase
 	{
-		public const int TOUCH_DOWN = 0;
-		public const int TOUCH_MOVE = 1;
-		public const int TOUCH_UP = 2;
+		internal const int TOUCH_DOWN = 0;
+		internal const int TOUCH_MOVE = 1;
+		internal const int TOUCH_UP = 2;
 
 		protected const int KEY_LEFT = 1 << 16;
 		protected const int KEY_UP = 1 << 17;
@@ -102,18 +102,18 @@ namespace bririlin.unity.surface
 		}
 
 		/// <summary>True when the screen point lies on the surface.</summary>
-		public bool Contains(float x, float y)
+		internal bool Contains(float x, float y)
 		{
 			return x_ <= x && x < x_ + width_ && y_ <= y && y < y_ + height_;
 		}
 
-		public void AddComponent(TouchComponent c)
+		internal void AddComponent(TouchComponent c)
 		{
 			next_.Add(c);
 		}
 
 		/// <summary>The areas added since the last call become the ones touches hit.</summary>
-		public void FlipComponents()
+		internal void FlipComponents()
 		{
 			List<TouchComponent> t = components_;
 			components_ = next_;
@@ -138,7 +138,7 @@ namespace bririlin.unity.surface
 		}
 
 		/// <summary>A touch at a point in game pixels of this surface.</summary>
-		public virtual void OnTouch(int action, float x, float y)
+		internal virtual void OnTouch(int action, float x, float y)
 		{
 			if (action == TOUCH_DOWN)
 			{
@@ -176,7 +176,7 @@ namespace bririlin.unity.surface
 		}
 
 		/// <summary>The type of the area the held touch began on, or -1.</summary>
-		public int GetFirstTouchType()
+		internal int GetFirstTouchType()
 		{
 			return pressed_ == null ? -1 : pressed_.type_;
 		}

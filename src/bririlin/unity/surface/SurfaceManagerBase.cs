@@ -35,7 +35,7 @@ namespace bririlin.unity.surface
 		}
 
 		/// <param name="action">SurfaceBase.TOUCH_DOWN, TOUCH_MOVE or TOUCH_UP.</param>
-		public void OnTouch(int action, float x, float y)
+		internal void OnTouch(int action, float x, float y)
 		{
 			if (action == SurfaceBase.TOUCH_DOWN)
 			{

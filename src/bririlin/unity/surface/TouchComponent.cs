@@ -7,15 +7,15 @@ namespace bririlin.unity.surface
 	/// </summary>
 	public class TouchComponent
 	{
-		public int type_;
-		public float x_;
-		public float y_;
-		public float w_;
-		public float h_;
-		public int value_;
-		public TouchOption option_;
+		internal int type_;
+		internal float x_;
+		internal float y_;
+		internal float w_;
+		internal float h_;
+		internal int value_;
+		internal TouchOption option_;
 
-		public TouchComponent(int type, float x, float y, float w, float h, int value, TouchOption option)
+		internal TouchComponent(int type, float x, float y, float w, float h, int value, TouchOption option)
 		{
 			type_ = type;
 			value_ = value;
@@ -37,7 +37,7 @@ namespace bririlin.unity.surface
 			return (int)(key >> 32);
 		}
 
-		public bool Contains(float x, float y)
+		internal bool Contains(float x, float y)
 		{
 			return x_ <= x && x < x_ + w_ && y_ <= y && y < y_ + h_;
 		}

@@ -7,17 +7,17 @@ namespace bririlin.unity.surface
 	public class TouchOption
 	{
 		/// <summary>Flag: the area is dragged rather than tapped.</summary>
-		public const int FLAG_DRAG = 1;
+		internal const int FLAG_DRAG = 1;
 
-		public int flags_;
-		public int marginLeft_;
-		public int marginRight_;
-		public int marginTop_;
-		public int marginBottom_;
-		public int[] extendValues_ = new int[0];
+		internal int flags_;
+		internal int marginLeft_;
+		internal int marginRight_;
+		internal int marginTop_;
+		internal int marginBottom_;
+		internal int[] extendValues_ = new int[0];
 		/// <summary>Drag steps in game pixels that make one left/right and one up/down key press; 0 for none.</summary>
-		public int dragX_;
-		public int dragY_;
+		internal int dragX_;
+		internal int dragY_;
 
 		public static TouchOption Create()
 		{
@@ -60,7 +60,7 @@ namespace bririlin.unity.surface
 			return this;
 		}
 
-		public bool IsDrag()
+		internal bool IsDrag()
 		{
 			return (flags_ & FLAG_DRAG) != 0;
 		}

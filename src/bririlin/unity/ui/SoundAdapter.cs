@@ -1,7 +1,7 @@
 namespace bririlin.unity.ui
 {
 	/// <summary>
-	/// What every playable sound answers: its state and play/stop.
+	/// What every playable sound answers: its state, and stop.
 	/// </summary>
 	public abstract class SoundAdapter
 	{
@@ -12,8 +12,6 @@ namespace bririlin.unity.ui
 		public const int STOPPED = 3;
 
 		public abstract int GetState();
-
-		public abstract void Play(int channel, bool loop);
 
 		public abstract void Stop();
 	}

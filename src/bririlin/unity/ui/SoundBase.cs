@@ -24,7 +24,7 @@ namespace bririlin.unity.ui
 			return name_;
 		}
 
-		public AudioClip GetClip()
+		internal AudioClip GetClip()
 		{
 			return clip_;
 		}
@@ -36,11 +36,6 @@ namespace bririlin.unity.ui
 				return NONE;
 			}
 			return UnitySoundManager.GetInstance().GetChannel(channel_).GetState(clip_);
-		}
-
-		public override void Play(int channel, bool loop)
-		{
-			SoundPlayer.GetInstance().Play(this, channel, loop);
 		}
 
 		/// <summary>Stops the sound if it is the one its channel plays.</summary>
