@@ -3,10 +3,8 @@ using UnityEngine;
 
 using common ;
 using cfg ;
-using graphic ;
 using bririlin.unity.ui;
 using main ;
-using ext.util.regex;
 using ext.util;
 
 

@@ -56,6 +56,17 @@ namespace data
 			;
 		}
 		
+		/** An empty field reads as null; callers that loop over the array get an empty one instead. */
+		protected static int[] OrEmpty(int[] a)
+		{
+			return a != null ? a : new int[0];
+		}
+
+		protected static int[][] OrEmpty(int[][] a)
+		{
+			return a != null ? a : new int[0][];
+		}
+
 		// 初期テキストデータ読み込み
 		public virtual void DataLoad(StringArrayStream sa)
 		{

@@ -6,7 +6,6 @@ using bririlin.unity.secure;
 using bririlin.unity.util;
 using ext.util;
 using ext;
-using ext_pack;
 using form;
 using java.lang;
 using java.util;

@@ -2,12 +2,7 @@ using data;
 using bririlin.unity.ui;
 using ext.util;
 
-using Painter_T = bririlin.unity.ui.CanvasPainter_Smart;
 using Graphics_T = bririlin.unity.ui.Graphics;
-using Image_T = bririlin.unity.ui.CanvasImage_Smart;
-using Lib_T = bririlin.unity.util.UnityLib;
-using InputLib_T = bririlin.unity.util.UnityInputLib;
-using DefaultColor_T = bririlin.unity.util.UnityDefaultColor;
 using SoundManager_T = bririlin.unity.sound.UnitySoundManager;
 using ChannelSE_T = bririlin.unity.sound.UnityChannelSE;
 

@@ -84,6 +84,8 @@ namespace data
         public const int TYPE_WAREHOUSE		 =12;//倉庫
         public const int TYPE_HUGE_WAREHOUSE = 13;//大型倉庫
         public const int TYPE_PRISON		= 14;//牢屋
+        /// <summary>Names the bar draw uses: the road-dragged floor, and the houses of crew type 0 (people) and 1 (monsters).</summary>
+        public const int CLASS = TYPE_FLOOR, KITCHEN = TYPE_HOUSE, AMUSEMENT = TYPE_MONSTER_HOUSE;
 
         public const int COST_TYPE_RESOURCES = 0;
         public const int COST_TYPE_MONEY     = 1;

@@ -1,7 +1,5 @@
 #define UNITY_LOG
-using bririlin.unity.video;
 using bririlin.unity.util;
-using bririlin.unity.game;
 using bririlin.unity.ui;
 using ext.util;
 using java.io;

@@ -2,19 +2,14 @@ using game;
 using java.lang;
 using java.util;
 using bririlin;
-using bririlin.kairosubset;
 using main;
 using surface;
 using System;
 
 using ext.util;
-using welrorel.game.quest;
-using welrorel.net;
-using welrorel.net.message;
 
 using data;
 using game.map;
-using game.port;
 using form;
 using bririlin.unity.util;
 

@@ -1,20 +1,9 @@
-using @base;
 using data;
 
 using form;
 using game;
 using game.map;
-using ext.entity;
-using ext.math;
-using ext.toast;
-using event2;
-using ext.sheet;
 using ext.util;
-using ext.xml;
-using form._Android;
-using game.ship;
-using game.taskseq;
-using game.util;
 using java.lang;
 using java.util;
 using bririlin.unity;
@@ -22,11 +11,9 @@ using bririlin.unity.graph;
 using bririlin.unity.graphics;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.work;
 using main;
-using save;
 using System.Runtime.CompilerServices;
-using Tapjoy;
+using Balloon = data.Balloon;
 
 namespace form
 {

@@ -1,13 +1,9 @@
 using System;
 using bririlin.common.cfg;
-using bririlin.syi;
-using UnityStandardAssets.ImageEffects;
 using ext.util;
 using game;
 using data;
 using main;
-using m3d;
-using util;
 using bririlin.unity.ui;
 using bririlin.unity.m3d4.util3d;
 using bririlin.unity.math;

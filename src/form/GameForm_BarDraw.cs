@@ -8,11 +8,9 @@ using game;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.unity.graph;
-using bririlin.unity.graph.model;
 using bririlin.unity.m3d4.util3d;
 using bririlin.unity.math;
 
-using ext.graph;
 using ext.util;
 
 

@@ -1,6 +1,5 @@
 using game;
 using game.map;
-using bririlin.unity.motion;
 using bririlin.unity.secure;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -294,7 +293,7 @@ namespace form
 					this.DrawParamBox(g, selectedHuman, 18, 140);
 					if (!this.IsSurveyEdit() && (object)selectedHuman.crew_ is Character)
 					{
-						this.DrawJobExSkillBox(g, (Character)(object)selectedHuman.crew_, 7, 194);
+						DrawJobExSkillBox(g, (Character)(object)selectedHuman.crew_, 7, 194);
 					}
 				}
 				else
@@ -456,7 +455,7 @@ namespace form
 					}
 					if (0 < StringEx.Length(text))
 					{
-						this.Push(this.MakeDialog(stateString + Language.TranslateText("は", true) + text));
+						this.Push(MakeDialog(stateString + Language.TranslateText("は", true) + text));
 						return MyFormBase.apdat_.RemoveAllMenuForms();
 					}
 				}

@@ -6,11 +6,9 @@ using bririlin.unity.util;
 using data;
 using main;
 using game.map;
-using game.req;
 using java.util;
 using surface;
 using ext.util;
-using network;
 using game;
 namespace form
 {
@@ -944,7 +942,6 @@ public partial class SubForm : MyFormBase , JRunnable
 	private int buildCategory_;
 	private int[][][] buildList_;
 	private Crew crew_;
-	private float camY_;
 	private WharfArea wharfArea_;
 }
 }

@@ -5,7 +5,6 @@ using bririlin.unity.util;
 using bririlin.unity.secure;
 using bririlin.unity.graph;
 using data;
-using bririlin.unity.fs;
 using game;
 using main;
 using surface;
@@ -379,14 +378,14 @@ namespace form {
                         g.SetColor(0, TYPE_DECIDE_NEW_FRIEND, 144);
                         g.FillRect(x + 2, y + TYPE_LOSE, 53f, 24f);
                         g.SetColor(14, TYPE_BAN_OFF, 240);
-                        g.DrawString(this.LF("8,,+2"), LT("強化..."), x + 10 + 19f, y + TYPE_ADD_SHIP_SIZE, 2);
+                        g.DrawString(LF("8,,+2"), LT("強化..."), x + 10 + 19f, y + TYPE_ADD_SHIP_SIZE, 2);
                         // The remaining lvupTime_ in seconds is shown as two-digit fields. The
                         // first is whole hours, e.g. 3725 becomes "01".
-                        this.apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ / 3600, 2, '0'), x + 10, y + TYPE_GET_EVENT);
-                        this.apdat_.resCom_.DrawSeb(g, x + 20, y + TYPE_GET_EVENT, TYPE_GET_EVENT, 10);
-                        this.apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ / TYPE_OPEN_LAND_AREA, 2, '0'), x + 25, y + TYPE_GET_EVENT);
-                        this.apdat_.resCom_.DrawSeb(g, x + TYPE_TREASURE_LV_UP_DIALOG, y + TYPE_GET_EVENT, TYPE_GET_EVENT, 10);
-                        this.apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ % TYPE_OPEN_LAND_AREA, 2, '0'), x + TYPE_BUILD_INFO, y + TYPE_GET_EVENT);
+                        apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ / 3600, 2, '0'), x + 10, y + TYPE_GET_EVENT);
+                        apdat_.resCom_.DrawSeb(g, x + 20, y + TYPE_GET_EVENT, TYPE_GET_EVENT, 10);
+                        apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ / TYPE_OPEN_LAND_AREA, 2, '0'), x + 25, y + TYPE_GET_EVENT);
+                        apdat_.resCom_.DrawSeb(g, x + TYPE_TREASURE_LV_UP_DIALOG, y + TYPE_GET_EVENT, TYPE_GET_EVENT, 10);
+                        apdat_.DrawNumImage(g, TYPE_GET_EVENT, StringUtil.FormatString("" + (int)treasure.lvupTime_ % TYPE_OPEN_LAND_AREA, 2, '0'), x + TYPE_BUILD_INFO, y + TYPE_GET_EVENT);
                     }
                 }
 				if (processStep_ == 0){

@@ -299,7 +299,7 @@ namespace form
 				if (MyFormBase.apdat_.player_.currentShip_ == null)
 				{
 					this.Pop();
-					return this.Push(this.MakeDialog(global::bririlin.unity.util.Language.TranslateText("船がありません", true)));
+					return this.Push(MakeDialog(global::bririlin.unity.util.Language.TranslateText("船がありません", true)));
 				}
 				bool flag = false;
 				// The list is padded with nulls, so emptiness means having no non-null entry. Size
@@ -315,7 +315,7 @@ namespace form
 				if (!flag)
 				{
 					this.Pop();
-					return this.Push(this.MakeDialog(global::bririlin.unity.util.Language.TranslateText("牢屋に囚人がいません", true)));
+					return this.Push(MakeDialog(global::bririlin.unity.util.Language.TranslateText("牢屋に囚人がいません", true)));
 				}
 			}
 			if (this.processStep_ == 0)
@@ -399,12 +399,12 @@ namespace form
 									return true;
 								}
 							}
-							this.dialog_ = this.MakeDialog((flag4 ? global::bririlin.unity.util.Language.TranslateText("チェックした敵を<br>", true) : string.Empty) + global::bririlin.unity.util.Language.TranslateText(" まとめて賞金と交換します", true), SubForm.BUTTONSTR_HAI_IIE);
+							this.dialog_ = MakeDialog((flag4 ? global::bririlin.unity.util.Language.TranslateText("チェックした敵を<br>", true) : string.Empty) + global::bririlin.unity.util.Language.TranslateText(" まとめて賞金と交換します", true), SubForm.BUTTONSTR_HAI_IIE);
 							this.processStep_ = 2;
 						}
 						else
 						{
-							this.dialog_ = this.MakeDialog(text, SubForm.BUTTONSTR_HAI_IIE);
+							this.dialog_ = MakeDialog(text, SubForm.BUTTONSTR_HAI_IIE);
 							this.processStep_ = 3;
 						}
 						return this.Push(this.dialog_);
@@ -428,7 +428,7 @@ namespace form
 					}
 					if (MyFormBase.apdat_.IsPushSoftLabel(35))
 					{
-						this.dialog_ = this.MakeDialog(text, SubForm.BUTTONSTR_HAI_IIE);
+						this.dialog_ = MakeDialog(text, SubForm.BUTTONSTR_HAI_IIE);
 						this.processStep_ = 3;
 						return this.Push(this.dialog_);
 					}
@@ -452,7 +452,7 @@ namespace form
 					{
 						if ((int)this.value1_ == 0)
 						{
-							this.Push(this.CreateFriendGoodBye());
+							this.Push(CreateFriendGoodBye());
 						}
 						else if ((int)this.value1_ == 1)
 						{
@@ -488,7 +488,7 @@ namespace form
 								catch (Exception)
 								{
 								}
-								this.Push(this.MakeDialog(global::bririlin.unity.util.StringUtil.Replace(this.BASE_DIALOG_TEXT, main.AppData.CommaSeparate(prizePrice) + "\t" + num4)));
+								this.Push(MakeDialog(global::bririlin.unity.util.StringUtil.Replace(this.BASE_DIALOG_TEXT, main.AppData.CommaSeparate(prizePrice) + "\t" + num4)));
 							}
 						}
 					}
@@ -512,7 +512,7 @@ namespace form
 						// and nothing is deducted until both checks pass.
 						if (!MyFormBase.apdat_.player_.IsCrewAddCheck())
 						{
-							this.dialog_ = this.MakeDialog(global::bririlin.unity.util.Language.TranslateText("これ以上船員を増やせません\n船員と別れますか", true), SubForm.BUTTONSTR_HAI_IIE);
+							this.dialog_ = MakeDialog(global::bririlin.unity.util.Language.TranslateText("これ以上船員を増やせません\n船員と別れますか", true), SubForm.BUTTONSTR_HAI_IIE);
 							return this.Push(this.dialog_);
 						}
 						object[] array8 = (object[])this.ary1_.ElementAt(this.select_);
@@ -558,12 +558,12 @@ namespace form
 						int num5 = (crew3.human_ == null) ? 0 : ((crew3.human_.GetCharacter() == null) ? 0 : crew3.human_.GetCharacter().jobID_);
 						Assets.MonkeyScript.MonkeyGameLog.SendPlayerCharacterData(num5, crew3.modelID_, Assets.MonkeyScript.MonkeyGameLog.CharacterDoType.get, Assets.MonkeyScript.MonkeyGameLog.CharacterGetType.bar, "PRIZON_CREW_LIST_FRIEND", MyFormBase.apdat_.humans_[0].Size(), MyFormBase.apdat_.GetHumanSizeByZhiye(num5));
 						this.processStep_ = 0;
-						return this.Push(this.CreateDecideNewFriend((game.Crew)crew3));
+						return this.Push(CreateDecideNewFriend((game.Crew)crew3));
 					}
 					else if ((int)this.value1_ == 1)
 					{
 						string str = global::bririlin.unity.util.Language.TranslateText("仲間にせず<br>", true) + ((this.isBase_ != 0) ? global::bririlin.unity.util.Language.TranslateText("逃がしますか", true) : global::bririlin.unity.util.Language.TranslateText("清算しますか", true));
-						this.dialog_ = this.MakeDialog(str, SubForm.BUTTONSTR_HAI_IIE);
+						this.dialog_ = MakeDialog(str, SubForm.BUTTONSTR_HAI_IIE);
 						return this.Push(this.dialog_);
 					}
 				}
@@ -620,7 +620,7 @@ namespace form
 					}
 					// The result dialog is pushed before this form pops, so the dialog is shown
 					// after the list closes.
-					this.Push(this.MakeDialog(global::bririlin.unity.util.StringUtil.Replace(this.BASE_DIALOG_TEXT, main.AppData.CommaSeparate(num6) + "\t" + num7)));
+					this.Push(MakeDialog(global::bririlin.unity.util.StringUtil.Replace(this.BASE_DIALOG_TEXT, main.AppData.CommaSeparate(num6) + "\t" + num7)));
 					return this.Pop();
 				}
 			}

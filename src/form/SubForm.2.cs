@@ -1,10 +1,7 @@
 using ext.util;
-using form.notice;
 using game;
-using item;
 using java.lang;
 using bririlin.unity.util;
-using quest;
 using UnityEngine;
 
 namespace form

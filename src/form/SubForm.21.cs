@@ -452,7 +452,7 @@ namespace form
 				else
 				{
 					MyFormBase.apdat_.player_.reserveCasket_.Size();
-					this.dialog_ = this.MakeDialog(Language.TranslateText("退却します", true), SubForm.BUTTONSTR_HAI_IIE);
+					this.dialog_ = MakeDialog(Language.TranslateText("退却します", true), SubForm.BUTTONSTR_HAI_IIE);
 					return this.Push(this.dialog_);
 				}
 			}

@@ -10,7 +10,6 @@ namespace form
     using game;
     using java.lang;
     using java.util;
-    using unity;
     using java;
 
     public partial class SubForm : MyFormBase, JRunnable
@@ -204,9 +203,9 @@ namespace form
                     // Past crew can only be added when the crew has room.
                     if (!MyFormBase.apdat_.player_.IsCrewAddCheck())
                     {
-                        return this.Push(this.MakeDialog(Language.TranslateText("これ以上船員を増やせません", true)));
+                        return this.Push(MakeDialog(Language.TranslateText("これ以上船員を増やせません", true)));
                     }
-                    return this.Push(this.CreateGetOldCrew());
+                    return this.Push(CreateGetOldCrew());
                 }
                 if (MyFormBase.apdat_.IsPushSoftLabel(3))
                 {
@@ -229,7 +228,7 @@ namespace form
                     return this.Push(game.Player.CreateLowCostDialog(2, numArray[1]));
                 }
                 Assets.MonkeyScript.MonkeyGameLog.SendPlayerPlayData("callcrew");
-                return this.Push(this.CreateBarSelectNewCrew(numArray[0], numArray[1]));
+                return this.Push(CreateBarSelectNewCrew(numArray[0], numArray[1]));
             }
             if (!MyFormBase.apdat_.IsPushSoftLabel(3))
             {
@@ -332,7 +331,7 @@ namespace form
             // With no quests found, a notice is pushed and this form is popped in the same frame.
             if (this.ary1_.Size() <= 0)
             {
-                this.Push(this.MakeDialog(Language.TranslateText("クエストが<br>発見されていません", true)));
+                this.Push(MakeDialog(Language.TranslateText("クエストが<br>発見されていません", true)));
                 return this.Pop();
             }
             // dialog_ is set only by the force-editing dialog opened below. It is read once and
@@ -361,7 +360,7 @@ namespace form
                     Vector vector = MyFormBase.apdat_.player_.GetSearceForce(false);
                     if (vector.Size() <= 0)
                     {
-                        return this.Push(this.MakeDialog(Language.TranslateText("クエストメンバーがいません", true)));
+                        return this.Push(MakeDialog(Language.TranslateText("クエストメンバーがいません", true)));
                     }
                     bool flag = false;
                     // At least one member of the search force must be uninjured.
@@ -377,7 +376,7 @@ namespace form
                     // is set.
                     if (MyFormBase.apdat_.player_.CheckEventFlag(4) && !flag)
                     {
-                        return this.Push(this.MakeDialog(Language.TranslateText("メンバー全員が大ケガで\n出発できません", true)));
+                        return this.Push(MakeDialog(Language.TranslateText("メンバー全員が大ケガで\n出発できません", true)));
                     }
                     Vector ary = MyFormBase.apdat_.player_.GetForce();
                     // The search force's groups are taken out of the battle groups before
@@ -405,7 +404,7 @@ namespace form
                     // This quest form is popped before the departure event is pushed, so closing
                     // the event returns past the quest list.
                     this.Pop();
-                    return this.Push(this.CreateDepartureEvent(data.name_));
+                    return this.Push(CreateDepartureEvent(data.name_));
                 }
             }
             if (this.processStep_ == 0)
@@ -451,7 +450,7 @@ namespace form
                             MyFormBase.apdat_.eventList_[0xb3].ExeEvent();
                         }
                     }
-                    this.dialog_ = this.CreateEditQuestForce(data2.name_, Language.TranslateText("出発", true), true, true);
+                    this.dialog_ = CreateEditQuestForce(data2.name_, Language.TranslateText("出発", true), true, true);
                     return this.Push(this.dialog_);
                 }
                 if (MyFormBase.apdat_.IsPushSoftLabel(3))
@@ -635,7 +634,7 @@ namespace form
                             // Selling is refused before the sell list opens when nothing is owned.
                             if (this.ary1_.Size() <= 0)
                             {
-                                return this.Push(this.MakeDialog(Language.TranslateText("売るものがありません", true)));
+                                return this.Push(MakeDialog(Language.TranslateText("売るものがありません", true)));
                             }
                             this.processStep_ = 2;
                         }
@@ -718,7 +717,7 @@ namespace form
                     }
                     if (MyFormBase.apdat_.IsPushSoftLabel(0x1f))
                     {
-                        return this.Push(this.CreateFriendParamDetail(1, this.ary2_, 0));
+                        return this.Push(CreateFriendParamDetail(1, this.ary2_, 0));
                     }
                     break;
 
@@ -733,7 +732,7 @@ namespace form
                         if (this.ary1_.Size() <= 0)
                         {
                             this.processStep_ = 0;
-                            return this.Push(this.MakeDialog(Language.TranslateText("売るものがありません", true)));
+                            return this.Push(MakeDialog(Language.TranslateText("売るものがありません", true)));
                         }
                     }
                     this.SetSoftLabel(0x1f, 3);
@@ -773,7 +772,7 @@ namespace form
                     }
                     if (MyFormBase.apdat_.IsPushSoftLabel(0x1f))
                     {
-                        this.dialog_ = this.CreateFriendParamDetail(1, this.ary2_, 0);
+                        this.dialog_ = CreateFriendParamDetail(1, this.ary2_, 0);
                         return this.Push(this.dialog_);
                     }
                     break;

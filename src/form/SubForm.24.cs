@@ -2,16 +2,12 @@ using System;
 using bririlin.unity;
 using bririlin.unity.util;
 using bririlin.unity.secure;
-using bririlin.unity.media;
 using bririlin.unity.ui;
 using ext.util;
 using data;
 using game;
 using main;
-using bririlin.unity.task;
-using event4;
 using bririlin.unity.graph;
-using bririlin.unity.media.music;
 
 namespace form
 {

@@ -3,20 +3,13 @@ using java.lang;
 using java.util;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.win;
 using ext.util;
 using data;
 using game;
 using game.map;
 using surface;
 using main;
-using bririlin.unity.input;
-using block;
-using bririlin.unity.audio;
-using city;
 using bririlin.unity.graph;
-using task;
-using crew;
 using bririlin.unity.secure;
 
 namespace form 

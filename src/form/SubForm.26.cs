@@ -30,7 +30,7 @@ namespace form
 		}
 
 		private void InitGetEvent() {
-			if (text_ != null && 0 < text_.Length()) {
+			if (text_ != null && 0 < text_.Length) {
 				eventText_ = text_;
 			}
 			else {
@@ -167,7 +167,7 @@ namespace form
 					}
 					// A save is made only for forms that carry their own text, or when value1_ is
 					// 1. Other grants rely on a later save.
-					if(text_!=null && 0<text_.Length()){
+					if(text_!=null && 0<text_.Length){
 						apdat_.AutoSave();
 					}
 					else if((int)value1_ == 1){

@@ -2,15 +2,11 @@ using UnityEngine;
 using bririlin.unity.ui;
 using bririlin.unity.graph;
 using bririlin.unity.util;
-using bririlin.unity.exe;
-using bririlin.unity.action;
 using ext.util;
 
 using main;
 
 using game;
-using game.company;
-using game.item.equip;
 using game.map;
 using data;
 

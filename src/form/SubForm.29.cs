@@ -82,7 +82,7 @@ namespace form
 									MyFormBase.apdat_.itemList_[i].Add(TYPE_WEB);
 								}
 								
-								return this.Push(this.MakeDialog("アイテムを全て+99しました"));
+								return this.Push(MakeDialog("アイテムを全て+99しました"));
 							}
 						}
 						else if(kind == 4) {
@@ -90,7 +90,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.equipList_.Length; i++) {
 									MyFormBase.apdat_.equipList_[i].Add(5);
 								}
-								return this.Push(this.MakeDialog("装備品を全て\n+5しました"));
+								return this.Push(MakeDialog("装備品を全て\n+5しました"));
 							}
 						}
 						else if(kind == 5) {
@@ -112,7 +112,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.shipInChipModel_.Length; i++) {
 									MyFormBase.apdat_.shipInChipModel_[i].Add(5);
 								}
-								return this.Push(this.MakeDialog("マップチップを全て\n+5しました"));
+								return this.Push(MakeDialog("マップチップを全て\n+5しました"));
 							}
 						}
 						else if(kind == 7) {
@@ -120,7 +120,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.wharfBlockList_.Length; i++) {
 									MyFormBase.apdat_.wharfBlockList_[i].Add(5);
 								}
-								return this.Push(this.MakeDialog("桟橋チップを全て\n+5しました"));
+								return this.Push(MakeDialog("桟橋チップを全て\n+5しました"));
 							}
 						}
 						else if(kind == 8) {
@@ -143,7 +143,7 @@ namespace form
 										human.crew_.knowLv_[j] = (XInt)20;
 									}
 								}
-								return this.Push(this.MakeDialog("全員の知識が最大になりました"));
+								return this.Push(MakeDialog("全員の知識が最大になりました"));
 							}
 						}
 						else if(kind == 10) {
@@ -184,10 +184,10 @@ namespace form
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								if(MyFormBase.apdat_.frmGame_.CheckShipExtension(true)) {
 									this.AddShipInMap();
-									return this.Push(this.MakeDialog("増築しました"));
+									return this.Push(MakeDialog("増築しました"));
 								}
 								else {
-									return this.Push(this.MakeDialog("今はできません"));
+									return this.Push(MakeDialog("今はできません"));
 								}
 							}
 						}
@@ -206,7 +206,7 @@ namespace form
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								MyFormBase.apdat_.player_.UseStamina(MyFormBase.apdat_.player_.GetStaminaMax());
 								MonkeyGameLog.SendPlayerMoney("debug", MyFormBase.apdat_.player_.GetStaminaMax() + "", MyFormBase.apdat_.player_.GetStamina() + "", "5", "0", "1");
-								return this.Push(this.MakeDialog("スタミナを0にしました"));
+								return this.Push(MakeDialog("スタミナを0にしました"));
 							}
 						}
 						else if(kind == 17) {					
@@ -221,7 +221,7 @@ namespace form
 								this.value1_ = (XInt)1;
 							}
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
-								this.Push(this.MakeDialog(this.value1_ + "分進めました"));
+								this.Push(MakeDialog(this.value1_ + "分進めました"));
 								// The same span is passed to the real-time update and then
 								// subtracted from highSpeedTime_. The result is clamped at 0, so
 								// the high-speed timer never goes negative.
@@ -245,14 +245,14 @@ namespace form
 								// No egg is added without a current ship, and a full warehouse is
 								// reported instead of being treated as a success.
 								if(MyFormBase.apdat_.player_.currentShip_ == null) {
-									return this.Push(this.MakeDialog("船がありません"));
+									return this.Push(MakeDialog("船がありません"));
 								}
 								else {
 									if(MyFormBase.apdat_.player_.AddWarehouseEgg(Egg.CreateEgg((int)this.value2_))) {
-										return this.Push(this.MakeDialog(((int)this.value2_ + 1) + "のたまごを倉庫に追加"));
+										return this.Push(MakeDialog(((int)this.value2_ + 1) + "のたまごを倉庫に追加"));
 									}
 									else {
-										return this.Push(this.MakeDialog("倉庫に空きがありません"));
+										return this.Push(MakeDialog("倉庫に空きがありません"));
 									}
 								}
 							}
@@ -298,7 +298,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.player_.paramAdd_.Length; i++) {
 									MyFormBase.apdat_.player_.paramAdd_[i].Add(9999);
 								}
-								this.Push(this.MakeDialog("全員の全パラメータに+9999"));
+								this.Push(MakeDialog("全員の全パラメータに+9999"));
 							}
 						}
 						else if(kind == 23) {
@@ -353,7 +353,7 @@ namespace form
 									Job job = MyFormBase.apdat_.jobList_[i];
 									job.find_ = 0;
 								}
-								return this.Push(this.MakeDialog("職業を全て発見しました"));
+								return this.Push(MakeDialog("職業を全て発見しました"));
 							}
 						}
 						else if(kind == 30) {
@@ -370,13 +370,13 @@ namespace form
 						else if(kind == 31) {
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								MyFormBase.apdat_.player_.sugorokuSetNum_.Set(7);
-								return this.Push(this.MakeDialog("スゴロク一日の回数復活"));
+								return this.Push(MakeDialog("スゴロク一日の回数復活"));
 							}
 						}
 						else if(kind == 32) {
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								MyFormBase.apdat_.player_.dice_ = null;
-								return this.Push(this.MakeDialog("スゴロクデータを消去しました"));
+								return this.Push(MakeDialog("スゴロクデータを消去しました"));
 							}
 						}
 						else if(kind == 33) {
@@ -402,7 +402,7 @@ namespace form
 						else if(kind == TYPE_TREASURE_LV_UP_DIALOG) {
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								MyFormBase.apdat_.player_.shipExtensionReserveNum_.Set(1);
-								return this.Push(this.MakeDialog("船増築予定+1"));
+								return this.Push(MakeDialog("船増築予定+1"));
 							}
 						}
 						else if(kind == TYPE_INFORMATION) {
@@ -412,7 +412,7 @@ namespace form
 									this.processStep_ = 7;
 								}
 								else {
-									return this.Push(this.MakeDialog("開催中のキャンペーンはありません"));
+									return this.Push(MakeDialog("開催中のキャンペーンはありません"));
 								}
 							}
 						}
@@ -459,7 +459,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.shipList_.Length; i++) {
 									MyFormBase.apdat_.shipList_[i].destroy_ = 1;
 								}
-								return this.Push(this.MakeDialog("海賊船が復活しました"));
+								return this.Push(MakeDialog("海賊船が復活しました"));
 							}
 						}
 						else if(kind == TYPE_LOSE) {
@@ -525,7 +525,7 @@ namespace form
 									}
 								}
 								if(this.ary1_.Size() <= 0) {
-									return this.Push(this.MakeDialog("編集可能なイベントはありません"));
+									return this.Push(MakeDialog("編集可能なイベントはありません"));
 								}
 								this.processStep_ = 10;
 							}
@@ -551,7 +551,7 @@ namespace form
 									}
 								}
 								if(this.ary1_.Size() <= 0) {
-									return this.Push(this.MakeDialog("取得済み褒美はありません"));
+									return this.Push(MakeDialog("取得済み褒美はありません"));
 								}
 								this.processStep_ = 11;
 							}
@@ -567,7 +567,7 @@ namespace form
 									this.ary1_.Add(evt);
 								}
 								if(this.ary1_.Size() <= 0) {
-									return this.Push(this.MakeDialog("未解放の褒美はありません"));
+									return this.Push(MakeDialog("未解放の褒美はありません"));
 								}
 								this.processStep_ = 12;
 							}
@@ -616,7 +616,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.courseDataList_.Length; i++) {
 									MyFormBase.apdat_.courseDataList_[i].clearNum_ = (XInt)0;
 								}
-								return this.Push(this.MakeDialog("全てのｸｴｽﾄのｸﾘｱ数を0にしました"));
+								return this.Push(MakeDialog("全てのｸｴｽﾄのｸﾘｱ数を0にしました"));
 							}
 						}
 						else if(kind == TYPE_WHARF_QUEST) {
@@ -624,7 +624,7 @@ namespace form
 								for(int i = 0; i < MyFormBase.apdat_.searchEventList_.Length; i++) {
 									MyFormBase.apdat_.searchEventList_[i].exeNum_ = (XInt)0;
 								}
-								return this.Push(this.MakeDialog("ｸｴｽﾄｲﾍﾞﾝﾄを初期化しました"));
+								return this.Push(MakeDialog("ｸｴｽﾄｲﾍﾞﾝﾄを初期化しました"));
 							}
 						}
 						else if(kind == 52) {
@@ -647,9 +647,9 @@ namespace form
 								// Talk 234 opens with its own extra arguments; every other talk
 								// opens with zeros.
 								if((int)this.value8_ == 234) {
-									return this.Push(this.MakeTalkForm((int)this.value8_, -97, TYPE_INSTALL_BONUS, string.Empty, "Debug Mode"));
+									return this.Push(MakeTalkForm((int)this.value8_, -97, TYPE_INSTALL_BONUS, string.Empty, "Debug Mode"));
 								}
-								return this.Push(this.MakeTalkForm((int)this.value8_, 0, 0, string.Empty, "Debug Mode"));
+								return this.Push(MakeTalkForm((int)this.value8_, 0, 0, string.Empty, "Debug Mode"));
 							}
 						}
 						else if(kind == TYPE_WHARF_SMITH) {
@@ -673,7 +673,7 @@ namespace form
 								// The value is in seconds: 3600 × 200 = 720000, which is 200
 								// hours.
 								MyFormBase.apdat_.save_.ints[17] += (3600 * 200);		// 200時間
-								return this.Push(this.MakeDialog("+200時間しました"));
+								return this.Push(MakeDialog("+200時間しました"));
 							}
 						}
 						else if(kind == TYPE_OPEN_LAND_MAP) {
@@ -692,7 +692,7 @@ namespace form
 						else if(kind == TYPE_GET_EVENT) {
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								MyFormBase.apdat_.sysSave_.lngs[5] = 0;
-								return this.Push(this.MakeDialog("待ち時間を消去"));
+								return this.Push(MakeDialog("待ち時間を消去"));
 							}
 						}
 						else if(kind == TYPE_START_GAME) {
@@ -750,7 +750,7 @@ namespace form
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								BririlinService ks = system.BririlinService.GetInstance();
 								ks.ResetCheatCount();
-								return this.Push(this.MakeDialog("チートカウントを\nリセットしました\nDBのBANフラグを下げてください"));
+								return this.Push(MakeDialog("チートカウントを\nリセットしました\nDBのBANフラグを下げてください"));
 							}
 						}
 						else if(kind == TYPE_USE_DRUG_ITEM) {
@@ -896,7 +896,7 @@ namespace form
 							return this.Push(this.MakeDialog(MyFormBase.apdat_.itemElementList_[this.focus_].name_ + MyFormBase.LT("Lv") + (!MyFormBase.Jp() ? " " : string.Empty) + ((int)this.value4_ + 1)));
 						}
 						else {
-							return this.Push(this.MakeDialog("倉庫が満杯です"));
+							return this.Push(MakeDialog("倉庫が満杯です"));
 						}
 					}
 				}
@@ -1004,10 +1004,10 @@ namespace form
 									}
 
 								}
-								return this.Push(this.MakeDialog("追加しました"));
+								return this.Push(MakeDialog("追加しました"));
 							}
 							else{
-								return this.Push(this.MakeDialog("満員です"));
+								return this.Push(MakeDialog("満員です"));
 							}							
 						}
 					}
@@ -1141,7 +1141,7 @@ namespace form
 					// A thread state of 3 shows the stored network error. The form still falls
 					// through to check = true and returns to the top menu.
 					if(this.threadState_ == 3) {
-						this.Push(this.MakeDialog(this.networkErr_));
+						this.Push(MakeDialog(this.networkErr_));
 					}
 					check = true;
 				}

@@ -5,20 +5,10 @@ using bririlin.unity.lang;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
-using static Consts;
-using static GameConsts;
 using Assets.MonkeyScript;
 using kfw.panel;
 using java.lang;
-using Assets.script.game.map.area;
 using java.util;
-using uiroot;
-using jp.zenvitia.ezFriendInvite;
-using Assets.script.game.item;
-using system.util;
-using Assets.script.game.item.medal;
-using jp.zenvitia.pf;
-using jp.zenvitia.network.campaign;
 
 namespace form
 {

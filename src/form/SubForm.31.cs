@@ -130,7 +130,7 @@ namespace form
 					}
 					if (this.focus_ == 2)
 					{
-						this.dialog_ = this.CreateLockSugorokuItem();
+						this.dialog_ = CreateLockSugorokuItem();
 						return this.Push(this.dialog_);
 					}
 				}
@@ -301,7 +301,7 @@ namespace form
 								}
 								if (this.select_ == 1)
 								{
-									return this.Push(this.CreateUseSugorokuItem(this));
+									return this.Push(CreateUseSugorokuItem(this));
 								}
 							}
 							else if (MyFormBase.apdat_.IsPushSoftLabel(3))
@@ -631,7 +631,7 @@ namespace form
 										int prizeValue = prize[2];
 										game.Character friend = new game.Character(MyFormBase.apdat_.charList_[prizeValue].CreateChar(), 1);
 										MonkeyGameLog.SendPlayerCharacterData(friend.jobID_, friend.modelID_, MonkeyGameLog.CharacterDoType.@get, MonkeyGameLog.CharacterGetType.f0, "SCR_GOOD_BYE_0", (int)MyFormBase.apdat_.humans_[0].Size(), MyFormBase.apdat_.GetHumanSizeByZhiye(friend.jobID_));
-										this.Push(this.CreateDecideNewFriend(friend));
+										this.Push(CreateDecideNewFriend(friend));
 										this.script_.RemoveElementAt(0);
 										return true;
 									}
@@ -656,7 +656,7 @@ namespace form
 								}
 								if (result == 0)
 								{
-									return this.Push(this.CreateFriendGoodBye());
+									return this.Push(CreateFriendGoodBye());
 								}
 							}
 							else if (this.dialog_ != null)
@@ -721,7 +721,7 @@ namespace form
 									{
 										game.Character friend = new game.Character(MyFormBase.apdat_.charList_[prizeValue].CreateChar(), 1);
 										MonkeyGameLog.SendPlayerCharacterData(friend.jobID_, friend.modelID_, MonkeyGameLog.CharacterDoType.del, MonkeyGameLog.CharacterGetType.f0, "SCR_GET_PRIZE", (int)MyFormBase.apdat_.humans_[0].Size(), MyFormBase.apdat_.GetHumanSizeByZhiye(friend.jobID_));
-										this.Push(this.CreateDecideNewFriend(friend));
+										this.Push(CreateDecideNewFriend(friend));
 									}
 									else
 									{

@@ -1,6 +1,5 @@
 using System;
 using bririlin.unity.secure;
-using zalrelia;
 using java.util;
 
 namespace form {

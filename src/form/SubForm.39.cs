@@ -1,5 +1,4 @@
 using bririlin.unity.ui;
-using bririlin.unity.net;
 using bririlin.unity.util;
 using bririlin.unity.secure;
 using main;

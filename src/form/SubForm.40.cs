@@ -1,11 +1,8 @@
 using data;
-using ext.jp.jma.util;
 using ext.util;
 using game;
-using jp.gr.java_conf.garsavex.appli.kss;
 using java.lang;
 using java.util;
-using jp.gr.java_conf.garsavex.appli.kss.need;
 using bririlin.unity.graph;
 using bririlin.unity.graphics;
 using bririlin.unity.io;
@@ -343,13 +340,13 @@ namespace form
 					{
                         Assets.MonkeyScript.MonkeyGameLog.SendPlayerPlayData("selgroup");
 
-                        return this.Push(this.CreateSelectSearchTeam());
+                        return this.Push(CreateSelectSearchTeam());
 					}
 					if (num4 == 2)
 					{
                         Assets.MonkeyScript.MonkeyGameLog.SendPlayerPlayData("changegroup");
 
-                        return this.Push(this.CreateQuestEdit());
+                        return this.Push(CreateQuestEdit());
 					}
 					if (num4 == 0)
 					{
@@ -372,9 +369,9 @@ namespace form
 					{
 						if (this.battleOption_.Size() == 1)
 						{
-							return this.Push(this.CreateFreeEditForce((int)this.value3_ == 0));
+							return this.Push(CreateFreeEditForce((int)this.value3_ == 0));
 						}
-						return this.Push(this.CreateBattleOption((int)this.value3_ == 0));
+						return this.Push(CreateBattleOption((int)this.value3_ == 0));
 					}
 				}
 			}

@@ -3,7 +3,6 @@ namespace form
 	using bririlin.common;
 	using bririlin.common.cfg;
 	using bririlin.unity;
-	using bririlin.unity.device;
 	using bririlin.unity.secure;
 	using bririlin.unity.system;
 	using bririlin.unity.ui;

@@ -9,8 +9,6 @@ using main;
 using data;
 using game;
 using cfg;
-using ui;
-using comp;
 
 namespace form
 {

@@ -1,32 +1,22 @@
 using ext.util;
 using game;
 using data;
-using kple;
 using ext;
-using bririlin.unity.privatefield;
-using bririlin.unity.timer;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.unity.io;
-using bririlin.unity.db;
 using bririlin.unity.secure;
 using bririlin.unity.system;
 using form.panel;
 using surface;
-using bririlin.billing;
-using bririlin.billing.unity;
-using bririlin.unity.schedule;
 using JLib = java.lang;
 using System;
 using mycom = system.coin;
 using miui = system.billing.ui;
-using bririlin.unity.go;
 using system;
 using System.Collections.Generic;
 using Assets.MonkeyScript;
-using bririlin.unity.net.http;
 using JEncoding = System.Text.Encoding;
-using bririlin.unity.system.auth;
 
 namespace form
 {

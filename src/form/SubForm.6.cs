@@ -9,8 +9,6 @@ namespace form {
 	using game;
 	using java.util;
 	using main;
-	using quest;
-	using sel;
 	using surface;
 
 	public partial class SubForm : MyFormBase, JRunnable {

@@ -2,8 +2,6 @@ using System;
 using bririlin.unity.util;
 using game;
 using ext.util;
-using config;
-using bririlin.unity.reserve;
 using bririlin.common.cfg;
 using bririlin.unity.secure;
 

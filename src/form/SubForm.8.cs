@@ -169,11 +169,11 @@ namespace form
 			int scrollOffsetY = (!drawScrollBtn) ? 0 : -9;
 			if (this.mode_ == 2 && this.processStep_ == 1)
 			{
-				base.DrawParamBox(g, (Human)vector.ElementAt((int)this.value1_), 15, 22 + scrollOffsetY, this.list1_, (int)this.value3_);
+				DrawParamBox(g, (Human)vector.ElementAt((int)this.value1_), 15, 22 + scrollOffsetY, this.list1_, (int)this.value3_);
 			}
 			else
 			{
-				base.DrawParamBox(g, (Human)vector.ElementAt((int)this.value1_), 15, 22 + scrollOffsetY);
+				DrawParamBox(g, (Human)vector.ElementAt((int)this.value1_), 15, 22 + scrollOffsetY);
 			}
 			if (crew_ is Character)
 			{

@@ -213,7 +213,7 @@ namespace form
 					if (vector.Size() == 0 && (int)this.value1_ == 0)
 					{
 						MyFormBase.apdat_.eventList_[156].ExeEvent();
-						base.dialog_ = this.CreateFriendListSelect((int)this.value1_);
+						base.dialog_ = CreateFriendListSelect((int)this.value1_);
 						base.Push(base.dialog_);
 						this.processStep_ = 3;
 						return true;
@@ -247,7 +247,7 @@ namespace form
 					{
 						return base.Push(base.MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
 					}
-					base.dialog_ = this.CreateFriendListSelect((int)this.value1_);
+					base.dialog_ = CreateFriendListSelect((int)this.value1_);
 					return base.Push(base.dialog_);
 				}
 				else if (MyFormBase.apdat_.IsPushSoftLabel(15))
@@ -457,7 +457,7 @@ namespace form
 								this.value4_ = (XInt)0;
 								return true;
 							}
-							base.dialog_ = this.CreateFriendListSelect((int)this.value1_);
+							base.dialog_ = CreateFriendListSelect((int)this.value1_);
 							return base.Push(base.dialog_);
 						}
 						else
@@ -551,11 +551,11 @@ namespace form
 								if (num6 == 0)
 								{
 									MyFormBase.apdat_.eventList_[153].ExeEvent();
-									subForm = this.CreateFriendParamDetail(1, vector9, index);
+									subForm = CreateFriendParamDetail(1, vector9, index);
 								}
 								else if (num6 == 1)
 								{
-									subForm = this.CreateSetSkill(vector9, index);
+									subForm = CreateSetSkill(vector9, index);
 								}
 								else if (num6 == 2)
 								{
@@ -563,7 +563,7 @@ namespace form
 									// gets a notice.
 									if (((Human)vector9.ElementAt(index)).crew_ is Character)
 									{
-										subForm = this.CreateJobChange((Character)((Human)vector9.ElementAt(index)).crew_);
+										subForm = CreateJobChange((Character)((Human)vector9.ElementAt(index)).crew_);
 									}
 									else
 									{
@@ -572,7 +572,7 @@ namespace form
 								}
 								else if (num6 == 3)
 								{
-									subForm = this.CreateFriendParamDetail(0, vector9, index);
+									subForm = CreateFriendParamDetail(0, vector9, index);
 								}
 								else
 								{
@@ -600,11 +600,11 @@ namespace form
 										MyFormBase.apdat_.eventList_[154].ExeEvent();
 										if ((int)this.value5_ == 0)
 										{
-											subForm = this.CreateDirectUseItem((Human)vector9.ElementAt(index));
+											subForm = CreateDirectUseItem((Human)vector9.ElementAt(index));
 										}
 										else
 										{
-											subForm = this.CreateTeamUseItem(vector9);
+											subForm = CreateTeamUseItem(vector9);
 										}
 									}
 								}

@@ -1,14 +1,9 @@
 using bririlin.unity;
 using bririlin.unity.graph;
 using bririlin.unity.io;
-using bririlin.unity.jnc_window;
 using bririlin.unity.m3d4;
-using bririlin.unity.m3d4.render;
 using bririlin.unity.m3d4.util3d;
 using bririlin.unity.native;
-using bririlin.unity.res;
-using bririlin.unity.reslib;
-using bririlin.unity.mike3d;
 using bririlin.unity.secure;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -17,16 +12,8 @@ using java.util;
 using java.lang;
 using java.io;
 using java.net;
-using java.util.zip;
-using java.util.concurrent.locks;
-using java.util.regex;
-using jp.belverel.android.asset;
-using myDatas;
-using nexlib;
 using System;
-using IL2CPP_Without_Managed;
 using ext.util;
-using bririlin.unity.m3d4.exporter;
 namespace form
 {
 	public partial class SubForm : MyFormBase, java.lang.JRunnable

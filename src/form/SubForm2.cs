@@ -3,7 +3,6 @@ namespace form
 	using System;
 	using data;
 	using main;
-	using app;
 	using java.lang;
 	using game;
 	using surface;
@@ -11,9 +10,7 @@ namespace form
 	using bririlin.unity.graph;
 	using bririlin.unity.ui;
 	using bririlin.unity.util;
-	using bririlin.unity.managed;
 	using ext.util;
-	using adv;
 	using Assets.MonkeyScript;
 
     public partial class SubForm : MyFormBase, JRunnable

@@ -1,14 +1,10 @@
 using System.Text;
 using data;
 using ext.util;
-using form.letter.station2;
-using form.station2;
 using game;
 using java.io;
 using java.util;
 using bririlin.common.cfg;
-using bririlin.common.port1;
-using bririlin.common.value;
 using bririlin.unity.io;
 using bririlin.unity.secure;
 using bririlin.unity.system;

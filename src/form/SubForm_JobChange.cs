@@ -11,7 +11,6 @@ using ext.util;
 using bririlin.unity.ui;
 using bririlin.unity.secure;
 using bririlin.unity.util;
-using bririlin.unity.structure;
 
 using surface;
 

@@ -322,7 +322,7 @@ namespace form
 							MyFormBase.apdat_.AutoSave();
 							return this.Push(CreateChangeNetForce(this.netBattleData_));
 						}
-						return this.Push(this.MakeDialog(Language.TranslateText("対戦相手の取得に失敗しました", true)));
+						return this.Push(MakeDialog(Language.TranslateText("対戦相手の取得に失敗しました", true)));
 					}
 				}
 				if (flag)
@@ -774,7 +774,7 @@ namespace form
 					}
 					else if (base.canvas_.CheckKeyPulse(2) && MyFormBase.apdat_.player_.IsForceFreeEdit())
 					{
-						return this.Push(this.CreateFreeEditForce(false));
+						return this.Push(CreateFreeEditForce(false));
 					}
 				}
 				else if (this.processStep_ == 3)

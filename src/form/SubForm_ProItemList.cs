@@ -7,7 +7,6 @@ using bririlin.unity.secure;
 using bririlin.unity.ui;
 using bririlin.unity.surface;
 using bririlin.unity.util;
-using bririlin.unity.app;
 using bririlin.unity;
 
 using ext.util;
@@ -15,12 +14,8 @@ using ext.util;
 using game;
 using game.map;
 using data;
-using evt;
-using menu;
 using cfg;
 using main;
-using device;
-using app;
 using surface;
 
 namespace form {

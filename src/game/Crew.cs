@@ -3,8 +3,8 @@ using java.io;
 using bririlin.unity.util;
 using bririlin.unity.ui;
 using ext.util;
-using game.main;
-using game.data;
+using main;
+using data;
 using bririlin.unity.secure;
 using java.util;
 

@@ -7,6 +7,9 @@ namespace game {
 /// hatching countdown in seconds, and the chosen monster id.
 /// </summary>
 public class Egg {
+	/// <summary>Egg sprites (resEgg_): at rest, and hatching.</summary>
+	public const int ANIM_IDLING		= 1;
+	public const int ANIM_CRACK		= 2;
 	public const int IMG_GREEN			= 0;
 	public const int IMG_RED			= 1;
 	public const int IMG_BLUE			= 2;

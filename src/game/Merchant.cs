@@ -1,5 +1,4 @@
 using System;
-using game.form.item;
 using bririlin.common.cfg;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -12,7 +11,6 @@ using Math = System.Math;
 using Object = System.Object;
 using game.map;
 using data;
-using bririlin.unity.geom;
 
 namespace game {
 
@@ -94,6 +92,25 @@ namespace game {
 
         private int[] loadFinalMapInfo_ = null;
         private int[] moveStart_tmp = new int[2];
+        /// <summary>In the camera's view this frame.</summary>
+        public bool isViewArea_ = true;
+
+        /// <summary>A fresh merchant: shown, no balloon or pose, standing still.</summary>
+        private void _init() {
+            hide_ = 1;
+            fukidashiNo_ = -1;
+            overwriteSeb_ = -1;
+            vx_ = 0;
+            vy_ = 0;
+        }
+
+        /// <summary>Starts the merchant's walk animation and balloon time afresh.</summary>
+        private void _setup() {
+            frame_ = 0;
+            fukidashiTime_ = 0;
+            fukidashiTimeMax_ = 20;
+        }
+
         private void _init(int areaID) {
             _init();
             areaID_ = areaID;
@@ -235,7 +252,7 @@ namespace game {
             bool moveFlag = false;
             if (fukidashiNo_ != -1) {
                 int seb = 0;
-                Balloon.DrawFukidashi(g, fukidashiNo_, drawX
+                data.Balloon.DrawFukidashi(g, fukidashiNo_, drawX
                     , drawY - 28 + 10 + fukidashiTime_ / 4 % 8 % 4 - seb);
             }
         }

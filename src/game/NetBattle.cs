@@ -146,7 +146,7 @@ namespace game
 				int cannon_id = -1;
 				// The cannon id is used only if it indexes cannonList_ and that cannon has an
 				// effect. Otherwise every fighter is built without a cannon (-1).
-				if ((ext.util.Lib.CheckLength(apdat_.cannonList_, this.netForce_.cannonID_) && (((data.CannonData)apdat_.cannonList_[this.netForce_.cannonID_]).effect_ != 0)))
+				if ((ext.util.Lib.CheckLength(apdat_.cannonList_, this.netForce_.cannonID_) && (((data.Cannon)apdat_.cannonList_[this.netForce_.cannonID_]).effect_ != 0)))
 				{
 					cannon_id = this.netForce_.cannonID_;
 				}
@@ -275,7 +275,7 @@ namespace game
 					sf.hide_ = 1;
 				}
 				int cannon_id = -1;
-				if ((ext.util.Lib.CheckLength(apdat_.cannonList_, (int)this.shipData_.cannonID_) && (((data.CannonData)apdat_.cannonList_[(int)this.shipData_.cannonID_]).effect_ != 0)))
+				if ((ext.util.Lib.CheckLength(apdat_.cannonList_, (int)this.shipData_.cannonID_) && (((data.Cannon)apdat_.cannonList_[(int)this.shipData_.cannonID_]).effect_ != 0)))
 				{
 					cannon_id = (int)this.shipData_.cannonID_;
 				}
@@ -333,7 +333,7 @@ namespace game
 			}
 			bool exMonster = false;
 			int cannon_id = -1;
-			if ((ext.util.Lib.CheckLength(apdat_.cannonList_, apdat_.player_.currentShip_.GetShip().cannonID_) && (((data.CannonData)apdat_.cannonList_[apdat_.player_.currentShip_.GetShip().cannonID_]).effect_ != 0)))
+			if ((ext.util.Lib.CheckLength(apdat_.cannonList_, apdat_.player_.currentShip_.GetShip().cannonID_) && (((data.Cannon)apdat_.cannonList_[apdat_.player_.currentShip_.GetShip().cannonID_]).effect_ != 0)))
 			{
 				cannon_id = apdat_.player_.currentShip_.GetShip().cannonID_;
 			}

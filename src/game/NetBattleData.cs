@@ -1,4 +1,7 @@
 using System;
+using java.util;
+using java.io;
+using java.lang;
 using ext.util;
 using bririlin.common.cfg;
 using bririlin.unity.util;

@@ -1,7 +1,6 @@
 using System;
 using bririlin.unity.form;
 using bririlin.unity.graph;
-using bririlin.unity.http;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using ext.util;

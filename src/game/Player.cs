@@ -1,27 +1,13 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Security.Cryptography;
 using ext.util;
-using ext.secure;
-using ext.util.map;
 using Object = UnityEngine.Object;
 using data.battle;
-using bririlin.common.action.common;
-using bririlin.common.battle;
-using bririlin.common.battle.def;
-using bririlin.common.battle.effect;
 using bririlin.common.cfg;
-using bririlin.common.net;
-using bririlin.unity.action;
-using bririlin.unity.action.common;
-using bririlin.unity.battle;
-using bririlin.unity.battle.item;
-using bririlin.unity.effect;
 using bririlin.unity.secure;
 using bririlin.unity.sound;
 using bririlin.unity.ui;
-using bririlin.unity.ui.battle;
 using bririlin.unity.util;
 
 
@@ -963,9 +949,9 @@ namespace game
 	private int _getKeepMonsterMax(bool battle)
 	{
 		int num = 1;
-		if (currentShip_ != null && ext.util.Lib.CheckLength(currentShip_.GetShip().GetModel().maxForceNum_.ToArray(), shipExtensionNum_.Get()))
+		if (currentShip_ != null && ext.util.Lib.CheckLength(bririlin.unity.secure.XInt.ToArray(currentShip_.GetShip().GetModel().maxForceNum_), shipExtensionNum_.Get()))
 		{
-			num = currentShip_.GetShip().GetModel().maxForceNum_.ToArray()[shipExtensionNum_.Get()] - 1;
+			num = bririlin.unity.secure.XInt.ToArray(currentShip_.GetShip().GetModel().maxForceNum_)[shipExtensionNum_.Get()] - 1;
 			for (int i = 0; i < apdat_.medalList_.Length; i++)
 			{
 				data.MedalItem item = apdat_.medalList_[i];

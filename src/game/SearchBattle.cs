@@ -8,15 +8,13 @@ using bririlin.unity.secure;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using form;
-using game.data;
+using data;
 using ext.util;
 using main;
 using surface;
 using java.io;
 using java.lang;
 using java.util;
-using qposed;
-using scene;
 
 namespace game {
 	/// <summary>

@@ -1,11 +1,9 @@
-using game.data;
-using game.ext;
-using game.ext.util;
+using data;
+using ext.util;
 using java.util;
 using bririlin.unity;
 using bririlin.unity.graph;
 using bririlin.unity.native;
-using bririlin.unity.share;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.unity.secure;

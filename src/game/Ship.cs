@@ -4,7 +4,6 @@ using ext.util;
 using bririlin.unity.ui;
 using java.lang;
 using game.map;
-using StructConfig;
 using java.util;
 using java.io;
 using main;

@@ -1,6 +1,5 @@
 using Assets.MonkeyScript;
 using Assets.Scripts.data;
-using Assets.Scripts.util;
 using data;
 using ext.util;
 using form;
@@ -15,7 +14,6 @@ using bririlin.unity.ui;
 using bririlin.unity.util;
 using surface;
 using system;
-using game.Chat;
 
 namespace main
 {

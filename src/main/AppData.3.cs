@@ -1,21 +1,12 @@
-using ext.mtp;
-using Jallenix;
 using bririlin.common.cfg;
-using bririlin.common.data;
 using bririlin.unity.form;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
 using native;
-using panel;
-using Platform.Windows;
-using shop;
 using surface;
 using system;
 using system.billing.ui;
-using system.lag;
-using ui;
-using util;
 namespace main
 {
 	
@@ -54,7 +45,7 @@ namespace main
 			commandArea_ [1] = pos [1] - 1;
 			commandArea_ [2] = w + margin * 2;
 			commandArea_ [3] = h + 2;
-			if (active && AppData.IsTopForm (form)) 
+			if (active && IsTopForm (form)) 
 			{
 				g.SetColor (COLOR_COMMAND_BG);
 				g.FillRect (pos [0] - margin, pos [1] - 1, w + margin * 2, h + 2);

@@ -3,19 +3,13 @@ using bririlin.unity;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using data;
-using event_;
 using effect;
 using game;
-using view;
 using form;
-using purchase;
-using sound;
-using advertisement;
-using storydemo;
 
 namespace main
 {
-	public class AppData : bririlin.unity.ui.SaveRecorder
+	public partial class AppData : bririlin.unity.ui.SaveRecorder
 	{
 
 		#region 定数

@@ -6,7 +6,6 @@ using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
 using form;
-using system.surface;
 namespace surface
 {
     /// <summary>

@@ -349,5 +349,152 @@ namespace system
         {
             this.cheat_ = 0L;
         }
+
+        /// <summary>
+        /// Reads and writes the records on the game server ("game_data.php"): the post is the
+        /// records' request texts (GameDataRecord) joined by a blank line; the answer holds one
+        /// block per record (Http split), in the same order.
+        /// </summary>
+        public GameDataRecord[] ConnectGameData(GameDataRecord[] records)
+        {
+            string[] texts = new string[records.Length];
+            for (int i = 0; i < records.Length; i++)
+            {
+                texts[i] = records[i].MakeRequest();
+            }
+            byte[][] blocks = this.ConnectSplit("game_data.php", System.Text.Encoding.UTF8.GetBytes(string.Join("\n\n", texts)), null);
+            GameDataRecord[] result = new GameDataRecord[records.Length];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = records[i].Parse(i < blocks.Length ? System.Text.Encoding.UTF8.GetString(blocks[i]) : string.Empty);
+            }
+            return result;
+        }
+
+        public GameDataRecord ConnectGameData(GameDataRecord record)
+        {
+            return this.ConnectGameData(new GameDataRecord[] { record })[0];
+        }
+
+        /// <summary>
+        /// Records whose <paramref name="key"/> is near <paramref name="value"/> ("game_data_search.php"):
+        /// <paramref name="properties"/> are the fields to read, <paramref name="condition"/> the
+        /// "field=value, ..." filter, <paramref name="group"/> an optional grouping field; rows with
+        /// key from <paramref name="lower"/> to <paramref name="upper"/>, <paramref name="limit"/>
+        /// "below,above" rows around the value, in search <paramref name="mode"/>.
+        /// </summary>
+        public GameDataRecord[] ConnectGameDataSearch(string properties, string condition, string group, string key, long value, long lower, long upper, string limit, int mode)
+        {
+            string query = Query("properties", properties) + "&" + Query("condition", condition) + "&" + Query("group", group)
+                + "&" + Query("key", key) + "&" + Query("value", "" + value) + "&" + Query("lower", "" + lower)
+                + "&" + Query("upper", "" + upper) + "&" + Query("limit", limit) + "&" + Query("mode", "" + mode);
+            return this.ParseRecords(this.ConnectSplit("game_data_search.php", null, query));
+        }
+
+        /// <summary>
+        /// The ranking by <paramref name="key"/> ("game_data_ranking.php"): [0] the top
+        /// <paramref name="limit"/> records (fields <paramref name="properties"/>, filter
+        /// <paramref name="condition"/>, <paramref name="order"/> "DESC" or "ASC"); [1] with
+        /// <paramref name="self"/>, the record of <paramref name="friendId"/> with its place as "_rank".
+        /// </summary>
+        public GameDataRecord[][] ConnectGameDataRanking(string friendId, string properties, string condition, string key, string limit, bool self, string order)
+        {
+            string query = Query("friendid", friendId) + "&" + Query("properties", properties) + "&" + Query("condition", condition)
+                + "&" + Query("key", key) + "&" + Query("limit", limit) + "&" + Query("self", self ? "1" : "0") + "&" + Query("order", order);
+            byte[][] blocks = this.ConnectSplit("game_data_ranking.php", null, query);
+            GameDataRecord[][] result = new GameDataRecord[2][];
+            // The answer is two blocks, each a run of records (Http split again).
+            for (int i = 0; i < result.Length && i < blocks.Length; i++)
+            {
+                result[i] = this.ParseRecords(SplitBlocks(blocks[i]));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// True when a purchase kept by the billing items was made by another package than this
+        /// application's (a copy under another name): its purchases are not this app's to report.
+        /// </summary>
+        public bool IsIllegalPackage()
+        {
+            string package = this.GetPackageId();
+            BillingItem[] items = BririlinService.billing_.GetItems();
+            for (int i = 0; items != null && i < items.Length; i++)
+            {
+                system.billing.util.Purchase purchase = (items[i] == null) ? null : items[i].GetPurchase();
+                if (purchase != null && purchase.GetPackageName() != null && !purchase.GetPackageName().Equals(package))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when the device's country pays in another currency than the billing table's prices:
+        /// yen for the Japanese table, yuan (RMB) for the other.
+        /// </summary>
+        public bool IsIllegalCountry()
+        {
+            string currency;
+            try
+            {
+                currency = System.Globalization.RegionInfo.CurrentRegion.ISOCurrencySymbol;
+            }
+            catch (System.Exception)
+            {
+                return true;
+            }
+            return !currency.Equals(Language.Japanese() ? "JPY" : "CNY");
+        }
+
+        /// <summary>Ends the service's session before the boot form starts it again (after a data migration).</summary>
+        public void Reboot()
+        {
+            this.Finish();
+            base.login_ = false;
+            this.provideThread_ = null;
+            this.autoProvision_ = true;
+            this.lastFormId_ = -1;
+        }
+
+        private byte[][] ConnectSplit(string cgi, byte[] post, string query)
+        {
+            byte[][] blocks = bririlin.unity.io.Http.Connect(this.MakeUrl(cgi, post) + (query == null ? string.Empty : "&" + query), post, true, true);
+            this.Connected(cgi, post, true);
+            return blocks;
+        }
+
+        private GameDataRecord[] ParseRecords(byte[][] blocks)
+        {
+            GameDataRecord[] records = new GameDataRecord[blocks.Length];
+            for (int i = 0; i < records.Length; i++)
+            {
+                records[i] = new GameDataRecord(0, false).Parse(System.Text.Encoding.UTF8.GetString(blocks[i]));
+            }
+            return records;
+        }
+
+        /// <summary>The blocks of <paramref name="data"/>, each an int length (big-endian) and that many bytes.</summary>
+        private static byte[][] SplitBlocks(byte[] data)
+        {
+            java.util.Vector<byte[]> list = new java.util.Vector<byte[]>();
+            ByteArrayInputStream stream = new ByteArrayInputStream(data);
+            while (stream.Available() >= 4)
+            {
+                list.Add(StreamUtil.Read(stream, true));
+            }
+            byte[][] result = new byte[list.Size()][];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = list.ElementAt(i);
+            }
+            return result;
+        }
+
+        private static string Query(string key, string value)
+        {
+            return BririlinBase.MakeQuery(key, value).Substring(1);
+        }
     }
 }

@@ -7,7 +7,7 @@ using bririlin.common.cfg;
 using bririlin.unity.io;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using game.data;
+using data;
 
 namespace game.map
 {

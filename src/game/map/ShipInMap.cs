@@ -2,21 +2,14 @@ using System;
 
 using ext.util;
 using java.lang;
-using jp.dip.bririlin.android;
 using java.util;
 using java.io;
 using bririlin.unity.io;
 using bririlin.unity.util;
 using bririlin.unity.ui;
-using bririlin.unity.media;
 using bririlin.unity.secure;
-using ext.util.DS;
-using tp.util;
-using jp.dip.bririlin.strategy;
 using game;
-using game.save;
-using game.data;
-using bririlin.unity.net;
+using data;
 
 using Graphics = bririlin.unity.ui.Graphics;
 using Random = bririlin.unity.util.Random;

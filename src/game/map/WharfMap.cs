@@ -6,7 +6,6 @@ using data;
 using main;
 
 using bririlin.unity.ui;
-using bririlin.unity.game;
 using bririlin.unity.io;
 using bririlin.unity.util;
 

@@ -3,14 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using com.brivotra.alone;
 using bririlin.common.cfg;
 using bririlin.unity.io;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.util.ex;
-using bririlin.unity.util.ext;
-using tools.util;
 using main;
 
 namespace Assets.Scripts.data

@@ -6,15 +6,12 @@ using System.Text.RegularExpressions;
 
 using java;
 using java.io;
-using bririlin.axis;
 using bririlin.common.cfg;
 using bririlin.unity.io;
 using bririlin.unity.system;
 using bririlin.unity.system.payment;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.store;
-using bririlin.unity.util.store;
 using UnityEngine.Purchasing;
 using bririlin.unity;
 using system.billing.util;

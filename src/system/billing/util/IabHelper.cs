@@ -4,7 +4,6 @@ namespace system.billing.util
 	using java;
 	using bririlin.unity.system;
 	using bririlin.unity.util;
-	using MiniJSON;
 	using system.billing.ui;
 	using UnityEngine.Purchasing;
 	public class IabHelper

@@ -3,11 +3,9 @@ namespace system.billing.util {
 using System;
 using System.Text.RegularExpressions;
 
-using bririlin.unity.store;
 using bririlin.unity.system;
 using bririlin.unity.util;
 using java;
-using Tapjoy;
 using system.billing.ui;
 
 class Json

@@ -5,7 +5,6 @@ namespace system.billing.util
 	using java;
 	using bririlin.unity.util;
 	
-	using MiniJSON;
 	using java.util;
 
 	public class Purchase

@@ -1,6 +1,5 @@
 using System;
 using java.io;
-using bririlin.common.util;
 using bririlin.unity.lang;
 using bririlin.unity.util;
 using Object = bririlin.unity.lang.Object;

@@ -1,0 +1,205 @@
+using bririlin.unity.main;
+using bririlin.unity.ui;
+using main;
+
+namespace form
+{
+	/// <summary>
+	/// The title screen: the two save slots of the system save. An empty slot starts a new game
+	/// (SubForm 57, then the new-game thread); a used one offers to continue it (its LoadGame,
+	/// then the game form) or to start over in it.
+	/// </summary>
+	public class TitleForm : MyFormBase
+	{
+		const int SLOT_NUM = 2;
+		/// <summary>Touch value group of the rows (slot or command index in the low bits).</summary>
+		const int TOUCH_SELECT = 131072;
+
+		int select_ = 0;
+		/// <summary>0: choosing a slot; 1: continue or new game for the chosen slot.</summary>
+		int step_ = 0;
+		int command_ = 0;
+		int bgmStep_ = 0;
+
+		public TitleForm() : base(AppData.FORMID_TITLE)
+		{
+		}
+
+		public override string ToString()
+		{
+			return "TitleForm";
+		}
+
+		public override bool Init()
+		{
+			base.Init();
+			select_ = 0;
+			step_ = 0;
+			command_ = 0;
+			bgmStep_ = 0;
+			SetSoftLabel(0, 0);
+			return true;
+		}
+
+		public override bool Resume()
+		{
+			// The new-game dialog ends with Pop(1) when the player starts the game.
+			if (dialog_ != null && dialog_.result_ == 1)
+			{
+				SubForm start = dialog_;
+				dialog_ = null;
+				return Push(SubForm.CreateNewGameThread(AppData.RSSYS_SAVE1 + select_, start));
+			}
+			dialog_ = null;
+			SetSoftLabel(0, step_ == 0 ? 0 : 3);
+			return true;
+		}
+
+		/// <summary>The title music: the intro once, then the looping part.</summary>
+		public void PlayBGM()
+		{
+			if (bgmStep_ == 0)
+			{
+				apdat_.PlayBgm(AppData.RESSND_BGM_TITLE_MAE);
+				bgmStep_ = 1;
+			}
+			else if (bgmStep_ == 1 && apdat_.resSound_.sound[AppData.RESSND_BGM_TITLE_MAE].GetState() == SoundAdapter.STOPPED)
+			{
+				apdat_.PlayBgm(AppData.RESSND_BGM_TITLE_USHIRO);
+				bgmStep_ = 2;
+			}
+		}
+
+		/// <summary>A save is stored in slot (0 or 1).</summary>
+		bool IsUsedSlot(int slot)
+		{
+			return apdat_.sysSave_.ints[AppData.SYSSAVEI_SAVE1_DATE + slot] != -1;
+		}
+
+		public override bool Update()
+		{
+			base.Update();
+			PlayBGM();
+			int num = step_ == 0 ? SLOT_NUM : 2;
+			if (canvas_.CheckKeyRepeat(BririlinKey.UP))
+			{
+				Move(-1, num);
+			}
+			if (canvas_.CheckKeyRepeat(BririlinKey.DOWN))
+			{
+				Move(1, num);
+			}
+			if (canvas_.CheckKeyPulse(BririlinKey.ENTER))
+			{
+				if (step_ == 0)
+				{
+					if (!IsUsedSlot(select_))
+					{
+						return StartNewGame();
+					}
+					step_ = 1;
+					command_ = 0;
+					SetSoftLabel(0, 3);
+					return true;
+				}
+				return command_ == 0 ? Continue() : StartNewGame();
+			}
+			if (step_ == 1 && IsPushSoftLabel(3))
+			{
+				step_ = 0;
+				SetSoftLabel(0, 0);
+			}
+			return true;
+		}
+
+		void Move(int d, int num)
+		{
+			if (step_ == 0)
+			{
+				select_ = (select_ + d + num) % num;
+			}
+			else
+			{
+				command_ = (command_ + d + num) % num;
+			}
+		}
+
+		bool StartNewGame()
+		{
+			dialog_ = new SubForm(57);
+			dialog_.takeData_ = apdat_.IsTakeData();
+			return Push(dialog_);
+		}
+
+		bool Continue()
+		{
+			if (!apdat_.LoadGame(AppData.RSSYS_SAVE1 + select_))
+			{
+				return Push(SubForm.MakeDialog(LT("データの読み込みに失敗しました")));
+			}
+			apdat_.PlayBgm(-1);
+			return formMan_.ChangeCurrentForm(apdat_.frmGame_);
+		}
+
+		public override int GetTouchValue(int type, int index)
+		{
+			if ((type & unchecked((int)0xFFFF0000)) == TOUCH_SELECT)
+			{
+				return step_ == 0 ? select_ : command_;
+			}
+			return base.GetTouchValue(type, index);
+		}
+
+		public override void SetTouchValue(int type, int value)
+		{
+			if ((type & unchecked((int)0xFFFF0000)) == TOUCH_SELECT)
+			{
+				if (step_ == 0)
+				{
+					select_ = value;
+				}
+				else
+				{
+					command_ = value;
+				}
+				return;
+			}
+			base.SetTouchValue(type, value);
+		}
+
+		public override void Draw(Graphics g)
+		{
+			int w = view_.GetGameWidth();
+			g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
+			g.FillRect(0, 0, w, view_.GetGameHeight());
+			apdat_.resTitle_.DrawSeb(g, 0, 0, AppData.RESTITLE_SEB_BG, frameCount_ % apdat_.resTitle_.seb[AppData.RESTITLE_SEB_BG].GetMaxFrame());
+			for (int i = 0; i < SLOT_NUM; i++)
+			{
+				int y = 150 + i * 40;
+				bool focus = step_ == 0 && select_ == i;
+				apdat_.resTitle_.DrawSeb(g, 20, y, AppData.RESTITLE_SEB_MENU, (focus ? 1 : 0) % apdat_.resTitle_.seb[AppData.RESTITLE_SEB_MENU].GetMaxFrame());
+				if (step_ == 0)
+				{
+					FillCommandArea(g, focus, 20, y, 200, 36, true, Click(TOUCH_SELECT | i));
+				}
+				g.SetColor(AppData.COLOR_FONT_BLACK);
+				g.DrawString(LT("データ<0>", i + 1), 28, y + 4);
+				g.DrawString(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_NAME + i], 28, y + 20);
+				if (IsUsedSlot(i))
+				{
+					g.DrawString(AppData.CommaSeparate(java.lang.JLong.ParseLong(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_MONEY + i])) + "G", 212, y + 20, Graphics.RIGHT);
+				}
+			}
+			if (step_ == 1)
+			{
+				string[] commands = { LT("つづきから"), LT("はじめから") };
+				apdat_.DrawBox(g, 60, 100, 120, 44);
+				for (int i = 0; i < commands.Length; i++)
+				{
+					FillCommandArea(g, command_ == i, 64, 104 + i * 18, 112, 16, true, Click(TOUCH_SELECT | i));
+					DrawCommandString(g, command_ == i, commands[i], 120, 105 + i * 18, Graphics.HCENTER);
+				}
+			}
+		}
+	}
+}
