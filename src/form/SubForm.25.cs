@@ -644,7 +644,7 @@ namespace form
                     // The map is switched to the ship's storey and centred on the ship while the
                     // screen is faded out.
                     apdat_.player_.SetShipStorey(0);
-                    apdat_.frmGame_.SetCursor(apdat_.player_.currentShip_.x_, apdat_.player_.currentShip_.y_);
+                    apdat_.frmGame_.SetCursor((int)apdat_.player_.currentShip_.x_, (int)apdat_.player_.currentShip_.y_);
                     fadeFrame_ = 0;
                     processStep_ = 1;
                 }

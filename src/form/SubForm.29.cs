@@ -269,7 +269,7 @@ namespace form
 								this.value3_ = (XInt)(((int)this.value3_ + 1 + n) % n);
 							}
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
-								this.Push(this.MakeDialog("全員の職業を<br>" + MyFormBase.apdat_.jobList_[(int)this.value3_].name_));
+								this.Push(MakeDialog("全員の職業を<br>" + MyFormBase.apdat_.jobList_[(int)this.value3_].name_));
 								for(int i = 0; i < MyFormBase.apdat_.humans_[0].Size(); i++) {
 									Human human = (Human)MyFormBase.apdat_.humans_[0].ElementAt(i);
 									// Only crew whose crew_ is a Character are changed. Each one
@@ -876,7 +876,7 @@ namespace form
 						Monster monster = new Monster(MyFormBase.apdat_.enemyModelList_[this.focus_], (int)this.value1_, 4);
 						MyFormBase.apdat_.player_.AddFarmMonster(monster, farmId);
 						MonkeyGameLog.SendPlayerPetData(monster.type_ + "", monster.modelID_ + "", "1", "debug", MyFormBase.apdat_.player_.GetFarmMonsterNum2(monster.modelID_), MyFormBase.apdat_.player_.GetFarmMonsterTypeLev(monster.modelID_), MyFormBase.apdat_.player_.GetBattleMonsterNum(), MyFormBase.apdat_.player_.GetFarmMonsterAllNum(), MyFormBase.apdat_.player_.GetFarmMonsterLev(), MyFormBase.apdat_.player_.farmMonsters_.Size());
-						return this.Push(this.MakeDialog("たまご屋に" + MyFormBase.apdat_.enemyModelList_[this.focus_].name_ + "を追加"));
+						return this.Push(MakeDialog("たまご屋に" + MyFormBase.apdat_.enemyModelList_[this.focus_].name_ + "を追加"));
 					}
 				}
 				// 新素材
@@ -893,7 +893,7 @@ namespace form
 					}
 					if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 						if(MyFormBase.apdat_.player_.AddAnalyzeItem(this.focus_, (int)this.value4_, 1)) {
-							return this.Push(this.MakeDialog(MyFormBase.apdat_.itemElementList_[this.focus_].name_ + MyFormBase.LT("Lv") + (!MyFormBase.Jp() ? " " : string.Empty) + ((int)this.value4_ + 1)));
+							return this.Push(MakeDialog(MyFormBase.apdat_.itemElementList_[this.focus_].name_ + MyFormBase.LT("Lv") + (!MyFormBase.Jp() ? " " : string.Empty) + ((int)this.value4_ + 1)));
 						}
 						else {
 							return this.Push(MakeDialog("倉庫が満杯です"));

@@ -22,7 +22,7 @@ namespace form
 			if (MyFormBase.apdat_.player_.GetTime() == 0L)
 			{
 				this.Pop();
-				return this.Push(base.MakeDialog(Language.TranslateText("時刻の取得に失敗しています<br>電波のよいとこで再起動してください。", true)));
+				return this.Push(MakeDialog(Language.TranslateText("時刻の取得に失敗しています<br>電波のよいとこで再起動してください。", true)));
 			}
 			this.formMan_.DrawAllForms();
 			if (this.processStep_ == 0)
@@ -635,7 +635,7 @@ namespace form
 										this.script_.RemoveElementAt(0);
 										return true;
 									}
-									this.dialog_ = base.MakeDialog(Language.TranslateText("これ以上船員を増やせません<br>おわかれしますか", true), MyFormBase.LT("仲間とお別れ") + "\t" + MyFormBase.LT("獲得を諦める"));
+									this.dialog_ = MakeDialog(Language.TranslateText("これ以上船員を増やせません<br>おわかれしますか", true), MyFormBase.LT("仲間とお別れ") + "\t" + MyFormBase.LT("獲得を諦める"));
 									return this.Push(this.dialog_);
 								}
 								int result = this.dialog_.result_;
@@ -650,7 +650,7 @@ namespace form
 									int prizeType = prize[1];
 									int prizeValue = prize[2];
 									string message = MyFormBase.LT("<co=255,0,0><0>の獲得を<br>あきらめますか</co>", MyFormBase.apdat_.jobList_[MyFormBase.apdat_.charList_[prizeValue].jobID_].name_);
-									this.dialog_ = base.MakeDialog(message, BUTTONSTR_HAI_IIE);
+									this.dialog_ = MakeDialog(message, BUTTONSTR_HAI_IIE);
 									command[1] = 1;
 									return this.Push(this.dialog_);
 								}

@@ -472,7 +472,7 @@ namespace form
                                 }
                             }
                             this.Pop();
-                            this.Push(base.MakeDialog(Language.TranslateText("現在のレベルの<br>宝箱を全て開きました", true)));
+                            this.Push(MakeDialog(Language.TranslateText("現在のレベルの<br>宝箱を全て開きました", true)));
                             return apdat_.AutoSave();
                         }
                         if (((((int)item.effect_) == 0) || (((int)item.effect_) == 1)) || ((((int)item.effect_) == 2) || (((int)item.effect_) == 3)) || ((((int)item.effect_) == 4) || (((int)item.effect_) == 5)))
@@ -536,18 +536,18 @@ namespace form
                     }
                     if (!selectedItem.AddCheck(1))
                     {
-                        return this.Push(base.MakeDialog(Language.TranslateText("最大数を超えてしまいます", true)));
+                        return this.Push(MakeDialog(Language.TranslateText("最大数を超えてしまいます", true)));
                     }
-                    this.dialog_ = base.MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を購入しますか", true), selectedItem.name_), BUTTONSTR_HAI_IIE);
+                    this.dialog_ = MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を購入しますか", true), selectedItem.name_), BUTTONSTR_HAI_IIE);
                     return this.Push(this.dialog_);
                 }
                 if ((this.focus_ == 1) && (this.mode_ == 0))
                 {
                     if (selectedItem.GetNum() <= 0)
                     {
-                        return this.Push(base.MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を持っていません", true), selectedItem.name_)));
+                        return this.Push(MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を持っていません", true), selectedItem.name_)));
                     }
-                    this.dialog_ = base.MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を使用しますか", true), selectedItem.name_), BUTTONSTR_HAI_IIE);
+                    this.dialog_ = MakeDialog(StringUtil.Replace(Language.TranslateText("<0>を使用しますか", true), selectedItem.name_), BUTTONSTR_HAI_IIE);
                     return this.Push(this.dialog_);
                 }
             }

@@ -284,7 +284,7 @@ namespace form
 			java.util.Vector<data.Campaign> campaigns = apdat_.player_.GetActiveCampaign();
 			if (campaigns.Size() <= 0)
 			{
-				this.Push(base.MakeDialog(bririlin.unity.util.Language.TranslateText("現在ｷｬﾝﾍﾟｰﾝはありません。<br>また明日も見にきてね。", true)));
+				this.Push(MakeDialog(bririlin.unity.util.Language.TranslateText("現在ｷｬﾝﾍﾟｰﾝはありません。<br>また明日も見にきてね。", true)));
 				return this.Pop();
 			}
 			this.SlipScrollControl(campaigns.Size(), 3, TYPE_BUILD_WHARF_BLOCK);
@@ -339,7 +339,7 @@ namespace form
 						int state = campaign.IsGetState();
 						if (state == 0)
 						{
-							return base.Push(base.MakeDialog(bririlin.unity.util.Language.TranslateText("獲得済みです", true)));
+							return base.Push(MakeDialog(bririlin.unity.util.Language.TranslateText("獲得済みです", true)));
 						}
 						if (state == 1)
 						{
@@ -350,7 +350,7 @@ namespace form
 								// the bag is full, the prize stays claimable.
 								if (!apdat_.player_.IsAddFarmMonster())
 								{
-									return base.Push(base.MakeDialog(bririlin.unity.util.Language.TranslateText("ﾓﾝｽﾀｰ牧場が一杯です<br>整頓してから受取ってください", true)));
+									return base.Push(MakeDialog(bririlin.unity.util.Language.TranslateText("ﾓﾝｽﾀｰ牧場が一杯です<br>整頓してから受取ってください", true)));
 								}
 							}
 							else if (bonusType == 2)
@@ -358,7 +358,7 @@ namespace form
 								EquipData equipData = apdat_.equipList_[campaign.bonus_[1]];
 								if (!equipData.AddCheck(campaign.bonus_[2]))
 								{
-									return base.Push(base.MakeDialog(LT("<0>の最大数がこえます<br>整頓してから受取ってください", equipData.name_)));
+									return base.Push(MakeDialog(LT("<0>の最大数がこえます<br>整頓してから受取ってください", equipData.name_)));
 								}
 							}
 							else if (bonusType == 3)
@@ -366,7 +366,7 @@ namespace form
 								data.ItemData itemData = apdat_.itemList_[campaign.bonus_[1]];
 								if (!itemData.AddCheck(campaign.bonus_[2]))
 								{
-									return base.Push(base.MakeDialog(LT("<0>の最大数がこえます<br>整頓してから受取ってください", itemData.name_)));
+									return base.Push(MakeDialog(LT("<0>の最大数がこえます<br>整頓してから受取ってください", itemData.name_)));
 								}
 							}
 							// Marks the prize as taken before it is granted.
@@ -420,7 +420,7 @@ namespace form
 						}
 						else if (state == 2)
 						{
-							return base.Push(base.MakeDialog(bririlin.unity.util.Language.TranslateText("まだ討伐数の条件を<br>満たしていません", true)));
+							return base.Push(MakeDialog(bririlin.unity.util.Language.TranslateText("まだ討伐数の条件を<br>満たしていません", true)));
 						}
 					}
 				}

@@ -105,7 +105,7 @@ namespace form
 		public data.Cheer lvupCheer_;
 		public game.Egg eggData_;
 		public data.BaseDataExt inItemData_;
-		public game.map.ShipInChip shipInBuild_;
+		public game.map.ShipInBuild shipInBuild_;
 		public game.map.LandChip landChip_;
 		public game.map.MapBase map_;
 		public game.Wharf tmpWharf_;

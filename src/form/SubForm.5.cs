@@ -213,7 +213,7 @@ namespace form
 				
 				SetSoftLabel(19, 3);
 				
-				data.Player player = apdat_.player_;
+				game.Player player = apdat_.player_;
 
 				// An empty crew page can start the campaign-friend event once event flag 4 is set.
 				// When the event runs, this frame's input is consumed.

@@ -1,4 +1,4 @@
-using bririlin.unity.secure;
+using bririlin.unity.main;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
@@ -120,19 +120,24 @@ namespace form
 			return new int[] { left + g.GetOriginX(), top + g.GetOriginY() };
 		}
 
-		public void DrawMoveWindow(Graphics g, string title, int x, int w, int h, int frame, int frames, bool back)
+		public int[] DrawMoveWindow(Graphics g, string title, int x, int w, int h, int frame, int frames, bool back)
 		{
-			DrawMoveWindow(g, title, x, w, h, frame, frames, back, 0);
+			return DrawMoveWindow(g, title, x, w, h, frame, frames, back, 0);
 		}
 
-		/// <summary>The window opening: its height grows from 0 to h over frames frames.</summary>
-		public void DrawMoveWindow(Graphics g, string title, int x, int w, int h, int frame, int frames, bool back, int mode)
+		/// <summary>The window opening: its height grows from 0 to h over frames frames; as the still one after.</summary>
+		public int[] DrawMoveWindow(Graphics g, string title, int x, int w, int h, int frame, int frames, bool back, int mode)
 		{
-			int hh = h * System.Math.Min(System.Math.Max(frame, 0), frames) / System.Math.Max(frames, 1);
+			if (frames <= frame)
+			{
+				return DrawMoveWindow(g, title, x, w, h, back, mode);
+			}
+			int hh = h * System.Math.Max(frame, 0) / System.Math.Max(frames, 1);
 			if (0 < hh)
 			{
 				apdat_.DrawWindow(g, w, hh, x, WINDOW_OFFSET_Y, null, true, true, false);
 			}
+			return new int[] { (240 - w) / 2 + x + g.GetOriginX(), (240 - h) / 2 + WINDOW_OFFSET_Y + g.GetOriginY() };
 		}
 
 		/// <summary>The dark box behind explanation texts.</summary>
@@ -305,6 +310,30 @@ namespace form
 			{
 				camY_ = 0;
 			}
+		}
+
+		public void ScrollControl(int num, int visible)
+		{
+			select_ = ScrollControl(num, visible, select_);
+		}
+
+		/// <summary>Up/down move focus over num rows (wrapping), keeping it among the visible ones; returns it.</summary>
+		public int ScrollControl(int num, int visible, int focus)
+		{
+			if (num <= 0)
+			{
+				return 0;
+			}
+			if (canvas_.CheckKeyRepeat(BririlinKey.UP))
+			{
+				focus = (focus - 1 + num) % num;
+			}
+			else if (canvas_.CheckKeyRepeat(BririlinKey.DOWN))
+			{
+				focus = (focus + 1) % num;
+			}
+			scrollValue_ = ScrollUpdate(num, visible, focus, scrollValue_);
+			return focus;
 		}
 
 		public void ScrollUpdate(int num, int visible)

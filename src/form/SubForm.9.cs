@@ -128,7 +128,7 @@ namespace form
 				if (MyFormBase.apdat_.player_.IsEventBattle() && this.mode_ == 0)
 				{
 					base.Pop();
-					return base.Push(base.MakeDialog(Language.TranslateText("現在チーム編集できません", true)));
+					return base.Push(MakeDialog(Language.TranslateText("現在チーム編集できません", true)));
 				}
 				if (this.IsSurveyEdit())
 				{
@@ -245,7 +245,7 @@ namespace form
 					int num4 = MyFormBase.apdat_.player_.GetForceState(this.select_);
 					if (num4 != 0)
 					{
-						return base.Push(base.MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
+						return base.Push(MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
 					}
 					base.dialog_ = CreateFriendListSelect((int)this.value1_);
 					return base.Push(base.dialog_);
@@ -258,7 +258,7 @@ namespace form
 					if (forceState2 == 4)
 					{
 						this.processStep_ = 4;
-						base.dialog_ = base.MakeDialog(Language.TranslateText("部隊を解除しますか", true), SubForm.BUTTONSTR_HAI_IIE);
+						base.dialog_ = MakeDialog(Language.TranslateText("部隊を解除しますか", true), SubForm.BUTTONSTR_HAI_IIE);
 						return base.Push(base.dialog_);
 					}
 					if (forceState2 == 0)
@@ -272,7 +272,7 @@ namespace form
 					}
 					else
 					{
-						return base.Push(base.MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
+						return base.Push(MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
 					}
 				}
 				else if (MyFormBase.apdat_.IsPushSoftLabel(3) || MyFormBase.apdat_.IsPushSoftLabel(18))
@@ -286,7 +286,7 @@ namespace form
 							return base.Pop();
 						}
 					}
-					return base.Push(base.MakeDialog(Language.TranslateText("部隊を設定してください", true)));
+					return base.Push(MakeDialog(Language.TranslateText("部隊を設定してください", true)));
 				}
 			}
 			else
@@ -322,7 +322,7 @@ namespace form
 						// call.
 						if ((int)this.value1_ == 0 && 1 < vector4.Size())
 						{
-							base.dialog_ = base.MakeDialog(Language.TranslateText("チームが解散しますが\nよろしいですか", true), SubForm.BUTTONSTR_HAI_IIE);
+							base.dialog_ = MakeDialog(Language.TranslateText("チームが解散しますが\nよろしいですか", true), SubForm.BUTTONSTR_HAI_IIE);
 							base.Push(base.dialog_);
 						}
 						else
@@ -387,7 +387,7 @@ namespace form
 						{
 							return base.Pop();
 						}
-						return base.Push(base.MakeDialog(Language.TranslateText("所属メンバーがいません", true)));
+						return base.Push(MakeDialog(Language.TranslateText("所属メンバーがいません", true)));
 					}
 				}
 				else
@@ -567,7 +567,7 @@ namespace form
 									}
 									else
 									{
-										return base.Push(base.MakeDialog(Language.TranslateText("モンスターは\nｼﾞｮﾌﾞﾁｪﾝｼﾞできません", true)));
+										return base.Push(MakeDialog(Language.TranslateText("モンスターは\nｼﾞｮﾌﾞﾁｪﾝｼﾞできません", true)));
 									}
 								}
 								else if (num6 == 3)
@@ -582,12 +582,12 @@ namespace form
 										if (forceState == 4)
 										{
 											this.processStep_ = 4;
-											base.dialog_ = base.MakeDialog(Language.TranslateText("部隊を解除しますか", true), SubForm.BUTTONSTR_HAI_IIE);
+											base.dialog_ = MakeDialog(Language.TranslateText("部隊を解除しますか", true), SubForm.BUTTONSTR_HAI_IIE);
 											return base.Push(base.dialog_);
 										}
 										if (forceState != 0)
 										{
-											return base.Push(base.MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
+											return base.Push(MakeDialog(MyFormBase.apdat_.player_.GetForceStateStr(this.select_)));
 										}
 										else
 										{

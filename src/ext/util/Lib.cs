@@ -228,7 +228,13 @@ namespace ext.util
 
 		public static int GetRatio(double value, double max)
 		{
-			return max <= 0 ? 0 : (int)(value * 100 / max);
+			return GetRatio(value, max, 100);
+		}
+
+		/// <summary>value as a share of max counted in scale steps (0 when max is not positive).</summary>
+		public static int GetRatio(double value, double max, int scale)
+		{
+			return max <= 0 ? 0 : (int)(value * scale / max);
 		}
 
 		// ---------------------------------------------------------------- bits and math
