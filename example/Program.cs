@@ -14,6 +14,7 @@ using UnityStandIn;
 /// Script lines (# starts a comment), each at a frame number:
 ///   FRAME tap X Y          a tap at screen pixel (X, Y), top-left origin
 ///   FRAME key NAME         a key pressed for one frame (a UnityEngine.KeyCode name: Return, UpArrow…)
+///   FRAME type TEXT        TEXT typed into the open text-entry panel, then OK
 ///   FRAME print            print the screen
 /// The last frame is always printed.
 /// </summary>
@@ -50,6 +51,7 @@ public static class Program
 			}
 		}
 
+		Host.Device = Device;
 		Host.SetScreen (240, 280);
 		Host.SetPaths (save, data);
 		Host.Attach<main.MainBehaviour> ();
@@ -69,6 +71,7 @@ public static class Program
 						Host.SetKey (key, true);
 						released.Add (key);
 						break;
+					case "type": typed_ = string.Join (" ", w, 2, w.Length - 2); break;
 					case "print": print = true; break;
 					}
 				}
@@ -79,6 +82,28 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	static bool panelOpen_;
+	static string typed_;
+
+	/// <summary>The device's text-entry panel (plugin.BririlinPlugin): it finishes once the script
+	/// has typed a text, and answers {OK, the text}.</summary>
+	static object Device (string javaClass, string method, object[] args)
+	{
+		switch (method) {
+		case "startFepPanel": panelOpen_ = true; return null;
+		case "isFepPanelFinish": return panelOpen_ && typed_ != null;
+		case "getFepPanelResult":
+			var text = new System.Text.StringBuilder ();
+			foreach (char c in typed_) {
+				text.Append (",&@\\".IndexOf (c) >= 0 ? "\\" + c : c.ToString ());
+			}
+			panelOpen_ = false;
+			typed_ = null;
+			return "\"1\",\"" + text + "\"";
+		}
+		return null;
 	}
 
 	static void Print (int frame)

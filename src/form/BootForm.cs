@@ -47,6 +47,12 @@ namespace form
 					{
 						apdat_.InitSystemSaveData();
 					}
+					// The saved BGM and SE levels (0 to 5, x51 for the volume; 0 mutes).
+					SoundPlayer snd = SoundPlayer.GetInstance();
+					snd.SetVolume(SoundPlayer.BGM, apdat_.sysSave_.ints[AppData.SYSSAVEI_BGM_LEVEL] * 51);
+					snd.SetMute(SoundPlayer.BGM, apdat_.sysSave_.ints[AppData.SYSSAVEI_BGM_LEVEL] == 0);
+					snd.SetVolume(SoundPlayer.SE, apdat_.sysSave_.ints[AppData.SYSSAVEI_SE_LEVEL] * 51);
+					snd.SetMute(SoundPlayer.SE, apdat_.sysSave_.ints[AppData.SYSSAVEI_SE_LEVEL] == 0);
 					break;
 				case 1:
 					// Art before tables: some tables take their sprites while they load. After a

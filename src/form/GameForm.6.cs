@@ -272,10 +272,11 @@ namespace form
 			if (IsMainState())
 			{
 				apdat_.player_.DrawSearch(g, VIEW_X, VIEW_Y);
-				apdat_.player_.DrawAnalyzeTelop(g, 0, GetBarY(190));
+				int barTop = view_.GetGameHeight() - 22;
+				apdat_.player_.DrawAnalyzeTelop(g, 0, barTop - 28);
 				if (top && state_ == 0)
 				{
-					DrawHighSpeedButton(g, view_.GetSidePadX() + 4, GetBarY(218) - 30 - apdat_.player_.GetBattleHeight(), loopCounter_);
+					DrawHighSpeedButton(g, view_.GetSidePadX() + 4, barTop - 30 - apdat_.player_.GetBattleHeight(), loopCounter_);
 				}
 			}
 			if (0 < mapChangeFrame_)
@@ -544,7 +545,7 @@ namespace form
 		{
 			int[] sprite = apdat_.resCom_.seb[88].GetSprite(0, 0);
 			int x = view_.GetGameWidth() - view_.GetSideSoftWidth(false) - sprite[4] - 4 + ofsX;
-			int y = GetBarY(218) - sprite[5] - 4 + ofsY;
+			int y = view_.GetGameHeight() - 22 - sprite[5] - 4 + ofsY;
 			DrawTouchButton(g, Language.TranslateText("一覧", true), x, y, 88, 10);
 			DrawTouchButton(g, Language.TranslateText(apdat_.save_.ints[14] == 0 ? "表示" : "非表示", true), x - sprite[4] - 4, y, 88, 11);
 		}

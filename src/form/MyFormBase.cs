@@ -17,8 +17,8 @@ namespace form
 	{
 		//------------------------ 定数 ------------------------
 
-		/// <summary>Vertical offset of the standard list windows.</summary>
-		public const int WINDOW_OFFSET_Y = -10;
+		/// <summary>Vertical offset of the standard list windows (some forms move it for a while).</summary>
+		public static int WINDOW_OFFSET_Y = -10;
 		public const int LIST_WINDOW_W = 229;
 		public const int LIST_WINDOW_H = 181;
 		/// <summary>Row pitch of the select boxes.</summary>
@@ -126,6 +126,12 @@ namespace form
 			return Push(dialog_);
 		}
 
+		/// <summary>The form is still on the stack (a waiting thread polls it until the form is closed).</summary>
+		public bool CheckUsable()
+		{
+			return IsAlive();
+		}
+
 		/// <summary>This form is on top and takes the input.</summary>
 		public bool Active()
 		{
@@ -219,10 +225,20 @@ namespace form
 
 		//------------------------ 画面 ------------------------
 
-		/// <summary>y of a bar drawn at y on a 240-high screen, moved to the real game height.</summary>
+		/// <summary>
+		/// y on the bottom bar, whose top is BAR_OFF_Y (drawn with the origin at the bottom 240 rows
+		/// of the game view). In side view the 22 px bar is drawn scaled by GetSideViewRatio() in
+		/// local coordinates, and y is moved with it.
+		/// </summary>
 		public int GetBarY(int y)
 		{
-			return y + view_.GetGameHeight() - 240 + BAR_OFF_Y;
+			float r = GetSideViewRatio();
+			if (r <= 0f)
+			{
+				return y;
+			}
+			int top = BAR_OFF_Y + (int)(22 * (1f - r)) + 1;
+			return (int)((top + view_.GetGameHeight() - 240) / r) + y - BAR_OFF_Y;
 		}
 
 		/// <summary>In side view, how much wider than 240 the game screen is; 0 outside side view.</summary>
@@ -456,10 +472,10 @@ namespace form
 			return new int[] { TOUCH_DRUG, value, arg };
 		}
 
-		/// <summary>A tap that presses enter.</summary>
+		/// <summary>A tap that presses enter (key number 20).</summary>
 		public static int[] Click()
 		{
-			return Click(0);
+			return Click(20);
 		}
 
 		public static int[] Click(int value)

@@ -461,11 +461,11 @@ namespace form
 				}
 				if (menuId == 6)
 				{
-					this.Push(MyFormBase.CreateFriendParamDetail(1, vector, 0));
+					this.Push(CreateFriendParamDetail(1, vector, 0));
 				}
 				else if (menuId == 7)
 				{
-					this.Push(MyFormBase.CreateFriendParamDetail(0, vector, 0));
+					this.Push(CreateFriendParamDetail(0, vector, 0));
 				}
 				else if (menuId == 8)
 				{

@@ -929,7 +929,6 @@ public partial class SubForm : MyFormBase , JRunnable
 	public const int TYPE_NET_BATTLE_RANK = 108;
 	public const int TYPE_UPDATE_INFO = 121;
 	public const int TYPE_MOVIE_STAMINA = 128;
-	private const int LIST_WINDOW_W = 229;
 	public int type_;
 	private int scrollValue_;
 	private int select_;

@@ -1,3 +1,5 @@
+using system.form;
+using Balloon = data.Balloon;
             using System;
             using bririlin.unity;
             using bririlin.unity.io;

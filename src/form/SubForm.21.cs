@@ -1,5 +1,6 @@
 namespace form
 {
+	using Balloon = data.Balloon;
 	using Assets.MonkeyScript;
 	using data;
 	using ext.util;

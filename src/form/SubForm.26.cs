@@ -1,3 +1,4 @@
+using Balloon = data.Balloon;
 using System;
 using bririlin.unity.ui;
 using bririlin.unity.util;

@@ -1,3 +1,4 @@
+using Balloon = data.Balloon;
 using UnityEngine;
 using bririlin.unity.ui;
 using bririlin.unity.graph;

@@ -1,5 +1,9 @@
+using system;
+using system.coin;
+using system.coin.ui;
 namespace form
 {
+    using Balloon = data.Balloon;
     using data;
     using ext.util;
     using game;

@@ -1,3 +1,4 @@
+using game;
 using System;
 using bririlin.unity.secure;
 using java.util;

@@ -388,7 +388,7 @@ namespace form {
 						}
 						string title = bririlin.unity.util.Language.TranslateText("仲間の名前", true);
 						panel.MainPanel namePanel = new panel.MainPanel(title, eggMt.GetName(), 6 * 2);
-						namePanel.Show(canvas_, new dalviren.panel.MainPanel.OnFinishMethod(delegate(string name) {
+						namePanel.Show(canvas_, new panel.MainPanel.OnFinishMethod(delegate(string name) {
 							if (name != null) {
 								data.StreamingData smgr = data.StreamingData.GetInstance();
 								if (smgr.CheckIfHaveBanWord(name)) {

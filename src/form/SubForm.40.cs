@@ -1,3 +1,4 @@
+using Balloon = data.Balloon;
 using data;
 using ext.util;
 using game;

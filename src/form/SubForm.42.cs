@@ -380,7 +380,7 @@ namespace form
 								Monster monster = new Monster(model, 1, exp);
 								apdat_.player_.AddFarmMonster(monster);
 								Assets.MonkeyScript.MonkeyGameLog.SendGameHUODONGData(campaign.id_ + string.Empty, bonusType, campaign.bonus_[1], campaign.bonus_[2]);
-								return base.Push(base.CreateGetMonster(monster));
+								return base.Push(CreateGetMonster(monster));
 							}
 							int[] eventData = null;
 							if (bonusType == 1)
@@ -416,7 +416,7 @@ namespace form
 							// If bonusType matches none of the branches, eventData stays null and
 							// the method returns true without pushing anything. get_ has already
 							// been cleared by then.
-							return eventData == null || base.Push(base.CretateGetEvent(eventData, true));
+							return eventData == null || base.Push(CretateGetEvent(eventData, true));
 						}
 						else if (state == 2)
 						{
@@ -437,7 +437,7 @@ namespace form
 		{
 			if (this.th_ != null)
 			{
-				base.DrawConnect(g, bririlin.unity.util.Language.TranslateText("通信中", true), this.loopCounter_);
+				DrawConnect(g, bririlin.unity.util.Language.TranslateText("通信中", true), this.loopCounter_);
 				return;
 			}
 			bool isTouch = this.processStep_ == 2;

@@ -1,3 +1,4 @@
+using Balloon = data.Balloon;
 using form;
 using game;
 using game.map;

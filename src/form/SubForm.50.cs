@@ -18,6 +18,19 @@ namespace form
 		public bool Update(bool current)
 		{
 			untilActiveHide_ = false;
+			// A screen (or step) just come up waits a frame, so that the key or tap that opened it
+			// is not taken by it too.
+			if (oldType_ != type_ || oldProcessStep_ != processStep_)
+			{
+				oldType_ = type_;
+				oldProcessStep_ = processStep_;
+				skipKeyFrame_ = 1;
+			}
+			if (0 < skipKeyFrame_)
+			{
+				skipKeyFrame_--;
+				return true;
+			}
 			if (0 < wait_)
 			{
 				wait_--;
@@ -47,6 +60,8 @@ namespace form
 						return Pop();
 					}
 					return true;
+				case 4:
+					return ProConfig();
 				case 6:
 					if (saveState_ == 0)
 					{
@@ -64,14 +79,6 @@ namespace form
 				case 12:
 				case 18:
 					return ProMenu();
-				case 21:
-					return ProWharfDestSelect(current);
-				case 30:
-					return ProMainSubMenuFrame();
-				case 133:
-					return ProDoMail();
-				case 4:
-					return ProConfig();
 				case 13:
 					return ProNewGame();
 				case 14:
@@ -86,6 +93,8 @@ namespace form
 					return ProEditForceMenu();
 				case 20:
 					return ProCityInfo();
+				case 21:
+					return ProWharfDestSelect(current);
 				case 22:
 					return ProGetServerTime();
 				case 23:
@@ -102,6 +111,8 @@ namespace form
 					return ProSail();
 				case 29:
 					return ProItemList();
+				case 30:
+					return ProMainSubMenuFrame();
 				case 31:
 					return ProRoyalFamily();
 				case 32:
@@ -300,6 +311,8 @@ namespace form
 					return ProBanOff();
 				case 132:
 					return ProAgreeToHighScore();
+				case 133:
+					return ProDoMail();
 			}
 			return true;
 		}
@@ -337,7 +350,6 @@ namespace form
 			}
 			if (dialog_ != null)
 			{
-				dialog_.parent_ = this;
 				return Push(dialog_);
 			}
 			return true;
@@ -348,17 +360,21 @@ namespace form
 			Draw(g, true);
 		}
 
-		/// <summary>Draws the screen; current is false when another form draws this one inside itself.</summary>
+		/// <summary>
+		/// Draws the screen; current is false when another form draws this one inside itself. The
+		/// origin is given back as it was.
+		/// </summary>
 		public void Draw(Graphics g, bool current)
 		{
-			g.SetOrigin(0, 0);
+			int x = g.GetOriginX();
+			int y = g.GetOriginY();
 			try
 			{
 				_draw(g, current);
 			}
 			finally
 			{
-				g.SetOrigin(0, 0);
+				g.SetOrigin(x, y);
 			}
 		}
 
@@ -384,12 +400,30 @@ namespace form
 			return 0 <= type_ && type_ < configData_.Length && configData_[type_][3] == 1;
 		}
 
-		/// <summary>Starts the event window of kind (its opening animation from frame 0).</summary>
+		/// <summary>
+		/// The event scene of kind: its background set "imgNN.inf" (NN = kind) of the search
+		/// backgrounds record (RSRES_SEARCH_BACK) into resEvent_.
+		/// </summary>
 		private void SetEvent(int kind)
 		{
 			eventType_ = kind;
-			eventAnim_ = new int[3];
-			frame_ = 0;
+			if (resEvent_ != null)
+			{
+				resEvent_.Dispose();
+			}
+			resEvent_ = new ResourceManager("img" + bririlin.unity.util.StringUtil.FormatString("" + kind, 2, '0') + ".inf", "seb.inf", null, null, null, null, null);
+			resEvent_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, AppData.RSRES_SEARCH_BACK), 3);
+		}
+
+		/// <summary>Off the stack: the event background is freed.</summary>
+		public override bool Finish()
+		{
+			if (resEvent_ != null)
+			{
+				resEvent_.Dispose();
+				resEvent_ = null;
+			}
+			return base.Finish();
 		}
 
 		/// <summary>Closes the form with result (the caller reads result_).</summary>

@@ -1,3 +1,4 @@
+using java.lang;
 using bririlin.unity.main;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -212,11 +213,17 @@ namespace form
 
 		//------------------------ 演出 ------------------------
 
-		/// <summary>The screen fades from black while fadeIn (frames 0-9), else darkens as frame grows.</summary>
-		public void FadeEffect(Graphics g, bool fadeIn, int frame)
+		/// <summary>Over frames 0-10 the screen darkens to black (fadeOut), else comes back from black.</summary>
+		public void FadeEffect(Graphics g, bool fadeOut, int frame)
 		{
 			int f = System.Math.Min(System.Math.Max(frame, 0), 10);
-			ext.util.Lib.FillFade(g, fadeIn ? 10 - f : f, 10);
+			ext.util.Lib.FillFade(g, fadeOut ? f : 10 - f, 10);
+		}
+
+		/// <summary>Side mode on a view too narrow for the 240 layout beside both soft-key columns.</summary>
+		public bool IsSmallSideView()
+		{
+			return view_.IsSideMode() && view_.GetGameWidth() < 240 + 2 * view_.GetSideSoftWidth(false);
 		}
 
 		//------------------------ 矢印・スクロール ------------------------
@@ -236,8 +243,8 @@ namespace form
 		public void DrawLRTouchMaxArrow(Graphics g, int x, int y, int w)
 		{
 			DrawLRArrow(g, x, y, w, false);
-			surface.GameView.AddTouch(g, 3, x - 10, y - 10, 20, 20, 17);
-			surface.GameView.AddTouch(g, 3, x + w - 10, y - 10, 20, 20, 19);
+			surface.GameView.AddTouch(g, 3, x - 10, y - 10, 20, 20, 16);
+			surface.GameView.AddTouch(g, 3, x + w - 10, y - 10, 20, 20, 18);
 		}
 
 		public void DrawHorizontallScroll(Graphics g, int x, int y, int w, int num, int visible)

@@ -16,13 +16,21 @@ namespace form
 		/// <summary>Touch group of the "周边" (goods) button of the main menu.</summary>
 		private const int TOUCH_ZHOU_BIAN = 0x1A0000;
 
-		/// <summary>The six buttons of MAIN_MENU_LIST.</summary>
+		/// <summary>
+		/// The six buttons of MAIN_MENU_LIST; 建築 and 島内 (they work on the current ship and its
+		/// port) are disabled while there is no ship.
+		/// </summary>
 		private void InitMainMenu()
 		{
 			ary1_ = new java.util.Vector();
 			for (int i = 0; i < MAIN_MENU_LIST.Length; i++)
 			{
-				ary1_.Add(MAIN_MENU_LIST[i]);
+				int[] info = (int[])((int[])MAIN_MENU_LIST[i][1]).Clone();
+				if (info[1] == 1 && apdat_.player_.currentShip_ == null)
+				{
+					info[3] = 1;
+				}
+				ary1_.Add(new object[] { MAIN_MENU_LIST[i][0], info });
 			}
 		}
 
@@ -78,7 +86,14 @@ namespace form
 		/// <summary>The button row on the bottom bar; the focused button is raised.</summary>
 		private void DrawMainMenu(Graphics g)
 		{
-			_drawMainMenu(g, ary1_, 0, GetBarY(236), 240, select_, 4);
+			SetBarOrigin(g);
+			_drawMainMenu(g, ary1_, 0, 236, view_.GetGameWidth() - 2 * view_.GetSideSoftWidth(false), select_, 4);
+		}
+
+		/// <summary>The origin of the bottom bar's 240 x 240 layout: beside the left soft keys, its foot on the view's foot.</summary>
+		private void SetBarOrigin(Graphics g)
+		{
+			g.SetOrigin(view_.GetSideSoftWidth(false), view_.GetGameHeight() - 240);
 		}
 
 		/// <summary>
@@ -101,7 +116,7 @@ namespace form
 			string label = LT((string)((object[])ary1_.ElementAt(index))[0]);
 			g.SetColor(!enable ? AppData.COLOR_FONT_GRAY : focus ? AppData.COLOR_SELECT_TEXT : AppData.COLOR_FONT_BLACK);
 			g.DrawString(label, x, y - h / 2 - 6, Graphics.HCENTER);
-			if (enable)
+			if (enable && Active())
 			{
 				surface.GameView.AddTouch(g, 3, x - w / 2, y - h, w, h, 0x20000 | index);
 			}
@@ -110,12 +125,16 @@ namespace form
 		/// <summary>The "周边" (goods) button above the menu's right end: it opens the game's site.</summary>
 		private void F_DrawZhouBian(Graphics g)
 		{
+			SetBarOrigin(g);
 			int x = 240 - 46;
-			int y = GetBarY(236) - 27 - 22;
+			int y = 236 - 27 - 22;
 			apdat_.DrawBox(g, x, y, 40, 18);
 			g.SetColor(AppData.COLOR_FONT_BLACK);
 			g.DrawString(LT("周边"), x + 20, y + 3, Graphics.HCENTER);
-			surface.GameView.AddTouch(g, 3, x, y, 40, 18, TOUCH_ZHOU_BIAN);
+			if (Active())
+			{
+				surface.GameView.AddTouch(g, 3, x, y, 40, 18, TOUCH_ZHOU_BIAN);
+			}
 		}
 
 		//------------------------ サブメニュー (30) ------------------------
@@ -131,8 +150,9 @@ namespace form
 			int step = 29;
 			int w = 150;
 			int h = System.Math.Min(ary1_.Size(), visible) * step + 8;
+			SetBarOrigin(g);
 			int x = 240 - w - 4;
-			int y = GetBarY(236) - 27 - 6 - h;
+			int y = 236 - 27 - 6 - h;
 			apdat_.DrawWindowBack(g, x, y, w, h);
 			bool slip = mode_ == 0 || mode_ == 2;
 			if (slip && visible < ary1_.Size())

@@ -35,18 +35,9 @@ namespace form
 		/// <summary>The keys move over the grid; Enter on a monster found opens its detail; back closes.</summary>
 		private bool ProPictureBook()
 		{
-			int num = ary1_.Size();
-			int focus = value1_;
-			SlipScrollControl((num + BOOK_COLS - 1) / BOOK_COLS, BOOK_ROWS, BOOK_STEP_Y);
-			if (canvas_.CheckKeyRepeat(BririlinKey.LEFT))
-			{
-				focus = (focus - 1 + num) % num;
-			}
-			else if (canvas_.CheckKeyRepeat(BririlinKey.RIGHT))
-			{
-				focus = (focus + 1) % num;
-			}
-			else if (canvas_.CheckKeyPulse(BririlinKey.ENTER))
+			loopCounter_++;
+			int focus = SlipScrollControl(ary1_.Size(), BOOK_ROWS, BOOK_STEP_Y, BOOK_COLS, value1_);
+			if (canvas_.CheckKeyPulse(BririlinKey.ENTER))
 			{
 				if (((data.EnemyModel)ary1_.ElementAt(focus)).IsFind())
 				{
@@ -76,9 +67,8 @@ namespace form
 					found++;
 				}
 			}
-			int rows = (num + BOOK_COLS - 1) / BOOK_COLS;
-			AddTouchSlipScroll(g, left, top, BOOK_COLS * BOOK_STEP_X, BOOK_ROWS * BOOK_STEP_Y, BOOK_STEP_Y, rows, BOOK_ROWS);
-			DrawSlipScroll(g, w[WNDRET_BOX_RIGHT] - 4, top, BOOK_ROWS * BOOK_STEP_Y, rows, BOOK_ROWS);
+			AddTouchSlipScroll(g, left, top, BOOK_COLS * BOOK_STEP_X, BOOK_ROWS * BOOK_STEP_Y, BOOK_STEP_Y, num, BOOK_ROWS, BOOK_COLS);
+			DrawSlipScroll(g, w[WNDRET_BOX_RIGHT] - 4, top, BOOK_ROWS * BOOK_STEP_Y, num, BOOK_ROWS, (int)value1_, 0, BOOK_COLS);
 			g.SetClip(left, top, BOOK_COLS * BOOK_STEP_X, BOOK_ROWS * BOOK_STEP_Y);
 			for (int i = 0; i < num; i++)
 			{
@@ -100,7 +90,6 @@ namespace form
 			g.ClearClip();
 			g.SetColor(AppData.COLOR_FONT_BLACK);
 			g.DrawString(LT("発見 <0>/<1>", found, num), w[WNDRET_BOX_RIGHT], w[WNDRET_BOX_BOTTOM] + 3, Graphics.RIGHT);
-			loopCounter_++;
 		}
 
 		//------------------------ 図鑑の詳細 (97) ------------------------

@@ -1,3 +1,4 @@
+using Balloon = data.Balloon;
 using System;
 using game;
 using ext.util;
@@ -144,7 +145,7 @@ namespace form
 				}
 				if (this.mode_ == 2 && this.object_ != null)
 				{
-					base.DrawUseItemNumBox(g, 7, 157, (ItemData)this.object_);
+					DrawUseItemNumBox(g, 7, 157, (ItemData)this.object_);
 				}
 				else
 				{
@@ -156,12 +157,12 @@ namespace form
 				{
 					if (this.processStep_ == 1)
 					{
-						base.DrawSubCommand(g, this.ary2_, 1441792, this.focus_, this.ary1_, 0, false);
+						DrawSubCommand(g, this.ary2_, 1441792, this.focus_, this.ary1_, 0, false);
 						return;
 					}
 					if (this.processStep_ == 2)
 					{
-						base.DrawSubCommandCheckBox(g, Language.TranslateText("行動選択", true), (Human)vector.ElementAt(0), (int)this.value8_, 2097152);
+						DrawSubCommandCheckBox(g, Language.TranslateText("行動選択", true), (Human)vector.ElementAt(0), (int)this.value8_, 2097152);
 					}
 				}
 				return;
@@ -344,7 +345,7 @@ namespace form
 						}
 						else if (l == 2 && crew_.type_ == 0)
 						{
-							base.DrawSkillSlot(g, (Character)crew_, TYPE_CAMERA_MOVE_TO_EVENT, TYPE_QUEST_BATTLE_LIST);
+							DrawSkillSlot(g, (Character)crew_, TYPE_CAMERA_MOVE_TO_EVENT, TYPE_QUEST_BATTLE_LIST);
 						}
 						else if (l == 3 && crew_.type_ == 0)
 						{
@@ -426,7 +427,7 @@ namespace form
 					{
 						if (this.object_ != null)
 						{
-							base.DrawUseItemNumBox(g, 7, 157, (ItemData)this.object_);
+							DrawUseItemNumBox(g, 7, 157, (ItemData)this.object_);
 						}
 					}
 					else if (this.processStep_ == 3 && 30 < (int)this.value3_)
@@ -439,7 +440,7 @@ namespace form
 					}
 					if (crew_ is Character)
 					{
-						base.DrawJobExSkillBox(g, (Character)crew_, 7, 179);
+						DrawJobExSkillBox(g, (Character)crew_, 7, 179);
 					}
 				}
 				if (crew_ is Monster)
@@ -451,7 +452,7 @@ namespace form
 				if (this.mode_ == 2 && (this.processStep_ == -1 || this.processStep_ == -2))
 				{
 					ItemData selectItem = (ItemData)this.object_;
-					base.SelectBox(g, selectItem.name_, selectItem.GetNum(), Language.TranslateText("決定", true));
+					SelectBox(g, selectItem.name_, selectItem.GetNum(), Language.TranslateText("決定", true));
 				}
 			}
 			else if (this.mode_ == 1 || (this.mode_ == 0 && this.processStep_ == 1) || (this.mode_ == 3 && this.page_ == 1))
@@ -534,7 +535,7 @@ namespace form
 					{
 						paramOffsetY = -8;
 					}
-					base.DrawEquipParamBox(g, slotEquip, job, crew_, 7, MyFormBase.LIST_WINDOW_H + paramOffsetY, (int)this.value2_ == 1);
+					DrawEquipParamBox(g, slotEquip, job, crew_, 7, MyFormBase.LIST_WINDOW_H + paramOffsetY, (int)this.value2_ == 1);
 					if (this.mode_ == 1 && 0 == this.processStep_)
 					{
 						int[][] shortcuts = new int[][]
@@ -766,7 +767,7 @@ namespace form
 					g.SetOrigin(MyConfig.SCREEN_WIDTH / 2 - TYPE_CAMERA_MOVE_TO_EVENT - 1, originY + 140 - 3);
 					if (selectedEquip != null)
 					{
-						base.DrawEquipParamBox(g, focusedEquip, job, ((Human)vector.ElementAt((int)this.value1_)).crew_, 0, 0, (int)this.value2_ == 1);
+						DrawEquipParamBox(g, focusedEquip, job, ((Human)vector.ElementAt((int)this.value1_)).crew_, 0, 0, (int)this.value2_ == 1);
 					}
 				}
 			}
@@ -776,7 +777,7 @@ namespace form
 				base.DrawCommand(g, Language.TranslateText("戦闘に参加", true), TYPE_EGG_IN_ITEM, 160, 2, this.selectX_ == 0, this.selectX_ == 0, MyFormBase.Drug(786432));
 				g.SetColor(255, 255, 255);
 				base.DrawCommand(g, Language.TranslateText("閉じる", true), 154, 160, 2, this.selectX_ == 1, this.selectX_ == 1, MyFormBase.Drug(786433));
-				base.DrawJobExSkillBox(g, (Character)crew_, 7, 183);
+				DrawJobExSkillBox(g, (Character)crew_, 7, 183);
 			}
 			else if (this.mode_ == 0 || scrollFocused)
 			{
@@ -787,7 +788,7 @@ namespace form
 				}
 				if (crew_ is Character)
 				{
-					base.DrawJobExSkillBox(g, (Character)crew_, 7, 157 + skillBoxOffsetY);
+					DrawJobExSkillBox(g, (Character)crew_, 7, 157 + skillBoxOffsetY);
 				}
 				else if (crew_.human_.IsForce())
 				{
@@ -802,12 +803,12 @@ namespace form
 			{
 				if (this.processStep_ == 1)
 				{
-					base.DrawSubCommand(g, this.ary2_, 1441792, this.focus_, this.ary1_, 0, false);
+					DrawSubCommand(g, this.ary2_, 1441792, this.focus_, this.ary1_, 0, false);
 					return;
 				}
 				if (this.processStep_ == 2)
 				{
-					base.DrawSubCommandCheckBox(g, Language.TranslateText("行動選択", true), (Human)vector.ElementAt(0), (int)this.value8_, 2097152);
+					DrawSubCommandCheckBox(g, Language.TranslateText("行動選択", true), (Human)vector.ElementAt(0), (int)this.value8_, 2097152);
 				}
 			}
 		}

@@ -107,7 +107,7 @@ namespace form
 			this.ary1_.AddElement(SubForm.friendCommand[2]);
 			this.ary1_.AddElement(SubForm.friendCommand[7]);
 			// Three teams are visible at once in the scroll list.
-			base.ScrollControl(MyFormBase.apdat_.player_.GetForce().Size(), 3);
+			ScrollControl(MyFormBase.apdat_.player_.GetForce().Size(), 3);
 			MyFormBase.apdat_.eventList_[155].ExeEvent();
 		}
 
@@ -623,7 +623,7 @@ namespace form
 									global::java.util.Vector vector10 = (global::java.util.Vector)MyFormBase.apdat_.player_.GetForce().ElementAt(this.select_);
 									// The chosen member is set as the pursuit target, and the
 									// screen closes.
-									base.SetPursuit((Human)vector10.ElementAt((int)this.value1_));
+									SetPursuit((Human)vector10.ElementAt((int)this.value1_));
 									return base.Pop();
 								}
 								if (MyFormBase.apdat_.IsPushSoftLabel(3))

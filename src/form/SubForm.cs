@@ -70,7 +70,7 @@ namespace form
 			}
 			catch (System.Exception arg)
 			{
-				Debug.LogWarning(new object[]
+				UnityEngine.Debug.LogWarning(new object[]
 				{
 					" OnClick -------09-20------- " + arg
 				});

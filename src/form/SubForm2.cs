@@ -1,5 +1,6 @@
 namespace form
 {
+	using Balloon = data.Balloon;
 	using System;
 	using data;
 	using main;

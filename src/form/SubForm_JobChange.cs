@@ -1,3 +1,4 @@
+using static ext.util.Lib;
 using System;
 
 using java.lang;

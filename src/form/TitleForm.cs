@@ -7,11 +7,14 @@ namespace form
 	/// <summary>
 	/// The title screen: the two save slots of the system save. An empty slot starts a new game
 	/// (SubForm 57, then the new-game thread); a used one offers to continue it (its LoadGame,
-	/// then the game form) or to start over in it.
+	/// then the game form) or to start over in it. The row below them opens the data migration
+	/// (SubForm 127).
 	/// </summary>
 	public class TitleForm : MyFormBase
 	{
 		const int SLOT_NUM = 2;
+		/// <summary>The rows of step 0: the slots, then the migration.</summary>
+		const int ROW_NUM = SLOT_NUM + 1;
 		/// <summary>Touch value group of the rows (slot or command index in the low bits).</summary>
 		const int TOUCH_SELECT = 131072;
 
@@ -80,7 +83,7 @@ namespace form
 		{
 			base.Update();
 			PlayBGM();
-			int num = step_ == 0 ? SLOT_NUM : 2;
+			int num = step_ == 0 ? ROW_NUM : 2;
 			if (canvas_.CheckKeyRepeat(BririlinKey.UP))
 			{
 				Move(-1, num);
@@ -93,6 +96,10 @@ namespace form
 			{
 				if (step_ == 0)
 				{
+					if (select_ == SLOT_NUM)
+					{
+						return Push(new SubForm(SubForm.TYPE_MIGRATION));
+					}
 					if (!IsUsedSlot(select_))
 					{
 						return StartNewGame();
@@ -190,6 +197,12 @@ namespace form
 					g.DrawString(AppData.CommaSeparate(java.lang.JLong.ParseLong(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_MONEY + i])) + "G", 212, y + 20, Graphics.RIGHT);
 				}
 			}
+			bool migration = step_ == 0 && select_ == SLOT_NUM;
+			if (step_ == 0)
+			{
+				FillCommandArea(g, migration, 20, 230, 200, 18, true, Click(TOUCH_SELECT | SLOT_NUM));
+			}
+			DrawCommandString(g, migration, LT("データ移行"), 120, 232, Graphics.HCENTER);
 			if (step_ == 1)
 			{
 				string[] commands = { LT("つづきから"), LT("はじめから") };

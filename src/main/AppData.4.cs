@@ -720,6 +720,11 @@ namespace main
 			DrawNumImage(g, seb, prefix + value + suffix, x, y, space, anchor);
 		}
 
+		public void DrawNumImage(Graphics g, int seb, string text, int x, int y)
+		{
+			DrawNumImage(g, seb, text, x, y, 0, Graphics.LEFT);
+		}
+
 		/// <summary>
 		/// Draws a string of digits and signs with the digit sheet; a sign (NUM_IMAGE_SIGNS) is the
 		/// frame 10 + its index.

@@ -64,6 +64,7 @@ namespace system
             BririlinService.lineup_.Init();
             BririlinService.coin_.Init();
             BririlinService.install_.Init();
+            base.flag_ |= FLAG_INSTALL_BONUS_SYSTEM_SAVE_DATA;
         }
         public override void OnStart()
         {
@@ -255,6 +256,8 @@ namespace system
             {
                 BririlinService.install_.Load(StreamUtil.Read(stream, true));
             }
+            // OnWrite always writes the install block, so the next load reads it.
+            base.flag_ |= FLAG_INSTALL_BONUS_SYSTEM_SAVE_DATA;
             // Coin data kept in bins[19] of the system save overrides the older copy kept in the
             // stream.
             if (0 < BririlinService.apdat_.sysSave_.bins[19].Length)

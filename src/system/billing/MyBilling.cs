@@ -411,9 +411,9 @@ namespace system.billing
 
                 // The three talk forms are pushed in order and make one continuous message.
                 if (task.notice_) {
-                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("無事に広告表示が解除されたようですね！")));
-                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("さらに、画面の回転に対応しました!!ﾒﾆｭｰ｢ｼｽﾃﾑ｣-｢設定変更｣から横回転のON/OFFが切り替えられます。")));
-                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("画面も変わって新しい気分で<br>経営を進めていきましょう!")));
+                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("無事に広告表示が解除されたようですね！"), string.Empty));
+                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("さらに、画面の回転に対応しました!!ﾒﾆｭｰ｢ｼｽﾃﾑ｣-｢設定変更｣から横回転のON/OFFが切り替えられます。"), string.Empty));
+                    fm_.Push(tForm, SubForm.MakeTalkForm(0, BririlinText.LT("画面も変わって新しい気分で<br>経営を進めていきましょう!"), string.Empty));
                 }
 
             }

@@ -53,7 +53,7 @@ namespace system.form
 			if (mode_ == MODE_REGIST)
 			{
 				SetSoftLabel(string.Empty, string.Empty);
-				global::panel.MainPanel panel = new global::panel.MainPanel(LT("ﾌﾚﾝﾄﾞ登録名を入力してください"), apdat_.player_ == null ? string.Empty : apdat_.player_.saveName_, 8);
+				global::form.panel.MainPanel panel = new global::form.panel.MainPanel(LT("ﾌﾚﾝﾄﾞ登録名を入力してください"), apdat_.player_ == null ? string.Empty : apdat_.player_.saveName_, 8);
 				panel.Show(canvas_, name =>
 				{
 					name = (name ?? string.Empty).Replace("\u0008", string.Empty).Trim();
@@ -155,7 +155,7 @@ namespace system.form
 			}
 			else if (canvas_.CheckKeyPulse(Canvas.KEY_SOFT1))
 			{
-				new global::panel.MainPanel(LT("ﾌﾚﾝﾄﾞIDを入力してください"), string.Empty, 12).Show(canvas_, id =>
+				new global::form.panel.MainPanel(LT("ﾌﾚﾝﾄﾞIDを入力してください"), string.Empty, 12).Show(canvas_, id =>
 				{
 					id = (id ?? string.Empty).Replace("\u0008", string.Empty).Trim();
 					if (id.Length == 0)

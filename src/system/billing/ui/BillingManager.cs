@@ -553,7 +553,7 @@ namespace system.billing.ui {
 				item.provision_ = false;
 
 				// AddOrder 返回的 订单号
-				string OrderID = "158468";
+				string OrderID = null;
 				
 				if (GameDefines.useMScript) {
 					NetSender.Instance.RequestPayAddOrder(item.GetProductId (), ThirdPartyPlatform.PayChannelID, ThirdPartyPlatform.ChannelId);
@@ -578,6 +578,14 @@ namespace system.billing.ui {
 							return false;
 						}
 					} 
+				}
+				else {
+					// Without the publisher's pay path the store is asked; nothing is given unless it answers a paid purchase.
+					system.billing.util.Purchase paid = LaunchPurchaseFlow( item.GetProductId( ) );
+					if( null == paid ) {
+						return false;
+					}
+					OrderID = paid.GetOrderId( );
 				}
 				debug.AccessCounter( 0, "shop" );
 

@@ -405,7 +405,7 @@ namespace system.coin.ui {
 				
 				set.RemainDays = EXPIRE_DAYS - days;
 				if (EXPIRE_DAYS < set.RemainDays) {
-					set.RemainDays = EXPIRE_DAYS;
+					set.RemainDays = (int)EXPIRE_DAYS;
 				}
 				if (set.RemainDays <= 0) {
 					set.RemainDays = 0;
