@@ -3,7 +3,8 @@ namespace bririlin.unity.ui
 	/// <summary>
 	/// A sprite animation: frames of sprite rows. A row is an int[10]: [1] image index (negative:
 	/// not drawn), [2],[3] source x, y, [4],[5] width, height, [6],[7] draw offset, [8],[9]
-	/// horizontal and vertical flip flags.
+	/// horizontal and vertical flip flags. A frame number past the last wraps around, so that
+	/// placeholder art with fewer frames than the drawing asks for still draws.
 	/// </summary>
 	public class Seb
 	{
@@ -17,12 +18,12 @@ namespace bririlin.unity.ui
 
 		public int[] GetSprite(int frame, int index)
 		{
-			return frames_[frame][index];
+			return GetSprites(frame)[index];
 		}
 
 		public int[][] GetSprites(int frame)
 		{
-			return frames_[frame];
+			return frames_[frame % frames_.Length];
 		}
 
 		public int GetMaxFrame()
@@ -74,7 +75,7 @@ namespace bririlin.unity.ui
 		/// <summary>Draws a frame; -1 draws the current frame.</summary>
 		public void Draw(Graphics g, float x, float y, Image[] img, int frame)
 		{
-			foreach (int[] s in frames_[frame < 0 ? curFrame_ : frame])
+			foreach (int[] s in GetSprites(frame < 0 ? curFrame_ : frame))
 			{
 				DrawSprite(g, x, y, img, s);
 			}
