@@ -10,7 +10,7 @@ using UnityStandIn;
 /// and keys from a script file and printing, at the frames asked for, what the screen shows (the
 /// texts drawn with their positions) and the form stack.
 ///
-/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR]
+/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR] [--log 1]
 /// Script lines (# starts a comment), each at a frame number:
 ///   FRAME tap X Y          a tap at screen pixel (X, Y), top-left origin
 ///   FRAME key NAME         a key pressed for one frame (a UnityEngine.KeyCode name: Return, UpArrow…)
@@ -32,6 +32,7 @@ public static class Program
 			case "--script": script = args [i + 1]; break;
 			case "--save": save = args [i + 1]; break;
 			case "--data": data = args [i + 1]; break;
+			case "--log": Host.LogToConsole = args [i + 1] != "0"; break;
 			default: Console.Error.WriteLine ("unknown option " + args [i]); return 2;
 			}
 		}
@@ -77,9 +78,12 @@ public static class Program
 				}
 			}
 			Host.Step ();
-			if (print) {
+			if (print || Host.QuitRequested) {
 				Print (frame);
 			}
+		}
+		if (Host.QuitRequested) {
+			Console.WriteLine ("the game quit");
 		}
 		return 0;
 	}
@@ -125,7 +129,7 @@ public static class Program
 
 	static string FindData ()
 	{
-		string dir = AppContext.BaseDirectory;
+		string dir = Directory.Exists (Path.Combine ("src", "StreamingAssets")) ? Directory.GetCurrentDirectory () : AppContext.BaseDirectory;
 		while (dir != null && !Directory.Exists (Path.Combine (dir, "src", "StreamingAssets"))) {
 			dir = Path.GetDirectoryName (dir);
 		}

@@ -16,7 +16,7 @@ namespace data
 
 		public string name_;
 
-		public string explain_;
+		public string[] explain_;
 
 		/** Entry of list.inf in record 19 */
 		public int mapID_;
@@ -40,13 +40,13 @@ namespace data
 		public sbyte new_;
 
 		/// <summary>
-		/// Row: id I, name S, explain S, mapID I, needPow I, useStamina I, king I, citys IA, area IA, pirate IA.
+		/// Row: id I, name S, explain S (lines split at <br>), mapID I, needPow I, useStamina I, king I, citys IA, area IA, pirate IA.
 		/// </summary>
 		public override void DataLoad(StringArrayStream sa)
 		{
 			id_ = sa.GetInt();
 			name_ = sa.GetString();
-			explain_ = sa.GetString();
+			explain_ = StringUtil.Split(sa.GetString(), "<br>");
 			mapID_ = sa.GetInt();
 			needPow_.Set(sa.GetInt());
 			useStamina_ = sa.GetInt();

@@ -64,6 +64,9 @@ namespace form
 					break;
 				case 2:
 					LoadTables(apdat_);
+					// The game data starts as for a new game (empty crew lists), so that the forms
+					// shown before a game is started or loaded find them.
+					apdat_.InitGameData();
 					break;
 				case 3:
 					system.BririlinService service = system.BririlinService.GetInstance();

@@ -177,6 +177,8 @@ namespace form
 		public override void Draw(Graphics g)
 		{
 			int w = view_.GetGameWidth();
+			// Touch areas only while the title takes the input, so that the forms above it get the taps.
+			bool top = Active();
 			g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
 			g.FillRect(0, 0, w, view_.GetGameHeight());
 			apdat_.resTitle_.DrawSeb(g, 0, 0, AppData.RESTITLE_SEB_BG, frameCount_ % apdat_.resTitle_.seb[AppData.RESTITLE_SEB_BG].GetMaxFrame());
@@ -185,20 +187,24 @@ namespace form
 				int y = 150 + i * 40;
 				bool focus = step_ == 0 && select_ == i;
 				apdat_.resTitle_.DrawSeb(g, 20, y, AppData.RESTITLE_SEB_MENU, (focus ? 1 : 0) % apdat_.resTitle_.seb[AppData.RESTITLE_SEB_MENU].GetMaxFrame());
-				if (step_ == 0)
+				if (top && step_ == 0)
 				{
 					FillCommandArea(g, focus, 20, y, 200, 36, true, Click(TOUCH_SELECT | i));
 				}
 				g.SetColor(AppData.COLOR_FONT_BLACK);
 				g.DrawString(LT("データ<0>", i + 1), 28, y + 4);
-				g.DrawString(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_NAME + i], 28, y + 20);
-				if (IsUsedSlot(i))
+				if (!IsUsedSlot(i))
 				{
+					g.DrawString(LT("記録がありません"), 28, y + 20);
+				}
+				else
+				{
+					g.DrawString(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_NAME + i], 28, y + 20);
 					g.DrawString(AppData.CommaSeparate(java.lang.JLong.ParseLong(apdat_.sysSave_.strs[AppData.SYSSAVES_SAVE1_MONEY + i])) + "G", 212, y + 20, Graphics.RIGHT);
 				}
 			}
 			bool migration = step_ == 0 && select_ == SLOT_NUM;
-			if (step_ == 0)
+			if (top && step_ == 0)
 			{
 				FillCommandArea(g, migration, 20, 230, 200, 18, true, Click(TOUCH_SELECT | SLOT_NUM));
 			}
@@ -209,7 +215,10 @@ namespace form
 				apdat_.DrawBox(g, 60, 100, 120, 44);
 				for (int i = 0; i < commands.Length; i++)
 				{
-					FillCommandArea(g, command_ == i, 64, 104 + i * 18, 112, 16, true, Click(TOUCH_SELECT | i));
+					if (top)
+					{
+						FillCommandArea(g, command_ == i, 64, 104 + i * 18, 112, 16, true, Click(TOUCH_SELECT | i));
+					}
 					DrawCommandString(g, command_ == i, commands[i], 120, 105 + i * 18, Graphics.HCENTER);
 				}
 			}

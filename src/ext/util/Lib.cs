@@ -288,9 +288,9 @@ namespace ext.util
 		}
 
 		/// <summary>The point at t (0 to 4096) on the quadratic Bezier from start through control to end.</summary>
-		public static int Bezier(int start, int control, int end, int t)
+		public static int Bezier(long start, long control, long end, long t)
 		{
-			return bririlin.unity.graph.Graph.Bezier(start, 0, control, 0, end, 0, t, null)[0];
+			return bririlin.unity.graph.Graph.Bezier((int)start, 0, (int)control, 0, (int)end, 0, (int)t, null)[0];
 		}
 
 		/// <summary>Digits of the number, without its sign.</summary>
@@ -316,6 +316,12 @@ namespace ext.util
 		public static string GetYesNoStr(bool yes)
 		{
 			return yes ? "YES" : "NO";
+		}
+
+		/// <summary>"YES" for a flag that is not 0.</summary>
+		public static string GetYesNoStr(int flag)
+		{
+			return GetYesNoStr(flag != 0);
 		}
 
 		/// <summary>Width of str in the current font with the tag markers removed.</summary>

@@ -140,6 +140,20 @@ namespace game.map
 			oldViewAreaH_ = -1;
 		}
 
+		/// <summary>With all, the whole map information (view, bounds, route costs) is made again;
+		/// else only the view.</summary>
+		public void UpdateMapChipView(bool all)
+		{
+			if (all)
+			{
+				UpdataMapInfo();
+			}
+			else
+			{
+				UpdateMapChipView();
+			}
+		}
+
 		/// <summary>Sets the view to the area covered by the chips, and mapBBox to their bounding boxes.</summary>
 		public virtual void UpdateMapChipView()
 		{

@@ -196,6 +196,16 @@ namespace bririlin.unity.secure
 			}
 		}
 
+		public Int32 Get()
+		{
+			return Value;
+		}
+
+		public void Set(Int32 value)
+		{
+			Value = value;
+		}
+
 		public override bool Equals(object obj)
 		{
 			if (obj is XByte)

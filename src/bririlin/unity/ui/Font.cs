@@ -46,6 +46,13 @@ namespace bririlin.unity.ui
 			return (int)StringWidthF (str);
 		}
 
+		/// <summary>The width of str in format lf's font (its size, outside Japanese), else in this one.</summary>
+		public int StringWidth (TextFormat lf, string str)
+		{
+			bool keep = lf == null || lf.GetFont () == -1 || bririlin.unity.util.Language.Japanese ();
+			return keep ? StringWidth (str) : new Font (lf.GetFont ()).StringWidth (str);
+		}
+
 		public float StringWidthF (string str)
 		{
 			float w = 0f;

@@ -520,6 +520,11 @@ namespace bririlin.unity.ui
 			DrawText (font_, str, x, y, anchor, color_, false);
 		}
 
+		public void DrawString (long num, float x, float y, int anchor)
+		{
+			DrawString (num.ToString (), x, y, anchor);
+		}
+
 		public void DrawString (TextFormat lf, string str, float x, float y)
 		{
 			DrawString (lf, str, x, y, 0);
