@@ -10,7 +10,8 @@ using UnityStandIn;
 /// and keys from a script file and printing, at the frames asked for, what the screen shows (the
 /// texts drawn with their positions) and the form stack.
 ///
-/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR] [--log 1]
+/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR] [--log 1] [--all 1]
+/// (--all prints every drawn item, images and rectangles too, not only the texts)
 /// Script lines (# starts a comment), each at a frame number:
 ///   FRAME tap X Y          a tap at screen pixel (X, Y), top-left origin
 ///   FRAME key NAME         a key pressed for one frame (a UnityEngine.KeyCode name: Return, UpArrow…)
@@ -33,6 +34,7 @@ public static class Program
 			case "--save": save = args [i + 1]; break;
 			case "--data": data = args [i + 1]; break;
 			case "--log": Host.LogToConsole = args [i + 1] != "0"; break;
+			case "--all": all_ = args [i + 1] != "0"; break;
 			default: Console.Error.WriteLine ("unknown option " + args [i]); return 2;
 			}
 		}
@@ -88,6 +90,7 @@ public static class Program
 		return 0;
 	}
 
+	static bool all_;
 	static bool panelOpen_;
 	static string typed_;
 
@@ -121,7 +124,7 @@ public static class Program
 		}
 		Console.WriteLine ("forms: " + string.Join (" > ", stack));
 		foreach (DrawItem item in Host.Frame) {
-			if (item.Kind == "text") {
+			if (all_ || item.Kind == "text") {
 				Console.WriteLine (item);
 			}
 		}
