@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Runs the game through its real start, as the example runs it: the example host is started as
+	/// its own program (a fresh game each time) on this runner's save folder, with a script of taps,
+	/// keys and typed text, and what it prints of the screen is returned.
+	/// </summary>
+	public class GameRunner : IDisposable
+	{
+		/// <summary>A new game in slot 1 ("データ1" on the title) with the captain "Taro" of the
+		/// country "Umi"; it reaches the main screen by frame 900.</summary>
+		public const string NEW_GAME =
+			"210 tap 50 160\n" +
+			"240 tap 140 112\n" +
+			"250 type Taro\n" +
+			"270 tap 140 66\n" +
+			"280 type Umi\n" +
+			"300 key DownArrow\n304 key DownArrow\n308 key DownArrow\n312 key DownArrow\n" +
+			"320 key Return\n";
+
+		/// <summary>Continues slot 1 from the title ("つづきから"); the main screen by frame 300.</summary>
+		public const string CONTINUE = "210 tap 50 160\n240 tap 120 110\n";
+
+		static readonly string data_ = DataFolder ();
+		public readonly string Save = Path.Combine (Path.GetTempPath (), "game-tests-" + Guid.NewGuid ().ToString ("N"));
+
+		/// <summary>src/StreamingAssets beside this file's folder.</summary>
+		static string DataFolder ([CallerFilePath] string here = "")
+		{
+			return Path.Combine (Path.GetDirectoryName (Path.GetDirectoryName (here)), "src", "StreamingAssets");
+		}
+
+		public void Dispose ()
+		{
+			if (Directory.Exists (Save)) {
+				Directory.Delete (Save, true);
+			}
+		}
+
+		/// <summary>Runs the example for frames frames with the script and returns what it printed.</summary>
+		public string Run (int frames, string script, bool all = false)
+		{
+			string file = Path.GetTempFileName ();
+			File.WriteAllText (file, script);
+			try {
+				var start = new ProcessStartInfo ("dotnet") {
+					RedirectStandardOutput = true,
+					UseShellExecute = false,
+					StandardOutputEncoding = Encoding.UTF8,
+				};
+				foreach (string a in new[] { typeof (Program).Assembly.Location, "--frames", frames.ToString (), "--save", Save, "--data", data_, "--script", file, "--all", all ? "1" : "0" }) {
+					start.ArgumentList.Add (a);
+				}
+				using (Process p = Process.Start (start)) {
+					string output = p.StandardOutput.ReadToEnd ();
+					p.WaitForExit ();
+					Assert.Equal (0, p.ExitCode);
+					return output;
+				}
+			} finally {
+				File.Delete (file);
+			}
+		}
+
+		/// <summary>The screen printed at frame (the last one when frame is 0): from its "== frame"
+		/// line to the next.</summary>
+		public static string Screen (string output, int frame = 0)
+		{
+			int i = frame == 0 ? output.LastIndexOf ("== frame", StringComparison.Ordinal) : output.IndexOf ("== frame " + frame + "\n", StringComparison.Ordinal);
+			Assert.True (i >= 0, "no screen printed at frame " + frame);
+			int j = output.IndexOf ("== frame", i + 1, StringComparison.Ordinal);
+			return j < 0 ? output.Substring (i) : output.Substring (i, j - i);
+		}
+	}
+}
