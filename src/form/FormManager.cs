@@ -39,10 +39,16 @@ namespace form
 
 		/// <summary>
 		/// One frame of the top form, after pushing the next waiting form whose target is on top
-		/// (waiting forms whose target has left the stack are dropped).
+		/// (waiting forms whose target has left the stack are dropped); while the game form is in the
+		/// stack, the player's real-time clock runs too, whatever form is on top.
 		/// </summary>
 		public new bool Execute()
 		{
+			main.AppData at = main.AppData.GetInstance();
+			if (at.frmGame_ != null && GetFormIndex(at.frmGame_) >= 0)
+			{
+				at.player_.RealTimeProcess();
+			}
 			for (int i = 0; i < waiting_.Size(); i++)
 			{
 				FormBase[] w = (FormBase[])waiting_.ElementAt(i);
