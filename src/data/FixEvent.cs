@@ -20,7 +20,8 @@ namespace data
 
 		public const int MOVE_SHOW_LAND_AREA = 14;
 
-		/** Talks it shows, in order: rows {talk id[, char type, talk char]} (char type -99: the talk's own speaker) */
+		/** What it shows, in order: talk rows {talk id[, char type, talk char]} (char type -99: the talk's own speaker), and
+		 *  story form rows {-1, SubForm type} (e.g. 26, the first ship) */
 		public int[][] script_;
 
 		/** Rows {command, value} it applies to the maps: MOVE_OPEN_HIDE opens wharfHideList_[value], MOVE_SHOW_LAND_AREA shows landAreaList_[value] */
@@ -78,6 +79,10 @@ namespace data
 				if (Lib.CheckLength(apdat_.talkList_, s[0]))
 				{
 					apdat_.eventFormStock_.AddElement(form.SubForm.MakeTalkForm(s[0], 1 < s.Length ? s[1] : -99, 2 < s.Length ? s[2] : 0, rep));
+				}
+				else if (s[0] == -1 && 1 < s.Length)
+				{
+					apdat_.eventFormStock_.AddElement(new form.SubForm(s[1]));
 				}
 			}
 			return true;

@@ -648,6 +648,8 @@ namespace main
             player_.NewGame(0, humanName, jobID, gender);
             player_.saveName_ = saveName;
             player_.humanName_ = humanName;
+            // The story opens with fixed event 0.
+            player_.AddEvent(-4, new java.lang.JInteger(0));
 
             if (platform_.IndexOf("903") != -1 || platform_.IndexOf("703") != -1 || !Graphics.CheckAlphaRectEnable())
             {

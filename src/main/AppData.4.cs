@@ -254,15 +254,19 @@ namespace main
 		}
 
 		/// <summary>
-		/// Pushes the next stocked event form (eventFormStock_) over the form formId while that form
-		/// is on top; true when one was pushed.
+		/// While the form formId is on top: pushes the next stocked event form (eventFormStock_) over
+		/// it, else runs the player's next queued event (Player.ProEvent); true when one ran.
 		/// </summary>
 		public bool ExeEvent(int formId)
 		{
 			FormBase top = FormManager.GetInstance().GetTopForm();
-			if (eventFormStock_.Size() <= 0 || top == null || top.GetId() != formId)
+			if (top == null || top.GetId() != formId)
 			{
 				return false;
+			}
+			if (eventFormStock_.Size() <= 0)
+			{
+				return player_.ProEvent(top);
 			}
 			FormBase form = (FormBase)eventFormStock_.ElementAt(0);
 			eventFormStock_.RemoveElementAt(0);
