@@ -348,7 +348,7 @@ namespace form
 			}
 			if (apdat_.IsPushSoftLabel(34))
 			{
-				return Push(new SubForm(TYPE_PRIZE_TERM_LIST));
+				return Push(CreateShowPrizeTermList());
 			}
 			return true;
 		}
