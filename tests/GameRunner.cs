@@ -5,6 +5,10 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Xunit;
 
+// The game runs below start the example as a program of its own, whose server calls run on threads
+// in real time while its frames run flat out: one run at a time keeps their timing steady.
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
 namespace Tests
 {
 	/// <summary>

@@ -355,9 +355,9 @@ namespace data
             costType_     = sa.GetInt();
             costValue_    = sa.GetInt();
             areaEffect_   = XInt.ToArray(sa.GetDoubleArray(), "modelEffect");
-            exEffect_     = XInt.ToArray(sa.GetIntArray(), "modelEffect");
+            exEffect_     = XInt.ToArray(OrEmpty(sa.GetIntArray()), "modelEffect");
             getKnowTime_  = sa.GetInt();
-            getKnow_      = XInt.ToArray(sa.GetIntArray(), "modelgetKnow_");
+            getKnow_      = XInt.ToArray(OrEmpty(sa.GetIntArray()), "modelgetKnow_");
             harvestTime_  = sa.GetInt();
             harvestNum_   = XInt.ToArray(sa.GetIntArray(), "modelharvestNum_");
             workPow_      = sa.GetInt();

@@ -34,6 +34,9 @@ namespace form
 		{
 			base.Init();
 			step_ = 0;
+			// The 240 x 240 layout that the forms centre their windows in.
+			cfg.MyConfig.SCREEN_WIDTH = 240;
+			cfg.MyConfig.SCREEN_HEIGHT = 240;
 			return true;
 		}
 
@@ -64,6 +67,12 @@ namespace form
 					break;
 				case 2:
 					LoadTables(apdat_);
+					// New update notes (a newer version) are unread again: the System button shows "new".
+					if (apdat_.sysSave_.ints[AppData.SYSSAVEI_UPDATE_INFO_VER] < apdat_.updateInfoVer_)
+					{
+						apdat_.sysSave_.ints[AppData.SYSSAVEI_UPDATE_INFO_VER] = apdat_.updateInfoVer_;
+						apdat_.sysSave_.ints[AppData.SYSSAVEI_UPDATE_INFO_NEW] = 0;
+					}
 					// The game data starts as for a new game (empty crew lists), so that the forms
 					// shown before a game is started or loaded find them.
 					apdat_.InitGameData();

@@ -320,6 +320,7 @@ namespace form
 				if (MyFormBase.apdat_.player_.GetCurrentMap().baseType_ != 1)
 				{
 					this.ChangeState(0);
+					return true;
 				}
 				this.MoveCursor();
 				game.map.ShipInMap shipInMap = (game.map.ShipInMap)MyFormBase.apdat_.player_.GetCurrentMap();

@@ -296,6 +296,17 @@ namespace form
 				apdat_.player_.SetCursor(x, y);
 				touchCursorRevision_ = true;
 				cursorHideWait_ = 40;
+				// A tap away from the followed crew member lets them go, as a cursor move does.
+				if (focus_ != null)
+				{
+					int[] pos = focus_.GetDrawPos();
+					int top = pos[1] - focus_.GetHeight()[0] - 30;
+					if (!(pos[0] - 10 < x && x < pos[0] + 10 && top < y && y < top + 30))
+					{
+						focus_ = null;
+						cameraMode_ = 0;
+					}
+				}
 			}
 			else if (type == TOUCH_MAP_SELECT && state_ == GameState.MAP_SELECT && value < GetMapChangeList().Length)
 			{

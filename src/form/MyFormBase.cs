@@ -376,12 +376,12 @@ namespace form
 			apdat_.DrawSubBox(g, x, y, w, 20);
 		}
 
-		/// <summary>A one-line box with text (centred) in color.</summary>
+		/// <summary>A one-line box with text (centred, with &lt;co=r,g,b&gt; markup) in color.</summary>
 		public static void DrawMiniBox(Graphics g, int x, int y, int w, string text, int color)
 		{
 			DrawMiniBox(g, x, y, w);
 			g.SetColor(color);
-			g.DrawString(text, x + w / 2, y + 4, Graphics.HCENTER);
+			g.DrawString2(text, x + w / 2, y + 4, Graphics.HCENTER);
 		}
 
 		public static void DrawSelectBox(Graphics g, int w, int h)
@@ -599,7 +599,7 @@ namespace form
 			SlipScrollControl(num, visible, step, 1);
 		}
 
-		/// <summary>Up/down and drags move the slip-scroll list (num items in cols columns, step pixels a row).</summary>
+		/// <summary>Up/down and drags move the slip-scroll list (num items in cols columns, visible of them shown, step pixels a row).</summary>
 		public void SlipScrollControl(int num, int visible, int step, int cols)
 		{
 			if (canvas_.CheckKeyRepeat(BririlinKey.UP))
@@ -610,7 +610,7 @@ namespace form
 			{
 				camY_ += step;
 			}
-			SlipScrollUpdate((num + cols - 1) / cols, visible, step);
+			SlipScrollUpdate((num + cols - 1) / cols, (visible + cols - 1) / cols, step);
 		}
 
 		/// <summary>

@@ -961,6 +961,9 @@ namespace main
 		void _saveGame()
 		{
 			system.BririlinService.GetInstance().OnSaveGameBegin();
+			// The data written below has the added fields, which the loaders read only when these are 0.
+			save_.ints[SAVEI_ADD_SAVE_DATA] = 0;
+			save_.ints[SAVEI_CHEER_ADD_LOAD] = 0;
 			foreach (object[] pair in GetDataList())
 			{
 				data.BaseData[] list = (data.BaseData[])pair[0];

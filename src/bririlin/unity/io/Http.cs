@@ -6,7 +6,8 @@ namespace bririlin.unity.io
 {
 	/// <summary>
 	/// HTTP requests to the URL given: a GET, or a POST of the given bytes. The last failure is
-	/// kept as an error code (the HTTP status, -1 when no answer came, 0 for none), text and URL.
+	/// kept as an error code (the HTTP status, -1 when no answer came, 0 for none), text (the
+	/// server's reason; none when no answer came) and URL.
 	/// </summary>
 	public class Http
 	{
@@ -36,7 +37,7 @@ namespace bririlin.unity.io
 					res = client_.PostAsync(url, new ByteArrayContent(post)).GetAwaiter().GetResult();
 				}
 			} catch (Exception e) {
-				SetError(-1, e.Message, url);
+				SetError(-1, null, url);
 				throw new ConnectionException(-1, e.Message);
 			}
 			byte[] body = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();

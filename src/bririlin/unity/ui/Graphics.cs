@@ -201,11 +201,11 @@ namespace bririlin.unity.ui
 			}
 		}
 
-		/// <summary>Puts the origin at the centre of the game view.</summary>
+		/// <summary>Puts the origin where the 240 x 240 layout sits centred in the game view.</summary>
 		public void SetCenterOrigin ()
 		{
 			int[] viewport = IApplication.GetCurrentApp ().GetViewport ();
-			SetOrigin (viewport [0] / 2, viewport [1] / 2);
+			SetOrigin ((viewport [0] - 240) / 2, (viewport [1] - 240) / 2);
 		}
 
 		/// <summary>Keeps the matrix, then applies m before it.</summary>

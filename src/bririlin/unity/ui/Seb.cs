@@ -3,7 +3,7 @@ namespace bririlin.unity.ui
 	/// <summary>
 	/// A sprite animation: frames of sprite rows. A row is an int[10]: [1] image index (negative:
 	/// not drawn), [2],[3] source x, y, [4],[5] width, height, [6],[7] draw offset, [8],[9]
-	/// horizontal and vertical flip flags. A frame number past the last wraps around, so that
+	/// horizontal and vertical flip flags. A frame number past the last wraps around (a row index too), so that
 	/// placeholder art with fewer frames than the drawing asks for still draws.
 	/// </summary>
 	public class Seb
@@ -18,7 +18,8 @@ namespace bririlin.unity.ui
 
 		public int[] GetSprite(int frame, int index)
 		{
-			return GetSprites(frame)[index];
+			int[][] rows = GetSprites(frame);
+			return rows[index % rows.Length];
 		}
 
 		public int[][] GetSprites(int frame)

@@ -1,0 +1,124 @@
+using System.IO;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs J5-J7, J13, J14 and J20 (the main screen's storeys, the ship's facilities, the port's
+	/// lots, its shop, the prisoners and the palace), driven from a continued new game once the
+	/// ship's arrival (SubForm 26) is over: the view is the deck, with the port above it.
+	/// </summary>
+	public class JobsBuildTests : GameRunner
+	{
+		/// <summary>One key up moves the view over the port: the palace lot sits at (166,24), the
+		/// shop 道具屋 at (46,54) and the empty lot at (46,114).</summary>
+		const string PORT = "440 key UpArrow\n";
+
+		/// <summary>Map (地図) in the main menu, then two storeys down: inside the ship (upper floor).</summary>
+		const string INSIDE = "440 key F2\n460 tap 144 222\n500 key DownArrow\n530 key DownArrow\n560 key Return\n";
+
+		/// <summary>A new game in slot 1, continued. The new game is saved once its server thread
+		/// (SubForm 125) is over, which a busy machine may not reach in the run's frames: the new
+		/// game is run again until slot 1 is written.</summary>
+		string Continued (int frames, string script, bool all = false)
+		{
+			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
+				Run (900, NEW_GAME);
+			}
+			return Run (frames, CONTINUE + script, all);
+		}
+
+		/// <summary>J5: the storey select of the map button takes the view from the deck inside the
+		/// ship, where its rooms are drawn; a tap on the bedroom (寝室) opens its information (40).</summary>
+		[Fact]
+		public void J5MapSelectShowsTheInsideOfTheShip ()
+		{
+			string output = Continued (600, "435 print\n" + INSIDE + "575 print\n580 tap 12 138\n600 print\n", true);
+			Assert.DoesNotContain ("\"ship_room\"", Screen (output, 435));
+			string inside = Screen (output, 575);
+			Assert.Contains ("forms: GameForm\n", inside);
+			Assert.Contains ("\"ship_floor\"", inside);
+			Assert.Contains ("\"ship_room\"", inside);
+			string room = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(40)\n", room);
+			Assert.Contains ("text 28,0 24x12 #ffffffff \"寝室\"", room);
+			Assert.Contains ("\"快適\"", room);
+		}
+
+		/// <summary>J6: Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor
+		/// cell stands there as a room.</summary>
+		[Fact]
+		public void J6BuiltRoomAppearsOnTheShipMap ()
+		{
+			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
+			string output = Continued (690, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n", true);
+			string list = Screen (output, 620);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(14)\n", list);
+			Assert.Contains ("\"食堂\"", list);
+			Assert.Contains ("\"200\"", list);
+			Assert.DoesNotContain (room, Screen (output, 665));
+			string built = Screen (output);
+			Assert.Contains ("forms: GameForm\n", built);
+			Assert.Contains (room, built);
+			Assert.Contains ("\"上階 食堂\"", built);
+		}
+
+		/// <summary>J7: the empty lot offers the shops the player owns; building one (300G) starts
+		/// the work, whose remaining time the lot then shows.</summary>
+		[Fact]
+		public void J7EmptyLotStartsBuildingAShop ()
+		{
+			string output = Continued (540, PORT + "460 tap 46 114\n480 print\n490 key Return\n510 print\n520 key Return\n540 print\n");
+			string choose = Screen (output, 480);
+			Assert.Contains ("forms: GameForm > SubForm(46)\n", choose);
+			Assert.Contains ("\"道具屋\"", choose);
+			Assert.Contains ("\"300\"", choose);
+			Assert.Contains ("\"道具屋の建築\"", Screen (output, 510));
+			string building = Screen (output);
+			Assert.Contains ("forms: GameForm\n", building);
+			Assert.Contains ("\"1:00:00\"", building);
+		}
+
+		/// <summary>J13: the shop lot → 買い物をする → 買う lists its goods; buying one herb (薬草, 20G)
+		/// shows it as owned.</summary>
+		[Fact]
+		public void J13ShopSellsAnHerb ()
+		{
+			string output = Continued (650, PORT + "460 tap 46 54\n480 print\n490 key Return\n530 key Return\n560 print\n570 key Return\n600 key Return\n630 key Return\n650 print\n");
+			string select = Screen (output, 480);
+			Assert.Contains ("forms: GameForm > SubForm(47)\n", select);
+			Assert.Contains ("\"買い物をする\"", select);
+			string list = Screen (output, 560);
+			Assert.Contains ("forms: GameForm > SubForm(52)\n", list);
+			Assert.Contains ("\"薬草\"", list);
+			Assert.DoesNotContain ("\"1\"", list);
+			Assert.Contains ("text 195,114 6x12 #1e1e1eff \"1\"", Screen (output));
+		}
+
+		/// <summary>J14: System → 確保者ﾘｽﾄ with no captives yet says the prison is empty.</summary>
+		[Fact]
+		public void J14PrisonListSaysThereAreNoPrisoners ()
+		{
+			string screen = Screen (Continued (560, "440 key F2\n460 tap 96 222\n484 key DownArrow\n488 key DownArrow\n492 key DownArrow\n496 key DownArrow\n500 key DownArrow\n504 key DownArrow\n520 tap 156 67\n560 print\n"));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(1)\n", screen);
+			Assert.Contains ("\"牢屋に囚人がいません\"", screen);
+		}
+
+		/// <summary>J20: at the palace the prize earned (money of 100G or more) is listed, its 2 medals
+		/// are granted, and the next visit opens the palace's menu.</summary>
+		[Fact]
+		public void J20PalaceGrantsTheEarnedPrize ()
+		{
+			string output = Continued (800, PORT + "460 tap 166 24\n500 print\n560 key F2\n620 print\n640 key Return\n700 key Return\n760 tap 166 24\n800 print\n");
+			string earned = Screen (output, 500);
+			Assert.Contains ("forms: GameForm > SubForm(31) > SubForm(34)\n", earned);
+			Assert.Contains ("\"達成したご褒美条件\"", earned);
+			Assert.Contains ("\"所持金100G以上\"", earned);
+			Assert.DoesNotContain ("100,000", earned);
+			Assert.Contains ("\"ﾒﾀﾞﾙ 2枚 がもらえる！\"", Screen (output, 620));
+			string again = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(31)\n", again);
+			Assert.Contains ("\"ごほうびの条件リスト\"", again);
+		}
+	}
+}

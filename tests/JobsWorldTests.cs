@@ -1,0 +1,54 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs J15-J19 from a new game (its ship event over by frame 1000): sailing, surveys,
+	/// quests with their battles and pirate hunts.</summary>
+	public class JobsWorldTests : GameRunner
+	{
+		/// <summary>The main menu (F2) from frame 1000.</summary>
+		const string MENU = "1000 key F2\n";
+
+		/// <summary>J15: System → 島情報 (20) → the third page (the other city) → 出航する → Sail (28);
+		/// the menus closed, the ship sails and docks: VisitCityEvent (44) names the city for a while.</summary>
+		[Fact]
+		public void ShipSailsToTheOtherCity ()
+		{
+			string script = NEW_GAME + MENU + "1020 tap 95 222\n1050 key DownArrow\n1056 key DownArrow\n1062 key DownArrow\n1068 key DownArrow\n" +
+				"1080 tap 150 182\n1110 key RightArrow\n1120 key RightArrow\n1130 print\n1140 key Return\n1160 key Return\n1200 print\n1320 key F2\n1340 key F2\n";
+			for (int f = 1500; f <= 2000; f += 20) {
+				script += f + " print\n";
+			}
+			string output = Run (2000, script);
+			Assert.Contains ("\"出航する\"", Screen (output, 1130));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(28)\n", Screen (output, 1200));
+			Assert.Matches ("SubForm\\(44\\)\n(text .*\n)*text [^\n]*\"ミナトに 到着!!\"", output);
+		}
+
+		/// <summary>J17 (and J18's battle): 島内 (21), scrolled to its end → the quest board (51) → 浜辺の探索 →
+		/// 出発 (90) → departure (23); the party walks the course, wins its battle and comes back: QuestClear (41).</summary>
+		[Fact]
+		public void QuestIsClearedAfterItsBattle ()
+		{
+			string lots = NEW_GAME + MENU + "1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n1070 print\n";
+			int[] board = Centre (Screen (Run (1070, lots)), "掲示板");
+			string output = Run (3000, lots + "1080 tap " + board[0] + " " + board[1] + "\n1100 print\n1110 key Return\n1130 print\n" +
+				"1140 key Return\n1180 key Return\n1200 key F2\n");
+			Assert.Contains ("\"浜辺の探索\"", Screen (output, 1100));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(51) > SubForm(90)\n", Screen (output, 1130));
+			string screen = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
+			Assert.Contains ("\"浜辺の探索から  帰還\"", screen);
+			Assert.Contains ("\"ｸｴｽﾄ経験値\"", screen);
+		}
+
+		/// <summary>The middle of the text drawn on the screen.</summary>
+		static int[] Centre (string screen, string text)
+		{
+			Match m = Regex.Match (screen, "text (-?\\d+),(-?\\d+) (\\d+)x(\\d+) \\S+ \"" + text + "\"");
+			Assert.True (m.Success, text + " not on the screen");
+			return new int[] { int.Parse (m.Groups[1].Value) + int.Parse (m.Groups[3].Value) / 2, int.Parse (m.Groups[2].Value) + int.Parse (m.Groups[4].Value) / 2 };
+		}
+	}
+}
