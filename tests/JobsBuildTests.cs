@@ -46,45 +46,50 @@ namespace Tests
 		}
 
 		/// <summary>J6: Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor
-		/// cell stands there as a room.</summary>
+		/// cell stands there as a room, and the game saved then (main menu, F1) holds 200G less.</summary>
 		[Fact]
 		public void J6BuiltRoomAppearsOnTheShipMap ()
 		{
 			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
-			string output = Continued (690, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n", true);
+			string output = Continued (760, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n700 key F2\n730 key F1\n760 print\n", true);
 			string list = Screen (output, 620);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(14)\n", list);
 			Assert.Contains ("\"食堂\"", list);
 			Assert.Contains ("\"200\"", list);
 			Assert.DoesNotContain (room, Screen (output, 665));
-			string built = Screen (output);
+			string built = Screen (output, 690);
 			Assert.Contains ("forms: GameForm\n", built);
 			Assert.Contains (room, built);
 			Assert.Contains ("\"上階 食堂\"", built);
+			Assert.Contains ("\"ゲームセーブ中\"", Screen (output));
+			Assert.Contains ("\"300G\"", Screen (Run (200, "")));
 		}
 
 		/// <summary>J7: the empty lot offers the shops the player owns; building one (300G) starts
-		/// the work, whose remaining time the lot then shows.</summary>
+		/// the work, whose remaining time the lot then shows; the game saved then holds 200G.</summary>
 		[Fact]
 		public void J7EmptyLotStartsBuildingAShop ()
 		{
-			string output = Continued (540, PORT + "460 tap 46 114\n480 print\n490 key Return\n510 print\n520 key Return\n540 print\n");
+			string output = Continued (600, PORT + "460 tap 46 114\n480 print\n490 key Return\n510 print\n520 key Return\n540 print\n550 key F2\n570 key F1\n600 print\n");
 			string choose = Screen (output, 480);
 			Assert.Contains ("forms: GameForm > SubForm(46)\n", choose);
 			Assert.Contains ("\"道具屋\"", choose);
 			Assert.Contains ("\"300\"", choose);
 			Assert.Contains ("\"道具屋の建築\"", Screen (output, 510));
-			string building = Screen (output);
+			string building = Screen (output, 540);
 			Assert.Contains ("forms: GameForm\n", building);
 			Assert.Contains ("\"1:00:00\"", building);
+			Assert.Contains ("\"ゲームセーブ中\"", Screen (output));
+			Assert.Contains ("\"200G\"", Screen (Run (200, "")));
 		}
 
 		/// <summary>J13: the shop lot → 買い物をする → 買う lists its goods; buying one herb (薬草, 20G)
-		/// shows it as owned.</summary>
+		/// shows it as owned, and the game saved then holds 480G.</summary>
 		[Fact]
 		public void J13ShopSellsAnHerb ()
 		{
-			string output = Continued (650, PORT + "460 tap 46 54\n480 print\n490 key Return\n530 key Return\n560 print\n570 key Return\n600 key Return\n630 key Return\n650 print\n");
+			string output = Continued (750, PORT + "460 tap 46 54\n480 print\n490 key Return\n530 key Return\n560 print\n570 key Return\n600 key Return\n630 key Return\n650 print\n" +
+				"660 key F2\n680 key F2\n700 key F2\n720 key F1\n750 print\n");
 			string select = Screen (output, 480);
 			Assert.Contains ("forms: GameForm > SubForm(47)\n", select);
 			Assert.Contains ("\"買い物をする\"", select);
@@ -92,24 +97,28 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(52)\n", list);
 			Assert.Contains ("\"薬草\"", list);
 			Assert.DoesNotContain ("\"1\"", list);
-			Assert.Contains ("text 195,114 6x12 #1e1e1eff \"1\"", Screen (output));
+			Assert.Contains ("text 195,114 6x12 #1e1e1eff \"1\"", Screen (output, 650));
+			Assert.Contains ("\"ゲームセーブ中\"", Screen (output));
+			Assert.Contains ("\"480G\"", Screen (Run (200, "")));
 		}
 
-		/// <summary>J14: System → 確保者ﾘｽﾄ with no captives yet says the prison is empty.</summary>
+		/// <summary>J14: a tap on the prison room (牢屋) inside the ship opens the captives' list (38),
+		/// which without captives yet says the prison is empty.</summary>
 		[Fact]
-		public void J14PrisonListSaysThereAreNoPrisoners ()
+		public void J14PrisonRoomSaysThereAreNoPrisoners ()
 		{
-			string screen = Screen (Continued (560, "440 key F2\n460 tap 96 222\n484 key DownArrow\n488 key DownArrow\n492 key DownArrow\n496 key DownArrow\n500 key DownArrow\n504 key DownArrow\n520 tap 156 67\n560 print\n"));
-			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(1)\n", screen);
+			string screen = Screen (Continued (600, INSIDE + "580 tap 60 169\n600 print\n"));
+			Assert.Contains ("forms: GameForm > SubForm(1)\n", screen);
+			Assert.Contains ("\"上階 牢屋\"", screen);
 			Assert.Contains ("\"牢屋に囚人がいません\"", screen);
 		}
 
-		/// <summary>J20: at the palace the prize earned (money of 100G or more) is listed, its 2 medals
-		/// are granted, and the next visit opens the palace's menu.</summary>
+		/// <summary>J20: at the palace the prizes earned (money of 100G or more) are listed, their 2 medals
+		/// and a treasure are granted, and the next visit opens the palace's menu.</summary>
 		[Fact]
 		public void J20PalaceGrantsTheEarnedPrize ()
 		{
-			string output = Continued (800, PORT + "460 tap 166 24\n500 print\n560 key F2\n620 print\n640 key Return\n700 key Return\n760 tap 166 24\n800 print\n");
+			string output = Continued (860, PORT + "460 tap 166 24\n500 print\n560 key F2\n620 print\n640 key Return\n700 key Return\n740 key Return\n780 tap 166 24\n860 print\n");
 			string earned = Screen (output, 500);
 			Assert.Contains ("forms: GameForm > SubForm(31) > SubForm(34)\n", earned);
 			Assert.Contains ("\"達成したご褒美条件\"", earned);

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,14 +12,27 @@ namespace Tests
 		/// ship event (SubForm 26) may show again after continuing.</summary>
 		const string CREW_MENU = "450 key F2\n470 tap 190 222\n";
 
-		/// <summary>The screen point of the port lot named name on the first page of the island list
-		/// (島内, SubForm 21) of the continued game, as "X Y" for a tap.</summary>
-		string LotTap (string name)
+		/// <summary>A new game in slot 1, run again (at most 3 times) when the slot was not saved
+		/// yet at the end of the run (the new game's service thread may finish late under load).</summary>
+		void NewGame ()
+		{
+			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
+				Run (900, NEW_GAME);
+			}
+		}
+
+		/// <summary>The screen points of the port lots named names on the first page of the island
+		/// list (島内, SubForm 21) of the continued game, each as "X Y" for a tap.</summary>
+		string[] LotTaps (params string[] names)
 		{
 			string list = Screen (Run (501, CONTINUE + "450 key F2\n470 tap 48 222\n500 print\n"));
-			Match m = Regex.Match (list, "text (-?[0-9]+),(-?[0-9]+) \\S+ \\S+ \"" + name + "\"");
-			Assert.True (m.Success, name + " not in the island list:\n" + list);
-			return (int.Parse (m.Groups [1].Value) + 18) + " " + (int.Parse (m.Groups [2].Value) + 35);
+			string[] taps = new string [names.Length];
+			for (int i = 0; i < names.Length; i++) {
+				Match m = Regex.Match (list, "text (-?[0-9]+),(-?[0-9]+) \\S+ \\S+ \"" + names [i] + "\"");
+				Assert.True (m.Success, names [i] + " not in the island list:\n" + list);
+				taps [i] = (int.Parse (m.Groups [1].Value) + 18) + " " + (int.Parse (m.Groups [2].Value) + 35);
+			}
+			return taps;
 		}
 
 		/// <summary>J9: battle members (17) → the captain's commands → 装備する (16, equipment) → the
@@ -26,7 +40,7 @@ namespace Tests
 		[Fact]
 		public void CrewEquipmentOpensFromTheBattleMembers ()
 		{
-			Run (900, NEW_GAME);
+			NewGame ();
 			string screen = Screen (Run (631, CONTINUE + CREW_MENU + "490 tap 120 95\n530 key Return\n570 key Return\n610 key Return\n630 print\n"));
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(17) > SubForm(16)\n", screen);
 			Assert.Contains ("\"装備変更\"", screen);
@@ -40,7 +54,7 @@ namespace Tests
 		[Fact]
 		public void JobChangeMakesTheCaptainASwordsman ()
 		{
-			Run (900, NEW_GAME);
+			NewGame ();
 			string screen = Screen (Run (751, CONTINUE + CREW_MENU + "490 tap 126 124\n520 key Return\n540 tap 60 104\n570 key DownArrow\n580 key Return\n600 key Return\n730 key Return\n750 print\n"));
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(15) > SubForm(63)\n", screen);
 			// The current job (left box) is the new one.
@@ -53,8 +67,8 @@ namespace Tests
 		[Fact]
 		public void HerbBoughtAtTheShopIsUsedUp ()
 		{
-			Run (900, NEW_GAME);
-			string output = Run (1151, CONTINUE + "450 key F2\n470 tap 48 222\n490 tap " + LotTap ("道具屋") + "\n540 key Return\n580 key Return\n630 key Return\n670 key Return\n710 key Return\n" +
+			NewGame ();
+			string output = Run (1151, CONTINUE + "450 key F2\n470 tap 48 222\n490 tap " + LotTaps ("道具屋") [0] + "\n540 key Return\n580 key Return\n630 key Return\n670 key Return\n710 key Return\n" +
 				"740 key F2\n770 key F2\n790 tap 236 222\n810 tap 114 152\n840 print\n860 key Return\n930 key Return\n960 print\n1040 key Return\n1100 tap 114 152\n1150 print\n");
 			string list = Screen (output, 840);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(29)\n", list);
@@ -66,14 +80,19 @@ namespace Tests
 			Assert.Contains ("\"×0\"", Screen (output));
 		}
 
-		/// <summary>J12: the port's 鍛冶屋 (island list 21 → 47 → 53): fusing needs two owned weapons,
-		/// and a new game owns none besides the equipped one.</summary>
+		/// <summary>J12: buy two 木の剣 at the 武器屋 (21 → 47 → 52), then the 鍛冶屋 (47 → 53): the first
+		/// 木の剣 takes the second as material (合成開始); a second fusion then lacks weapons.</summary>
 		[Fact]
-		public void SmithWantsTwoWeapons ()
+		public void SmithFusesASwordIntoAnother ()
 		{
-			Run (900, NEW_GAME);
-			string output = Run (631, CONTINUE + "450 key F2\n470 tap 48 222\n490 tap " + LotTap ("鍛冶屋") + "\n540 key Return\n580 print\n600 key Return\n630 print\n");
-			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(53)\n", Screen (output, 580));
+			NewGame ();
+			string[] lots = LotTaps ("武器屋", "鍛冶屋");
+			string output = Run (1171, CONTINUE + "450 key F2\n470 tap 48 222\n490 tap " + lots [0] + "\n540 key Return\n580 key Return\n630 tap 100 118\n660 key RightArrow\n680 key Return\n710 key Return\n730 print\n" +
+				"740 key F2\n770 key F2\n790 tap 48 222\n810 tap " + lots [1] + "\n850 key Return\n900 key Return\n960 key Return\n1020 key Return\n1050 print\n1080 key F1\n1140 key Return\n1170 print\n");
+			Assert.Matches ("text 195,114 \\S+ \\S+ \"2\"", Screen (output, 730));
+			string material = Screen (output, 1050);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(53)\n", material);
+			Assert.Contains ("\"合成開始\"", material);
 			string screen = Screen (output);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(1)\n", screen);
 			Assert.Contains ("\"武器が足りません\"", screen);

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,6 +27,22 @@ namespace Tests
 			Assert.Matches ("SubForm\\(44\\)\n(text .*\n)*text [^\n]*\"ミナトに 到着!!\"", output);
 		}
 
+		/// <summary>J16: Map (地図) → the world map storey → tap the shown land area → LandSearchArea (27)
+		/// → 出航する; on arrival SurveyStart (17) → 測量開始 (soft key); the boss battle won, the survey
+		/// report (41) shows the area surveyed.</summary>
+		[Fact]
+		public void LandAreaIsSurveyed ()
+		{
+			string output = Run (2700, NEW_GAME + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
+				"1130 tap 55 165\n1150 print\n1160 key Return\n1540 print\n1550 key F2\n");
+			Assert.Contains ("forms: GameForm > SubForm(27)\n", Screen (output, 1150));
+			Assert.Contains ("\"北の浜  敵の強さ Lv1\"", Screen (output, 1150));
+			Assert.Contains ("\"測量開始\"", Screen (output, 1540));
+			string screen = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
+			Assert.Contains ("\"北の浜の測量完了\"", screen);
+		}
+
 		/// <summary>J17 (and J18's battle): 島内 (21), scrolled to its end → the quest board (51) → 浜辺の探索 →
 		/// 出発 (90) → departure (23); the party walks the course, wins its battle and comes back: QuestClear (41).</summary>
 		[Fact]
@@ -33,6 +50,7 @@ namespace Tests
 		{
 			string lots = NEW_GAME + MENU + "1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n1070 print\n";
 			int[] board = Centre (Screen (Run (1070, lots)), "掲示板");
+			Directory.Delete (Save, true);
 			string output = Run (3000, lots + "1080 tap " + board[0] + " " + board[1] + "\n1100 print\n1110 key Return\n1130 print\n" +
 				"1140 key Return\n1180 key Return\n1200 key F2\n");
 			Assert.Contains ("\"浜辺の探索\"", Screen (output, 1100));

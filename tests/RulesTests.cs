@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using bririlin.unity.util;
 using main;
 using Xunit;
@@ -8,9 +9,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Rules the jobs rest on, through the real start: the new game's name entry (SubForm 57) and
-	/// the saves of store 0 (record 0 the system save, 1 and 2 the slots, 3 and 4 their backups,
-	/// 5 and 6 their mirrors), whole, damaged or empty.
+	/// Rules the jobs rest on, through the real start: the new game's entry (SubForm 57) and the
+	/// saves of store 0 (record 0 the system save, 1 and 2 the slots, 3 and 4 their backups, 5 and
+	/// 6 their mirrors): saved again, during a quest, in the second slot, damaged or empty.
 	/// </summary>
 	public class RulesTests : GameRunner
 	{
@@ -97,6 +98,25 @@ namespace Tests
 			for (int i = AppData.SAVEB_EQUIP; i < AppData.SAVEB_END; i++) {
 				Assert.True (before.bins [i].SequenceEqual (after.bins [i]), "save bin " + i + " changed by loading it");
 			}
+		}
+
+		/// <summary>A game saved while its party is out on a quest (島内 → 掲示板 → 浜辺の探索 → 出発)
+		/// continues, and the quest comes to its end (QuestClear, 41).</summary>
+		[Fact]
+		public void GameSavedDuringAQuestContinuesTheQuest ()
+		{
+			string lots = NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n1070 print\n";
+			Match m = Regex.Match (Screen (Run (1070, lots)), "text (-?\\d+),(-?\\d+) (\\d+)x(\\d+) \\S+ \"掲示板\"");
+			Assert.True (m.Success, "no quest board in the island list");
+			string board = (int.Parse (m.Groups [1].Value) + int.Parse (m.Groups [3].Value) / 2) + " " + (int.Parse (m.Groups [2].Value) + int.Parse (m.Groups [4].Value) / 2);
+			Directory.Delete (Save, true);
+			string saved = Screen (Run (1360, lots + "1080 tap " + board + "\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n" + SaveFromMenu (1300)));
+			Assert.Contains ("forms: GameForm > SubForm(2)\n", saved);
+			string output = Run (1400, CONTINUE + "300 print\n");
+			Assert.Contains ("forms: GameForm\n", Screen (output, 300));
+			string back = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(41)\n", back);
+			Assert.Contains ("\"浜辺の探索から  帰還\"", back);
 		}
 
 		[Fact]

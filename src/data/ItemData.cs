@@ -115,7 +115,7 @@ namespace data
 			return 1 <= price ? price : 1;
 		}
 
-		/** Experience a use gives (type 5) */
+		/** Experience a use gives (a power-up item, type 1, used on a crew member) */
 		public int GetAddExp()
 		{
 			return allValue_;

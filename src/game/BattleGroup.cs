@@ -1482,7 +1482,7 @@ namespace game
                     switch (command[0])
                     {
                         case SCR_MOVE:
-                            if (!this.Move(command[1], command[2], 0f))
+                            if (!this.Move(command[1], command[2], this.GetRapid()))
                             {
                                 return true;
                             }

@@ -388,6 +388,16 @@ namespace game
 			{
 				return;
 			}
+			// Enemies on board: a force member goes up to the deck's boarding point to fight there
+			// (Player.FormDeckBattleGroups forms its party's group once it stands on the deck).
+			WorldVehicle ship = apdat_.player_.currentShip_;
+			if (IsForce() && !crew_.IsDead() && 0 < apdat_.player_.battleGroup_[1].Size() && ship != null && ship.GetShip() != null)
+			{
+				DeckMap deck = ship.GetShip().deck_;
+				ChangeState(STATE_DECK_BATTLE);
+				AddCommandChangeMapRoute(deck, deck.connectPoint_[1][0], deck.connectPoint_[1][1]);
+				return;
+			}
 			if (map_ is ShipInMap)
 			{
 				ShipInMap inMap = (ShipInMap)map_;

@@ -954,8 +954,8 @@ namespace main
 		/// Writes the current game into its slot record (store 0, record currentSaveSlot_, and the
 		/// mirror record): each GetDataList table into its save_ bin (count, then every entry's
 		/// Save), the player into SAVEB_PLAYER, the crew into SAVEB_HUMAN (count, then each
-		/// Human's Save), the lottery and the service's game data into
-		/// theirs; the slot's previous data goes to the backup record first. Then the slot summary
+		/// Human's Save), the lottery, the cheer commands, the old crews, the edited forces and the
+		/// service's game data into theirs; the slot's previous data goes to the backup record first. Then the slot summary
 		/// goes into the system save.
 		/// </summary>
 		void _saveGame()
@@ -988,6 +988,13 @@ namespace main
 			ByteArrayOutputStream los = new ByteArrayOutputStream();
 			player_.SaveLottery(los);
 			save_.bins[SAVEB_LOTTERY_LIST] = los.ToByteArray();
+			ByteArrayOutputStream cos = new ByteArrayOutputStream();
+			player_.SaveCheerCommand(cos);
+			save_.bins[SAVEB_CHEER_COMMAND] = cos.ToByteArray();
+			ByteArrayOutputStream oos = new ByteArrayOutputStream();
+			player_.SaveOldCrews(oos);
+			save_.bins[SAVEB_OLD_CREW] = oos.ToByteArray();
+			save_.bins[SAVEB_EDIT_FORCE_DATA] = ForceEditData.GetInstance().Pack();
 			save_.bins[SAVEB_BRIRILIN_SERVICE] = system.BririlinService.GetInstance().WriteGame();
 
 			int slot = currentSaveSlot_;
@@ -1064,8 +1071,11 @@ namespace main
 					allHumans_.AddElement(h);
 				}
 				player_.LoadLottery(save_.bins[SAVEB_LOTTERY_LIST]);
+				player_.LoadCheerCommand(save_.bins[SAVEB_CHEER_COMMAND]);
+				player_.LoadOldCrews(save_.bins[SAVEB_OLD_CREW]);
 				system.BririlinService.GetInstance().LoadGame(save_.bins[SAVEB_BRIRILIN_SERVICE]);
 				player_.LoadFinal();
+				ForceEditData.GetInstance().UnPack(save_.bins[SAVEB_EDIT_FORCE_DATA]);
 				return true;
 			}
 			catch (System.Exception e)
