@@ -80,6 +80,9 @@ public static class Program
 				}
 			}
 			Host.Step ();
+			// Frames run flat out; a millisecond between them gives the threads the game starts
+			// (server calls, the new-game thread) real time to run, as a frame of Unity's would.
+			System.Threading.Thread.Sleep (1);
 			if (print || Host.QuitRequested) {
 				Print (frame);
 			}

@@ -61,6 +61,23 @@ namespace Tests
 			Assert.Contains ("\"ｸｴｽﾄ経験値\"", screen);
 		}
 
+		/// <summary>J19 (and J18's deck battle): the world map → tap the pirate → PirateShip (81) → 討伐に向かう;
+		/// the ship sails, the pirates board, the crew meet them on deck and win, then the ship-to-ship
+		/// battle (91): 81 reports the pirate beaten and its soft key opens the report (41).</summary>
+		[Fact]
+		public void PirateShipIsBeaten ()
+		{
+			string output = Run (3600, NEW_GAME + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
+				"1130 tap 35 150\n1150 print\n1160 key Return\n1490 print\n1500 key Return\n3400 print\n3450 key F2\n");
+			Assert.Contains ("forms: GameForm > SubForm(81)\n", Screen (output, 1150));
+			Assert.Contains ("\"討伐に向かう\"", Screen (output, 1150));
+			Assert.Contains ("\"Lv 1 海賊船 討伐開始!\"", Screen (output, 1490));
+			Assert.Contains ("\"Lv 1 海賊船 撃破\"", Screen (output, 3400));
+			string screen = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
+			Assert.Contains ("\"海賊船を撃破\"", screen);
+		}
+
 		/// <summary>The middle of the text drawn on the screen.</summary>
 		static int[] Centre (string screen, string text)
 		{
