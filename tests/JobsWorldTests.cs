@@ -43,14 +43,27 @@ namespace Tests
 			Assert.Contains ("\"北の浜の測量完了\"", screen);
 		}
 
-		/// <summary>J17 (and J18's battle): 島内 (21), scrolled to its end → the quest board (51) → 浜辺の探索 →
-		/// 出発 (90) → departure (23); the party walks the course, wins its battle and comes back: QuestClear (41).</summary>
+		/// <summary>J17 (and J18's battle): 島内 (21), scrolled down to the quest board's row → the quest
+		/// board (51) → 浜辺の探索 → 出発 (90) → departure (23); the party walks the course, wins its battle
+		/// and comes back: QuestClear (41).</summary>
 		[Fact]
 		public void QuestIsClearedAfterItsBattle ()
 		{
-			string lots = NEW_GAME + MENU + "1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n1070 print\n";
-			int[] board = Centre (Screen (Run (1070, lots)), "掲示板");
+			string lots = NEW_GAME + MENU + "1020 tap 48 222\n";
+			string list = lots;
+			for (int i = 0; i < 5; i++) {
+				list += (1030 + i * 10) + " print\n" + (1035 + i * 10) + " key DownArrow\n";
+			}
+			string listed = Run (1080, list);
+			int downs = 0;
+			while (downs < 4 && !Screen (listed, 1030 + downs * 10).Contains ("\"掲示板\"")) {
+				downs++;
+			}
+			int[] board = Centre (Screen (listed, 1030 + downs * 10), "掲示板");
 			Directory.Delete (Save, true);
+			for (int i = 0; i < downs; i++) {
+				lots += (1035 + i * 10) + " key DownArrow\n";
+			}
 			string output = Run (3000, lots + "1080 tap " + board[0] + " " + board[1] + "\n1100 print\n1110 key Return\n1130 print\n" +
 				"1140 key Return\n1180 key Return\n1200 key F2\n");
 			Assert.Contains ("\"浜辺の探索\"", Screen (output, 1100));

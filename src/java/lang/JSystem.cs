@@ -23,11 +23,11 @@ namespace java.lang
         {
             Type from = src.GetType().GetElementType();
             Type to = dest.GetType().GetElementType();
-            if (to.IsAssignableFrom(from) || from.IsPrimitive && to.IsPrimitive) {
+            System.Reflection.MethodInfo conv = to.IsAssignableFrom(from) ? null : Implicit(from, from, to) ?? Implicit(to, from, to);
+            if (conv == null) {
                 Array.Copy(src, srcPos, dest, destPos, length);
                 return;
             }
-            System.Reflection.MethodInfo conv = Implicit(from, from, to) ?? Implicit(to, from, to);
             for (int i = 0; i < length; i++) {
                 dest.SetValue(conv.Invoke(null, new object[] { src.GetValue(srcPos + i) }), destPos + i);
             }
