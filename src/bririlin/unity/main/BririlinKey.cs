@@ -11,9 +11,9 @@ namespace bririlin.unity.main
 		public const int RIGHT = 1 << 18;
 		public const int DOWN = 1 << 19;
 		public const int ENTER = 1 << 20;
-		public const int BT_UP = 1 << 21;
-		public const int BT_DOWN = 1 << 22;
-		public const int BT_A_1 = 1 << 23;
-		public const int BT_A_2 = 1 << 24;
+		public const int BT_UP = 1 << 23;
+		public const int BT_DOWN = 1 << 24;
+		public const int BT_A_1 = 1 << 25;
+		public const int BT_A_2 = 1 << 26;
 	}
 }

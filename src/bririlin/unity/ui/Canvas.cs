@@ -11,9 +11,10 @@ namespace bririlin.unity.ui
 	/// </summary>
 	public class Canvas
 	{
-		/// <summary>The soft (menu) keys' bits.</summary>
-		public const int KEY_SOFT1 = 1 << 25;
-		public const int KEY_SOFT2 = 1 << 26;
+		/// <summary>The soft (menu) keys' bits: key numbers 21 and 22, after the cursor keys (16-19)
+		/// and select (20); a touch area with the key number 22 presses the second.</summary>
+		public const int KEY_SOFT1 = 1 << 21;
+		public const int KEY_SOFT2 = 1 << 22;
 
 		/// <summary>The cursor keys' bits, as the forms read them from the canvas.</summary>
 		public readonly int KEY_UP = BririlinKey.UP;
