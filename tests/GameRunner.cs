@@ -48,6 +48,23 @@ namespace Tests
 			}
 		}
 
+		/// <summary>Makes the new game of NEW_GAME in slot 1, running it again (at most 3 times) while
+		/// the slot is not written yet: the new game saves once its server thread (SubForm 125) is
+		/// over, which a busy machine may not reach in the run's frames.</summary>
+		public void NewGame ()
+		{
+			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
+				Run (900, NEW_GAME);
+			}
+		}
+
+		/// <summary>The new game of NewGame, continued, then the script.</summary>
+		public string Continued (int frames, string script, bool all = false)
+		{
+			NewGame ();
+			return Run (frames, CONTINUE + script, all);
+		}
+
 		/// <summary>Runs the example for frames frames with the script and returns what it printed.</summary>
 		public string Run (int frames, string script, bool all = false)
 		{

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace Tests
@@ -23,10 +22,7 @@ namespace Tests
 		[Fact]
 		public void TwoRecruitsJoinAndSpendTheMedals ()
 		{
-			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
-				Run (900, NEW_GAME);
-			}
-			string output = Run (1181, CONTINUE + BAR + "650 print\n" + Recruit (660) + "835 print\n870 print\n" + Recruit (900) + "1130 print\n1140 key Return\n1180 print\n");
+			string output = Continued (1181, BAR + "650 print\n" + Recruit (660) + "835 print\n870 print\n" + Recruit (900) + "1130 print\n1140 key Return\n1180 print\n");
 			Assert.Contains ("\"酒場     1/10名\"", Screen (output, 650));
 			Assert.Matches ("\"新しく.+が加わった!!\"", Screen (output, 835));
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(50) > SubForm(95) > SubForm(16)\n", Screen (output, 870));

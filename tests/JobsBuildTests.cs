@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace Tests
@@ -16,17 +15,6 @@ namespace Tests
 
 		/// <summary>Map (地図) in the main menu, then two storeys down: inside the ship (upper floor).</summary>
 		const string INSIDE = "440 key F2\n460 tap 144 222\n500 key DownArrow\n530 key DownArrow\n560 key Return\n";
-
-		/// <summary>A new game in slot 1, continued. The new game is saved once its server thread
-		/// (SubForm 125) is over, which a busy machine may not reach in the run's frames: the new
-		/// game is run again until slot 1 is written.</summary>
-		string Continued (int frames, string script, bool all = false)
-		{
-			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
-				Run (900, NEW_GAME);
-			}
-			return Run (frames, CONTINUE + script, all);
-		}
 
 		/// <summary>J5: the storey select of the map button takes the view from the deck inside the
 		/// ship, where its rooms are drawn; a tap on the bedroom (寝室) opens its information (40).</summary>

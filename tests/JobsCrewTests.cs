@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,15 +10,6 @@ namespace Tests
 		/// <summary>The main menu, then its Crew (仲間) button; after frame 400, as the new game's
 		/// ship event (SubForm 26) may show again after continuing.</summary>
 		const string CREW_MENU = "450 key F2\n470 tap 190 222\n";
-
-		/// <summary>A new game in slot 1, run again (at most 3 times) when the slot was not saved
-		/// yet at the end of the run (the new game's service thread may finish late under load).</summary>
-		void NewGame ()
-		{
-			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
-				Run (900, NEW_GAME);
-			}
-		}
 
 		/// <summary>The screen points of the port lots named names on the first page of the island
 		/// list (島内, SubForm 21) of the continued game, each as "X Y" for a tap.</summary>

@@ -28,12 +28,6 @@ namespace Tests
 		/// deck for the wharf, where the egg shop's lot is at 125,155 and the board game's at 125,95.</summary>
 		static readonly string WHARF = string.Concat (Enumerable.Range (0, 60).Select (i => (420 + i * 3) + " key LeftArrow\n"));
 
-		string Continued (int frames, string script)
-		{
-			Run (900, NEW_GAME);
-			return Run (frames, CONTINUE + script);
-		}
-
 		[Fact]
 		public void J21EggShopShowsTheFarmAndAsksForAnEgg ()
 		{
@@ -101,7 +95,7 @@ namespace Tests
 		{
 			// Title → データ移行 (127) → ゲームデータを送る, confirmed: with no server the code is never
 			// issued; the game says so and the title still lists the slot.
-			Run (900, NEW_GAME);
+			NewGame ();
 			string output = Run (6000, "210 tap 120 238\n230 print\n240 tap 120 200\n250 print\n280 key Return\n");
 			Assert.Contains ("\"ゲームデータを送る\"", Screen (output, 230));
 			Assert.Contains ("\"ゲームデータの移行を始めます\"", Screen (output, 250));

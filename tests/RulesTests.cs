@@ -135,7 +135,7 @@ namespace Tests
 		[Fact]
 		public void DamagedOrEmptySlotFailsToLoadAndCanBeStartedAgain ()
 		{
-			Run (900, NEW_GAME);
+			NewGame ();
 			Damage (AppData.RSSYS_SAVE1, GARBAGE);
 			string output = Run (330, CONTINUE + "260 print\n270 key Return\n300 tap 120 128\n");
 			string failed = Screen (output, 260);
@@ -150,7 +150,7 @@ namespace Tests
 		[Fact]
 		public void DamagedSystemSaveShowsEmptySlotsAndIsNotBackedUp ()
 		{
-			Run (900, NEW_GAME);
+			NewGame ();
 			Damage (AppData.RSSYS_SYSSAVE, GARBAGE);
 			string output = Run (900, "200 print\n" + NEW_GAME);
 			string title = Screen (output, 200);
