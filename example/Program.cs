@@ -10,8 +10,9 @@ using UnityStandIn;
 /// and keys from a script file and printing, at the frames asked for, what the screen shows (the
 /// texts drawn with their positions) and the form stack.
 ///
-/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR] [--log 1] [--all 1]
-/// (--all prints every drawn item, images and rectangles too, not only the texts)
+/// Usage: dotnet run --project example -- [--frames N] [--script FILE] [--save DIR] [--data DIR] [--server DIR] [--log 1] [--all 1]
+/// (--all prints every drawn item, images and rectangles too, not only the texts; --server starts the
+/// game server's stand-in on its folder DIR and points the game at it through GAME_SERVER_URL)
 /// Script lines (# starts a comment), each at a frame number:
 ///   FRAME tap X Y          a tap at screen pixel (X, Y), top-left origin
 ///   FRAME key NAME         a key pressed for one frame (a UnityEngine.KeyCode name: Return, UpArrow…)
@@ -27,12 +28,14 @@ public static class Program
 		string script = null;
 		string save = Path.Combine (Path.GetTempPath (), "program-save");
 		string data = FindData ();
+		string server = null;
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			switch (args [i]) {
 			case "--frames": frames = int.Parse (args [i + 1]); break;
 			case "--script": script = args [i + 1]; break;
 			case "--save": save = args [i + 1]; break;
 			case "--data": data = args [i + 1]; break;
+			case "--server": server = args [i + 1]; break;
 			case "--log": Host.LogToConsole = args [i + 1] != "0"; break;
 			case "--all": all_ = args [i + 1] != "0"; break;
 			default: Console.Error.WriteLine ("unknown option " + args [i]); return 2;
@@ -54,6 +57,11 @@ public static class Program
 			}
 		}
 
+		ServerStandIn.GameServer gameServer = null;
+		if (server != null) {
+			gameServer = ServerStandIn.GameServer.Start (server, main.AppData.APPLI_VERSION);
+			Environment.SetEnvironmentVariable (bririlin.common.cfg.Config.SERVER_URL_KEY, gameServer.Url);
+		}
 		Host.Device = Device;
 		Host.SetScreen (240, 280);
 		Host.SetPaths (save, data);
@@ -90,6 +98,7 @@ public static class Program
 		if (Host.QuitRequested) {
 			Console.WriteLine ("the game quit");
 		}
+		gameServer?.Dispose ();
 		return 0;
 	}
 

@@ -64,6 +64,7 @@ namespace system
             BririlinService.lineup_.Init();
             BririlinService.coin_.Init();
             BririlinService.install_.Init();
+            base.appliVersion_ = AppData.APPLI_VERSION;
             base.flag_ |= FLAG_INSTALL_BONUS_SYSTEM_SAVE_DATA;
         }
         public override void OnStart()
