@@ -997,6 +997,9 @@ namespace main
 			save_.bins[SAVEB_EDIT_FORCE_DATA] = ForceEditData.GetInstance().Pack();
 			save_.bins[SAVEB_BRIRILIN_SERVICE] = system.BririlinService.GetInstance().WriteGame();
 
+			save_.strs[SAVES_NAME] = player_.saveName_;
+			save_.lngs[SAVEL_MONEY] = player_.GetMoney();
+
 			int slot = currentSaveSlot_;
 			sysSave_.ints[SYSSAVEI_CURRENT_SAVE] = slot;
 			sysSave_.ints[slot == RSSYS_SAVE2 ? SYSSAVEI_SAVE2_DATE : SYSSAVEI_SAVE1_DATE] = save_.ints[SAVEI_PLAY_TIME];
