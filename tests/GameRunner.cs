@@ -34,6 +34,9 @@ namespace Tests
 
 		static readonly string data_ = DataFolder ();
 		public readonly string Save = Path.Combine (Path.GetTempPath (), "game-tests-" + Guid.NewGuid ().ToString ("N"));
+		/// <summary>When set, the game server's stand-in runs on this folder (--server), which the
+		/// runners of several players (save folders) share.</summary>
+		public string Server;
 
 		/// <summary>src/StreamingAssets beside this file's folder.</summary>
 		static string DataFolder ([CallerFilePath] string here = "")
@@ -43,8 +46,10 @@ namespace Tests
 
 		public void Dispose ()
 		{
-			if (Directory.Exists (Save)) {
-				Directory.Delete (Save, true);
+			foreach (string dir in new[] { Save, Server }) {
+				if (dir != null && Directory.Exists (dir)) {
+					Directory.Delete (dir, true);
+				}
 			}
 		}
 
@@ -78,6 +83,10 @@ namespace Tests
 				};
 				foreach (string a in new[] { typeof (Program).Assembly.Location, "--frames", frames.ToString (), "--save", Save, "--data", data_, "--script", file, "--all", all ? "1" : "0" }) {
 					start.ArgumentList.Add (a);
+				}
+				if (Server != null) {
+					start.ArgumentList.Add ("--server");
+					start.ArgumentList.Add (Server);
 				}
 				using (Process p = Process.Start (start)) {
 					string output = p.StandardOutput.ReadToEnd ();

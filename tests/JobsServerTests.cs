@@ -1,0 +1,189 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using bririlin.unity.util;
+using main;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs that go through the game's own server (J26 friends, J27 campaigns, J34 data migration and
+	/// support transfer, J35 version check and server time), on its stand-in (stubs/GameServer.cs)
+	/// started on this runner's server folder: this runner's save folder is player A, a second runner
+	/// on the same server folder is player B.
+	/// </summary>
+	public class JobsServerTests : GameRunner
+	{
+		public JobsServerTests ()
+		{
+			Server = Save + "-server";
+		}
+
+		/// <summary>From frame f on the main screen: the main menu, its System sub-menu, then a tap on
+		/// the row at y (キャンペーン 61, フレンド 148).</summary>
+		static string SystemRow (int f, int y)
+		{
+			return f + " key F2\n" + (f + 10) + " key RightArrow\n" + (f + 14) + " key RightArrow\n" + (f + 20) + " key Return\n" + (f + 40) + " tap 150 " + y + "\n";
+		}
+
+		/// <summary>The new game's player registers under name (フレンド asks for it first), saves it
+		/// with the game (main menu, ｾｰﾌﾞ) and opens フレンド again: the list, printed at frame 1300.
+		/// Server calls run on threads in real time while frames run flat out: each answer is looked
+		/// at some hundred frames after.</summary>
+		static string Registered (string name)
+		{
+			return SystemRow (420, 148) + "480 type " + name + "\n800 key F2\n810 key F1\n820 key Return\n900 key Return\n940 tap 150 148\n1300 print\n";
+		}
+
+		/// <summary>
+		/// A (this runner) and B register as Alice and Bob; B finds A by A's friend ID and applies; A,
+		/// continued, takes the request from its list (Return) and then opens the medal ledger (the
+		/// System sub-menu's end, ﾒﾀﾞﾙ購入履歴, its second page). Returns what the three runs printed.
+		/// </summary>
+		string[] BecomeFriends (GameRunner b)
+		{
+			string a1 = Continued (1300, Registered ("Alice"));
+			string id = Regex.Match (Screen (a1), "あなたのID：(\\d+)").Groups [1].Value;
+			string b1 = b.Continued (1700, Registered ("Bob") + "1310 key F1\n1330 type " + id + "\n1700 print\n");
+			string downs = string.Concat (Enumerable.Range (0, 10).Select (i => (1110 + i * 4) + " key DownArrow\n"));
+			string a2 = Run (1250, CONTINUE + SystemRow (300, 148) + "700 print\n710 key Return\n1100 print\n1105 key F2\n" + downs + "1170 tap 156 125\n1180 key RightArrow\n1250 print\n");
+			return new[] { a1, b1, a2 };
+		}
+
+		[Fact]
+		public void J26TwoPlayersBecomeFriendsAndTheNewFriendGivesMedals ()
+		{
+			using (GameRunner b = new GameRunner { Server = Server }) {
+				string[] runs = BecomeFriends (b);
+				string registered = Screen (runs [0]);
+				Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > FriendForm\n", registered);
+				Assert.Matches ("\"あなたのID：\\d+\"", registered);
+				Assert.Contains ("\"ﾌﾚﾝﾄﾞはまだいません\"", registered);
+				Assert.Contains ("\"Aliceさんにﾌﾚﾝﾄﾞ申請しました\"", Screen (runs [1]));
+				string request = Screen (runs [2], 700);
+				Assert.Contains ("\"Bob\"", request);
+				Assert.Contains ("\"申請が来ています\"", request);
+				string accepted = Screen (runs [2], 1100);
+				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", accepted);
+				Assert.Contains ("\"Bob\"", accepted);
+				Assert.DoesNotContain ("申請が来ています", accepted);
+				// The new friend's 7 medals, on top of the new game's 5.
+				string ledger = Screen (runs [2]);
+				Assert.Contains ("> SubForm(123)\n", ledger);
+				Assert.Contains ("\"5⇒12\"", ledger);
+				// B, started again, lists A as its friend.
+				string friends = Screen (b.Run (700, CONTINUE + SystemRow (300, 148)));
+				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", friends);
+				Assert.Contains ("\"Alice\"", friends);
+			}
+		}
+
+		[Fact]
+		public void J27CampaignWritesTheOwnCountsAndShowsTheFriendsCounts ()
+		{
+			using (GameRunner b = new GameRunner { Server = Server }) {
+				BecomeFriends (b);
+				// B's campaign (after the server time, SubForm 22) sends B's counts.
+				string campaign = Screen (b.Run (1000, CONTINUE + SystemRow (300, 61)));
+				Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(101)\n", campaign);
+				Assert.Contains ("\"みんなでスライム討伐\"", campaign);
+				Assert.Matches ("\"期限:残り\\d+日\"", campaign);
+				// A's campaign shows them: ﾌﾚﾝﾄﾞ討伐状況 (key 1, SubForm 102), its second page is B's.
+				string friend = Screen (Run (1100, CONTINUE + SystemRow (300, 61) + "1000 key Alpha1\n1050 key RightArrow\n"));
+				Assert.Contains ("> SubForm(101) > SubForm(102)\n", friend);
+				Assert.Contains ("\"ﾌﾚﾝﾄﾞ Bob 2/2\"", friend);
+				Assert.Contains ("\"スライム\"", friend);
+				Assert.Contains ("\"0体\"", friend);
+			}
+		}
+
+		[Fact]
+		public void J35VersionCheckPassesIntoTheShopAndTheCampaignHasTheServerTime ()
+		{
+			// オススメショップ (Items) is wrapped in the version check (106): the server's version is
+			// the game's own, so the shop (BillingForm) opens. キャンペーン first gets the server time
+			// (SubForm 22), without which it would close; with it, it shows its campaign's days left.
+			string output = Continued (1400, "420 key F2\n440 tap 236 222\n460 tap 156 96\n800 print\n810 key F2\n820 key F2\n830 key F2\n" + SystemRow (850, 61));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > BillingForm\n", Screen (output, 800));
+			string campaign = Screen (output);
+			Assert.Contains ("> SubForm(101)\n", campaign);
+			Assert.Matches ("\"期限:残り\\d+日\"", campaign);
+		}
+
+		[Fact]
+		public void J35ANewerVersionOnTheServerAsksToUpdate ()
+		{
+			Directory.CreateDirectory (Server);
+			File.WriteAllText (Path.Combine (Server, "version"), "" + (AppData.APPLI_VERSION + 1));
+			string asked = Screen (Continued (800, "420 key F2\n440 tap 236 222\n460 tap 156 96\n"));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(106) > SubForm(1)\n", asked);
+			Assert.Contains ("\"最新版があります\"", asked);
+			Assert.DoesNotContain ("BillingForm", asked);
+		}
+
+		[Fact]
+		public void J34MigrationSendsTheSlotAndAnotherFolderReceivesAndContinuesIt ()
+		{
+			// Title → データ移行 (127) → ゲームデータを送る, confirmed: the server's code is kept in the
+			// system save.
+			NewGame ();
+			Assert.Contains ("forms: TitleForm\n", Screen (Run (900, "210 tap 120 238\n240 tap 120 200\n280 key Return\n")));
+			Property system = new Property ();
+			system.Load (File.ReadAllBytes (Path.Combine (Save, "rs", "0000")));
+			string code = system.strs [AppData.SYSSAVES_MIGRATION_CODE];
+			Assert.Matches ("^\\w{12}$", code);
+			// B, with no game: ゲームデータを受け取る with the code brings A's slot, and B continues it.
+			using (GameRunner b = new GameRunner { Server = Server }) {
+				string title = Screen (b.Run (900, "200 print\n210 tap 120 238\n240 key DownArrow\n250 key Return\n260 type " + code + "\n"));
+				Assert.Contains ("forms: TitleForm\n", title);
+				Assert.Contains ("\"Umi\"", title);
+				Assert.Contains ("\"500G\"", title);
+				Assert.Contains ("forms: GameForm", Screen (b.Run (500, CONTINUE)));
+			}
+		}
+
+		/// <summary>The system save's part of the server service (its ids) made unreadable: the start
+		/// (BootForm) throws.</summary>
+		void DamageServiceData ()
+		{
+			string path = Path.Combine (Save, "rs", "0000");
+			Property system = new Property ();
+			system.Load (File.ReadAllBytes (path));
+			system.bins [AppData.SYSSAVEB_BRIRILIN_SERVICE] = Encoding.ASCII.GetBytes (string.Concat (Enumerable.Repeat ("not service data. ", 20)));
+			File.WriteAllBytes (path, system.ToByteArray ());
+		}
+
+		/// <summary>The # key held through the first 40 frames, so that a crash at the start opens the support form (SpForm).</summary>
+		static readonly string HASH_HELD = string.Concat (Enumerable.Range (1, 40).Select (f => f + " key Hash\n"));
+
+		[Fact]
+		public void J34SupportTransferSendsTheSlotAfterACrashAndItsCodeBringsItBack ()
+		{
+			// A crash at the start with # held opens the support form: its first row is the slot,
+			// sent with はい (Return).
+			NewGame ();
+			DamageServiceData ();
+			string sent = Run (900, HASH_HELD + "60 print\n70 key Return\n90 print\n100 key Return\n");
+			string support = Screen (sent, 60);
+			Assert.Contains ("forms: SpForm\n", support);
+			Assert.Contains ("\"Umi\"", support);
+			Assert.Contains ("\"お問合せデータを送信します\"", Screen (sent, 90));
+			// Support hands out the code under which the stand-in keeps the sent save.
+			string code = Path.GetFileNameWithoutExtension (Directory.GetFiles (Path.Combine (Server, "sp"), "*.bin").Single ());
+			// The slot lost and the start crashing again: お問合せコードを入力 (fourth row) with the code.
+			File.Delete (Path.Combine (Save, "rs", "0001"));
+			DamageServiceData ();
+			string received = Run (900, HASH_HELD + "60 key DownArrow\n64 key DownArrow\n68 key DownArrow\n80 key Return\n90 type " + code + "\n100 print\n");
+			Assert.Contains ("\"お問合せﾃﾞｰﾀの送信\"", Screen (received, 100));
+			// Started again (an empty friend name for the server's friend entry over the title): the
+			// slot is back and continues.
+			string output = Run (700, "150 type\n300 print\n310 tap 50 160\n340 tap 120 110\n");
+			string title = Screen (output, 300);
+			Assert.Contains ("\"Umi\"", title);
+			Assert.Contains ("\"500G\"", title);
+			Assert.Contains ("forms: GameForm", Screen (output));
+		}
+	}
+}
