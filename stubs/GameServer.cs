@@ -434,8 +434,9 @@ namespace ServerStandIn
 
 		/// <summary>
 		/// The records of the post (GameDataRecord's request texts joined by a blank line), each read
-		/// and written in place; friend id 0 is the asking player. Answers a block a record, in order,
-		/// of "key\tvalue" lines: the fields read, its friend id and number.
+		/// and written in place (its ban by its own player only); friend id 0 is the asking player.
+		/// Answers a block a record, in order, of "key\tvalue" lines: the fields read, its friend id
+		/// and number.
 		/// </summary>
 		byte[] GameData (int me, byte[] post)
 		{
@@ -457,7 +458,7 @@ namespace ServerStandIn
 						if (v != null) {
 							answer.Append (f [0]).Append ('\t').Append (v).Append ('\n');
 						}
-					} else if (f.Length == 3) {
+					} else if (f.Length == 3 && (f [0] != "ban" || id == me)) {
 						rec [f [0]] = f [1] == "#" ? f [2] : "" + (f [1] == "+" ? Eval (rec, f [2]) : long.Parse (f [2]));
 					}
 				}
