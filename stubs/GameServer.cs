@@ -83,7 +83,7 @@ namespace ServerStandIn
 				}
 				HttpListenerResponse res = context.Response;
 				try {
-				byte[] body = Answer (context.Request);
+					byte[] body = Answer (context.Request);
 					res.StatusCode = 200;
 					res.OutputStream.Write (body, 0, body.Length);
 				} catch (Refusal r) {
