@@ -35,6 +35,9 @@ namespace Tests
 		static readonly string data_ = DataFolder ();
 		public readonly string Save = Path.Combine (Path.GetTempPath (), "game-tests-" + Guid.NewGuid ().ToString ("N"));
 
+		/// <summary>The data folder the runs read (the shipped data unless a test changes it).</summary>
+		public string Data = data_;
+
 		/// <summary>src/StreamingAssets beside this file's folder.</summary>
 		static string DataFolder ([CallerFilePath] string here = "")
 		{
@@ -76,7 +79,7 @@ namespace Tests
 					UseShellExecute = false,
 					StandardOutputEncoding = Encoding.UTF8,
 				};
-				foreach (string a in new[] { typeof (Program).Assembly.Location, "--frames", frames.ToString (), "--save", Save, "--data", data_, "--script", file, "--all", all ? "1" : "0" }) {
+				foreach (string a in new[] { typeof (Program).Assembly.Location, "--frames", frames.ToString (), "--save", Save, "--data", Data, "--script", file, "--all", all ? "1" : "0" }) {
 					start.ArgumentList.Add (a);
 				}
 				using (Process p = Process.Start (start)) {

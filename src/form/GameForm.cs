@@ -74,6 +74,7 @@ namespace form {
 			frame_ = (frame_ + 1) % 2147483647;
 			errLine_ = 6;
 			apdat_.UpdataEffect();
+			apdat_.UpdataPopup();
 			if ( frameCount == 0 )
 				ProMapChangeEffect();
 			apdat_.player_.UpdateParamUpEffect();

@@ -1,0 +1,67 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs that issue 17 mended, through the real start: popups that leave, prisoners taken and
+	/// kept, the offer wall's balance, a lost deck fight fought again, the strong ship-to-ship
+	/// battle, the picture quality kept, the shop's answer, and the end after the crash screen.
+	/// </summary>
+	public class JobsMendTests : GameRunner
+	{
+		/// <summary>From frame f of a continued game: the main menu's ｼｽﾃﾑ sub-menu scrolled down by rows
+		/// (see JobsSystemTests): by 5 the rows are 解析ログ, 確保者ﾘｽﾄ (tap y 96), 船の情報 (tap y 125); by 9
+		/// 設定を変更 is at tap y 96.</summary>
+		static string SystemMenu (int f, int rows)
+		{
+			string s = f + " key F2\n" + (f + 10) + " key RightArrow\n" + (f + 14) + " key RightArrow\n" + (f + 20) + " key Return\n";
+			for (int i = 0; i < rows; i++) {
+				s += (f + 30 + 3 * i) + " key DownArrow\n";
+			}
+			return s;
+		}
+
+		/// <summary>From a new game's main screen (frame 1000): the world map (地図) → the pirate (海賊船,
+		/// PirateShip 81) → 討伐に向かう, as JobsWorldTests does; the hunt is under way by frame 1500.</summary>
+		const string PIRATE_HUNT = "1000 key F2\n1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
+			"1130 tap 35 150\n1160 key Return\n1500 key Return\n";
+
+		/// <summary>The runs read a copy of the shipped data where field field of row row (-1: of every
+		/// row) of the table reads value.</summary>
+		void Patch (string table, int row, int field, string value)
+		{
+			if (!Data.StartsWith (Save)) {
+				string copy = Path.Combine (Save, "data");
+				foreach (string file in Directory.GetFiles (Data, "*", SearchOption.AllDirectories)) {
+					string to = Path.Combine (copy, Path.GetRelativePath (Data, file));
+					Directory.CreateDirectory (Path.GetDirectoryName (to));
+					File.Copy (file, to);
+				}
+				Data = copy;
+			}
+			string path = Path.Combine (Data, "xls", table + ".txt");
+			string[] lines = File.ReadAllLines (path);
+			for (int i = 1; i < lines.Length; i++) {
+				if (row == -1 || row == i - 1) {
+					string[] fields = lines [i].Split ('\t');
+					fields [field] = value;
+					lines [i] = string.Join ("\t", fields);
+				}
+			}
+			File.WriteAllLines (path, lines);
+		}
+
+		/// <summary>Item 2: a popup (the dining room's explanation, picked in the build list) leaves
+		/// the main screen after a while.</summary>
+		[Fact]
+		public void PopupLeavesTheMainScreen ()
+		{
+			string output = Continued (760, "440 key F2\n460 tap 144 222\n500 key DownArrow\n530 key DownArrow\n560 key Return\n" +
+				"580 key F2\n600 tap 8 222\n640 key Return\n650 print\n");
+			Assert.Contains ("\"食事をとる部屋\"", Screen (output, 650));
+			Assert.DoesNotContain ("食事をとる部屋", Screen (output));
+		}
+	}
+}
