@@ -34,12 +34,13 @@ namespace Tests
 		}
 
 		/// <summary>J6: Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor
-		/// cell stands there as a room, and the game saved then (main menu, F1) holds 200G less.</summary>
+		/// cell stands there as a room, and the game saved then (back leaves the build mode, then the main
+		/// menu, F1) holds 200G less.</summary>
 		[Fact]
 		public void J6BuiltRoomAppearsOnTheShipMap ()
 		{
 			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
-			string output = Continued (760, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n700 key F2\n730 key F1\n760 print\n", true);
+			string output = Continued (760, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n700 key F2\n715 key F2\n730 key F1\n760 print\n", true);
 			string list = Screen (output, 620);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(14)\n", list);
 			Assert.Contains ("\"食堂\"", list);

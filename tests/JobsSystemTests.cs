@@ -80,7 +80,10 @@ namespace Tests
 			Assert.Contains ("forms: GameForm\n", log);
 			Assert.Contains ("\"解析ログ\"", log);
 			Assert.Contains ("\"まだログはありません\"", log);
-			Assert.DoesNotContain ("まだログはありません", Screen (output));
+			// Back leaves the log for the main screen only (the same press opens no menu).
+			string back = Screen (output);
+			Assert.Contains ("forms: GameForm\n", back);
+			Assert.DoesNotContain ("まだログはありません", back);
 		}
 
 		[Fact]

@@ -205,7 +205,8 @@ namespace form
 
 		/// <summary>
 		/// One frame: the game steps (more on a slow device, one more in high-speed mode, those
-		/// extra ones not normal frames), the keys on the first step, the BGM, the main menu (ﾒﾆｭｰ) and the save key (ｾｰﾌﾞ).
+		/// extra ones not normal frames), the keys on the first step, the BGM, and the main menu (ﾒﾆｭｰ) and the save key
+		/// (ｾｰﾌﾞ) in a frame that begins and ends in the normal state (a back key that left another state is not seen again).
 		/// </summary>
 		public override bool Update()
 		{
@@ -224,6 +225,7 @@ namespace form
 			CheckFpsBoost();
 			int num = GetFpsSkipNum();
 			int high = IsMainState() && apdat_.player_.IsHighSpeedMode() ? 1 : 0;
+			int state = state_;
 			for (int i = 0; i < num + high; i++)
 			{
 				if (!_update(i, i < num))
@@ -231,7 +233,7 @@ namespace form
 					break;
 				}
 			}
-			if (state_ == 0 && apdat_.IsTopForm(this))
+			if (state == 0 && state_ == 0 && apdat_.IsTopForm(this))
 			{
 				if (IsPushSoftLabel(8))
 				{
