@@ -63,5 +63,18 @@ namespace Tests
 			Assert.Contains ("\"食事をとる部屋\"", Screen (output, 650));
 			Assert.DoesNotContain ("食事をとる部屋", Screen (output));
 		}
+
+		/// <summary>Item 9 (J32): the picture quality (画面, 中) stepped to 低 and stored with back is
+		/// what the settings show after the next start.</summary>
+		[Fact]
+		public void SettingsKeepThePictureQuality ()
+		{
+			string first = Screen (Continued (560, SystemMenu (450, 9) + "510 tap 150 96\n520 key RightArrow\n530 print\n540 key F2\n"), 530);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(4)\n", first);
+			Assert.Contains ("text 174,72 12x12 #000000ff \"低\"", first);
+			string again = Screen (Run (530, CONTINUE + SystemMenu (450, 9) + "510 tap 150 96\n"));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(4)\n", again);
+			Assert.Contains ("text 174,72 12x12 #000000ff \"低\"", again);
+		}
 	}
 }

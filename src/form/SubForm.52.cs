@@ -206,7 +206,7 @@ namespace form
 
 		/// <summary>
 		/// Up/down pick a setting, left/right (or Enter) change it at once; back stores them in the
-		/// saves and closes.
+		/// saves (the quality in the game's) and closes.
 		/// </summary>
 		private bool ProConfig()
 		{
@@ -230,6 +230,10 @@ namespace form
 			else if (apdat_.IsPushSoftLabel(3))
 			{
 				apdat_.SaveSystem();
+				if (apdat_.save_ != null)
+				{
+					apdat_.SaveGame();
+				}
 				return Pop();
 			}
 			return true;
