@@ -76,5 +76,18 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(4)\n", again);
 			Assert.Contains ("text 174,72 12x12 #000000ff \"低\"", again);
 		}
+
+		/// <summary>Item 10 (J13): at the shop, two 経験の書 (400G) leave 100G; the next one is answered
+		/// "お金が足りないよ" over the goods list, which stays.</summary>
+		[Fact]
+		public void ShopSaysThereIsTooLittleMoney ()
+		{
+			string screen = Screen (Continued (670, "440 key UpArrow\n460 tap 46 54\n490 key Return\n530 key Return\n" +
+				"565 tap 69 160\n575 key RightArrow\n590 key Return\n620 key Return\n650 tap 69 160\n"));
+			Assert.Contains ("forms: GameForm > SubForm(52)\n", screen);
+			Assert.Contains ("\"お金が足りないよ\"", screen);
+			Assert.Contains ("\"経験の書\"", screen);
+			Assert.Contains ("\"改名の書\"", screen);
+		}
 	}
 }
