@@ -89,5 +89,21 @@ namespace Tests
 			Assert.Contains ("\"経験の書\"", screen);
 			Assert.Contains ("\"改名の書\"", screen);
 		}
+
+		/// <summary>Item 11 (J36): a crash (every job already found, in the data: the new game's job
+		/// row has nothing to step through) with # held opens the support screen (SpForm); back leaves
+		/// it, and the app ends.</summary>
+		[Fact]
+		public void CrashScreenLeftWithBackEndsTheApp ()
+		{
+			Patch ("Job", -1, 21, "1");
+			string output = Run (400, "210 tap 50 160\n250 key DownArrow\n254 key DownArrow\n258 key DownArrow\n" +
+				"270 key RightArrow\n270 key Hash\n280 print\n300 key F2\n");
+			string support = Screen (output, 280);
+			Assert.Contains ("forms: SpForm\n", support);
+			Assert.Contains ("\"エラー内容を表示する\"", support);
+			Assert.EndsWith ("the game quit\n", output);
+			Assert.DoesNotContain ("== frame 400", output);
+		}
 	}
 }

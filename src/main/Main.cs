@@ -131,6 +131,12 @@ namespace main
 				// raise or lower it for this frame only.
 				form.SetTargetFps(20);
 				form.Execute ();
+				// A form that leaves the stack empty (the support screen left with back, a finished
+				// receive) ends the app, as the crash handler below does.
+				if (form.GetFormsNum() == 0)
+				{
+					Terminate();
+				}
 				
 				cfg.MyConfig.ADMOB_ENABLE = GameDefines.ADMOBGOOLE_ENABLE;
 				Bririlin.Config.ADMOB_ENABLE = GameDefines.ADMOBGOOLE_ENABLE;
