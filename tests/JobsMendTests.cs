@@ -64,6 +64,32 @@ namespace Tests
 			Assert.DoesNotContain ("食事をとる部屋", Screen (output));
 		}
 
+		/// <summary>Item 4 (J14): with a capture skill (the captain's, made so in the data), the quest's
+		/// enemy captain is captured; from the bounty list it goes to the ship (船へ), and the prison list
+		/// counts it among the prison's 4 places.</summary>
+		[Fact]
+		public void CapturedEnemyIsKeptInThePrison ()
+		{
+			Patch ("Skill", 2, 2, "5");
+			Patch ("Skill", 2, 6, "100");
+			Patch ("EnemyGroup", 0, 2, "1,0");
+			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over (QuestClear, 41, saved)
+			// well before the run ends.
+			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
+				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
+			string script = CONTINUE;
+			for (int f = 320; f <= 640; f += 40) {
+				script += f + " key Return\n";
+			}
+			string output = Run (850, script + "679 print\n690 key F2\n720 key Return\n" + SystemMenu (770, 5) + "830 tap 150 96\n850 print\n");
+			string bounty = Screen (output, 679);
+			Assert.Contains ("forms: GameForm > SubForm(38)\n", bounty);
+			Assert.Contains ("\"キャプテン\"", bounty);
+			string prison = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(38)\n", prison);
+			Assert.Contains ("\"牢屋内の確保者  1/4人\"", prison);
+		}
+
 		/// <summary>Item 9 (J32): the picture quality (画面, 中) stepped to 低 and stored with back is
 		/// what the settings show after the next start.</summary>
 		[Fact]

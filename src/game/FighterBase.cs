@@ -127,12 +127,12 @@ namespace game
 		}
 
 		/// <summary>
-		/// Chance (percent) that the defeated target is captured: only an enemy monster, more
-		/// with each capture skill among crews.
+		/// Chance (percent) that the defeated target is captured: only an enemy character (the
+		/// prisoners that the prison holds), more with each capture skill among crews.
 		/// </summary>
 		public static int GetCaptureRatio(java.util.Vector<Crew> crews, FighterBase target)
 		{
-			if (target.groupType_ != 1 || !(target.crew_ is Monster))
+			if (target.groupType_ != 1 || !(target.crew_ is Character))
 			{
 				return 0;
 			}

@@ -678,6 +678,22 @@ namespace game
 			return num;
 		}
 
+		/// <summary>The ship's room capacities, under the names that the lists read: the places of its
+		/// warehouses (warehouseMax_) and prisons (prizonCrewMax_).</summary>
+		private void UpdateRoomMax()
+		{
+			int warehouse = 0;
+			int prison = 0;
+			Vector list = GetBuildings(b => true);
+			for (int i = 0; i < list.Size(); i++)
+			{
+				warehouse += ((ShipInBuild)list.ElementAt(i)).GetWareHouseStockMax();
+				prison += ((ShipInBuild)list.ElementAt(i)).GetPrizonCrewMax();
+			}
+			warehouseMax_.Set(warehouse);
+			prizonCrewMax_.Set(prison);
+		}
+
 		public void RemoveReserveCasket()
 		{
 			reserveCasket_.RemoveAllElements();
@@ -984,6 +1000,7 @@ namespace game
 		/// </summary>
 		public void Updata(ChipBase cursorChip, bool normalFrame)
 		{
+			UpdateRoomMax();
 			ProSearch();
 			if (0 < battleGroup_[1].Size())
 			{

@@ -30,5 +30,11 @@ namespace ext.util
 		{
 			Set(Get() + value);
 		}
+
+		/// <summary>The plain value, as a text shows it (the prison list's "n/max").</summary>
+		public override string ToString()
+		{
+			return Get().ToString();
+		}
 	}
 }
