@@ -90,6 +90,23 @@ namespace Tests
 			Assert.Contains ("\"牢屋内の確保者  1/4人\"", prison);
 		}
 
+		/// <summary>Item 6 (J19): the pirates (8 slimes a group, in the data) win the deck fight; after
+		/// 回復して再挑戦 the crew go back on deck and fight again, and lose again.</summary>
+		[Fact]
+		public void LostDeckFightIsFoughtAgainAfterTheRetry ()
+		{
+			Patch ("EnemyGroup", 0, 2, "0,0,8,8");
+			string script = NEW_GAME + PIRATE_HUNT + "2550 print\n2600 key Return\n";
+			for (int f = 2700; f <= 4200; f += 50) {
+				script += f + " print\n";
+			}
+			string output = Run (4200, script);
+			string lost = Screen (output, 2550);
+			Assert.Contains ("forms: GameForm > SubForm(42)\n", lost);
+			Assert.Contains ("\"回復して再挑戦\"", lost);
+			Assert.Contains ("forms: GameForm > SubForm(42)\n", output.Substring (output.IndexOf ("== frame 2700\n")));
+		}
+
 		/// <summary>Item 9 (J32): the picture quality (画面, 中) stepped to 低 and stored with back is
 		/// what the settings show after the next start.</summary>
 		[Fact]

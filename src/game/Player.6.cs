@@ -1021,6 +1021,11 @@ namespace game
 					{
 						if (t == 0)
 						{
+							// A beaten party's people come back, so that it can form again.
+							if (0 <= group.playerForceID_)
+							{
+								RemoveBattleGroup((Vector)GetForce().ElementAt(group.playerForceID_));
+							}
 							DropBattleGroup(group);
 						}
 						else
