@@ -107,6 +107,26 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(42)\n", output.Substring (output.IndexOf ("== frame 2700\n")));
 		}
 
+		/// <summary>Item 7 (J19): a pirate ship of level 30 (rank 11, in the data, with no boarders)
+		/// brings a free group besides its leader to the ship-to-ship battle (91): 2 enemies.</summary>
+		[Fact]
+		public void StrongPirateShipBringsAFreeGroup ()
+		{
+			Patch ("ShipData", 1, 8, "30");
+			Patch ("ShipData", 1, 11, "");
+			Patch ("ShipData", 1, 12, "");
+			string script = NEW_GAME + PIRATE_HUNT;
+			for (int f = 1600; f <= 2600; f += 50) {
+				script += f + " print\n";
+			}
+			string output = Run (2600, script);
+			Assert.DoesNotContain ("エラーが発生しました", output);
+			Match battle = Regex.Match (output, "forms: GameForm > SubForm\\(91\\)\n(text .*\n)*");
+			Assert.True (battle.Success, "no ship-to-ship battle");
+			Assert.Contains ("\"海賊船\"", battle.Value);
+			Assert.Contains ("text 177,54 18x12 #ffffffff \"2人\"", battle.Value);
+		}
+
 		/// <summary>Item 9 (J32): the picture quality (画面, 中) stepped to 低 and stored with back is
 		/// what the settings show after the next start.</summary>
 		[Fact]

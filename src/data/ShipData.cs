@@ -113,7 +113,7 @@ namespace data
 			
 			freeNum_ = XInt.ToArray(sa.GetIntArray(), "shipdatafreeNum_");
 			
-			groupFree_ = XInt.ToArray(sa.GetDoubleArray(), "shipdatagroupFree_");
+			groupFree_ = XInt.ToArray(OrEmpty(sa.GetDoubleArray()), "shipdatagroupFree_");
 			
 			cannon_ = XInt.ToArray(sa.GetIntArray(), "shipdatacannon_");
 			
