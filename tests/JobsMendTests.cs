@@ -90,6 +90,24 @@ namespace Tests
 			Assert.Contains ("\"牢屋内の確保者  1/4人\"", prison);
 		}
 
+		/// <summary>Item 5 (J30): an offer-wall balance (5, kept by the Tapjoy part in PlayerPrefs)
+		/// becomes medals on the main screen; the game saved then holds them (船の情報: 5 + 5).</summary>
+		[Fact]
+		public void OfferWallBalanceBecomesMedals ()
+		{
+			NewGame ();
+			File.AppendAllText (Path.Combine (Save, "prefs.txt"), "_Tapjoy\t5\n");
+			string script = CONTINUE;
+			for (int f = 300; f <= 700; f += 50) {
+				script += f + " print\n";
+			}
+			Assert.Contains ("\"メダルを5個手に入れた!\"", Run (700, script));
+			Assert.Contains ("_Tapjoy\t0\n", File.ReadAllText (Path.Combine (Save, "prefs.txt")));
+			string info = Screen (Run (520, CONTINUE + SystemMenu (450, 5) + "500 tap 150 125\n"));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(67)\n", info);
+			Assert.Matches ("\"メダル\"\ntext \\S+ \\S+ \\S+ \"10\"", info);
+		}
+
 		/// <summary>Item 6 (J19): the pirates (8 slimes a group, in the data) win the deck fight; after
 		/// 回復して再挑戦 the crew go back on deck and fight again, and lose again.</summary>
 		[Fact]

@@ -311,6 +311,8 @@ namespace form {
 				apdat_.SaveGame();
 				MyBilling.GetInstance().UpdateApplyTask( true );
 			}
+			// The offer wall's balance, when there is one, becomes medals too.
+			system.form.TapjoyForm.AcquireBalance();
 		}
 		private void UpdateMerchant()
 		{

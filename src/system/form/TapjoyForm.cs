@@ -86,6 +86,12 @@ namespace system.form
 			base.Update();
 			if (this.type_ == 0)
 			{
+				// The balance moves into the system save, and GetTapJoy (SubForm 126) turns it into medals.
+				MyFormBase.apdat_.sysSave_.ints[main.AppData.SYSSAVEI_TAPJOY_GET_MEDAL] += this.balance_;
+				this.tapjoy_.SubBalance(this.balance_);
+				MyFormBase.apdat_.SaveSystem();
+				Pop();
+				return Push(new SubForm(SubForm.TYPE_GET_TAP_JOY));
 			}
 			else
 			{

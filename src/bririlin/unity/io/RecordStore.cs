@@ -161,7 +161,7 @@ namespace bririlin.unity.io
 		}
 
 		/// <summary>A shipped archive, or a shipped folder packed into one.</summary>
-		private static byte[] ReadResource(string name)
+		internal static byte[] ReadResource(string name)
 		{
 			string zip = Path.Combine(Application.streamingAssetsPath, name + ".zip");
 			if (System.IO.File.Exists(zip)) {

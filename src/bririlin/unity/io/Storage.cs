@@ -27,10 +27,15 @@ namespace bririlin.unity.io
 			dir_ = dir ?? string.Empty;
 		}
 
-		/// <summary>The bytes of file <paramref name="name"/> at <paramref name="place"/>; a missing file throws.</summary>
+		/// <summary>The bytes of file <paramref name="name"/> at <paramref name="place"/>; a missing file throws.
+		/// A shipped archive (place 3) may ship as its folder (billing.dat as billing/), packed as the resource records are.</summary>
 		public static byte[] Read(int place, bool external, string name)
 		{
 			string root = place == PLACE_ASSETS ? Application.streamingAssetsPath : Path.Combine(Application.persistentDataPath, dir_);
+			if (place == PLACE_ASSETS && !System.IO.File.Exists(Path.Combine(root, name)))
+			{
+				return RecordStore.ReadResource(Path.GetFileNameWithoutExtension(name));
+			}
 			return System.IO.File.ReadAllBytes(Path.Combine(root, name));
 		}
 	}
