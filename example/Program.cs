@@ -90,6 +90,8 @@ public static class Program
 		if (Host.QuitRequested) {
 			Console.WriteLine ("the game quit");
 		}
+		// The end, as Unity's: OnApplicationQuit (the game ends, once a save under way is written).
+		Host.Quit ();
 		return 0;
 	}
 

@@ -131,9 +131,11 @@ namespace bririlin.unity.ui
 			}
 		}
 
+		/// <summary>The app's end (Unity's quit): a save under way is written first, then OnDestroy.</summary>
 		public void Destroy ()
 		{
 			RunUiCalls ();
+			SaveRecorder.WaitForSaves ();
 			OnDestroy ();
 			terminated_ = true;
 		}

@@ -32,13 +32,25 @@ namespace bririlin.unity.ui
 
 		private void Run(System.Action save)
 		{
+			System.Action write = () => { lock (writing_) { save(); } };
 			if (async_)
 			{
-				System.Threading.Tasks.Task.Run(save);
+				System.Threading.Tasks.Task.Run(write);
 			}
 			else
 			{
-				save();
+				write();
+			}
+		}
+
+		/// <summary>Held while a save is written, on whichever thread writes it.</summary>
+		private static readonly object writing_ = new object();
+
+		/// <summary>Returns once no save is being written (the app's end waits for one under way).</summary>
+		public static void WaitForSaves()
+		{
+			lock (writing_)
+			{
 			}
 		}
 
