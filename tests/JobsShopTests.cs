@@ -25,7 +25,7 @@ namespace Tests
 		const string ITEMS = "420 key F2\n440 tap 236 222\n";
 
 		/// <summary>Sixty LeftArrow presses: the cursor (and the camera after it) leaves the ship's
-		/// deck for the wharf, where the egg shop's lot is at 125,155 and the board game's at 125,95.</summary>
+		/// deck for the wharf, where the egg shop's lot is at 125,120 and the board game's at 125,95.</summary>
 		static readonly string WHARF = string.Concat (Enumerable.Range (0, 60).Select (i => (420 + i * 3) + " key LeftArrow\n"));
 
 		[Fact]
@@ -33,7 +33,7 @@ namespace Tests
 		{
 			// The egg shop's lot (shop type 7) opens the farm (71); a free slot asks for an egg
 			// from the ship's store, which a new game has none of.
-			string output = Continued (690, WHARF + "610 tap 125 155\n620 print\n630 key Return\n650 print\n660 tap 30 60\n690 print\n");
+			string output = Continued (690, WHARF + "610 tap 125 120\n620 print\n630 key Return\n650 print\n660 tap 30 60\n690 print\n");
 			Assert.Contains ("forms: GameForm > SubForm(47)\n", Screen (output, 620));
 			Assert.Contains ("\"卵屋\"", Screen (output, 620));
 			string farm = Screen (output, 650);
