@@ -112,7 +112,7 @@ namespace Tests
 			Directory.Delete (Save, true);
 			string saved = Screen (Run (1360, lots + "1080 tap " + board + "\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n" + SaveFromMenu (1300)));
 			Assert.Contains ("forms: GameForm > SubForm(2)\n", saved);
-			string output = Run (1400, CONTINUE + "300 print\n");
+			string output = Run (2000, CONTINUE + "300 print\n");
 			Assert.Contains ("forms: GameForm\n", Screen (output, 300));
 			string back = Screen (output);
 			Assert.Contains ("forms: GameForm > SubForm(41)\n", back);

@@ -1,0 +1,169 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using bririlin.unity.util;
+using main;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs J13, J18 and J21-J23 on the shipped data (merchants at the ship's shop room, the deck's
+	/// cannon, an egg from the beach quest hatching on the farm, the lottery and the picture book),
+	/// driven from a continued new game.
+	/// </summary>
+	public class JobsDataTests : GameRunner
+	{
+		/// <summary>From frame f: the main menu's island list (島内, 21), scrolled to its end, where
+		/// the quest board (掲示板) is at 65,31 and the egg shop (卵屋) at 167,60.</summary>
+		static string IslandEnd (int f)
+		{
+			return f + " key F2\n" + (f + 20) + " tap 48 222\n" + (f + 45) + " key DownArrow\n" + (f + 60) + " key DownArrow\n" + (f + 75) + " key DownArrow\n";
+		}
+
+		/// <summary>The main menu's save (ﾒﾆｭｰ, ｾｰﾌﾞ, then Return) from frame f.</summary>
+		static string SaveFromMenu (int f)
+		{
+			return f + " key F2\n" + (f + 10) + " key F1\n" + (f + 30) + " key Return\n";
+		}
+
+		/// <summary>From frame f: the main menu's island list (島内, 21), whose first page has 道具屋 at
+		/// 167,140.</summary>
+		static string IslandList (int f)
+		{
+			return f + " key F2\n" + (f + 20) + " tap 48 222\n";
+		}
+
+		/// <summary>From frame f: the game is saved from the main menu; but when the farm's notice
+		/// of an egg about to hatch (48) is up, the keys pass it on to the hatching (76), which
+		/// runs by itself to the monster's birth, printed at f + 250.</summary>
+		static string SaveOrHatch (int f)
+		{
+			return f + " print\n" + (f + 10) + " key F2\n" + (f + 20) + " key F1\n" + (f + 40) + " key Return\n" + (f + 250) + " print\n";
+		}
+
+		/// <summary>Money the title shows for slot 1 ("…G").</summary>
+		int SlotMoney ()
+		{
+			string title = Screen (Run (200, ""));
+			Match m = Regex.Match (title, "\"([0-9,]+)G\"");
+			Assert.True (m.Success, "no money on the title:\n" + title);
+			return int.Parse (m.Groups [1].Value.Replace (",", ""));
+		}
+
+		/// <summary>Rewrites record id of store 0 (a Property) through edit.</summary>
+		void EditRecord (int id, System.Action<Property> edit)
+		{
+			string file = Path.Combine (Save, "rs", id.ToString ("D4"));
+			Property p = new Property ();
+			p.Load (File.ReadAllBytes (file));
+			edit (p);
+			File.WriteAllBytes (file, p.ToByteArray ());
+		}
+
+		/// <summary>Writes value as the big-endian int at offset of bytes (StreamUtil's order).</summary>
+		static void PutInt (byte[] bytes, int offset, int value)
+		{
+			for (int i = 0; i < 4; i++) {
+				bytes [offset + i] = (byte)(value >> (24 - 8 * i));
+			}
+		}
+
+		/// <summary>J13: a recruit from the bar (2 medals) lives in the ship's shop room (売店); the
+		/// port's merchants walk aboard to it and pay, so the game saved later holds more than the
+		/// new game's 500G.</summary>
+		[Fact]
+		public void J13MerchantsPayTheShipsShop ()
+		{
+			string bar = "450 key F2\n470 tap 48 222\n495 key DownArrow\n510 key DownArrow\n525 key DownArrow\n540 tap 71 140\n" +
+				"600 key Return\n660 key Return\n720 key Return\n780 key Return\n840 key Return\n880 key F2\n900 key F2\n920 key F2\n";
+			Assert.Contains ("\"ゲームセーブ中\"", Screen (Continued (2060, bar + "2000 key F2\n2030 key F1\n2060 print\n")));
+			Assert.InRange (SlotMoney (), 501, 10000);
+		}
+
+		/// <summary>J18: the deck's cannon opens the cannon list (85); the 中型砲 is bought (300G) and
+		/// equipped, and its loading (装填) is raised a level (118).</summary>
+		[Fact]
+		public void J18DeckCannonIsBoughtAndStrengthened ()
+		{
+			string output = Continued (700, "500 tap 65 42\n530 print\n540 tap 120 100\n560 key Return\n580 print\n590 key Return\n620 key DownArrow\n640 key Return\n670 key Return\n700 print\n");
+			string list = Screen (output, 530);
+			Assert.Contains ("forms: GameForm > SubForm(85)\n", list);
+			Assert.Contains ("\"大砲の取り変え\"", list);
+			Assert.Contains ("\"300\"", list);
+			string bought = Screen (output, 580);
+			Assert.Contains ("\"まいどー\"", bought);
+			Assert.Contains ("text 18,76 30x10 #ffffffff \"装備中\"", bought);
+			string up = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(85) > SubForm(118)\n", up);
+			Assert.Contains ("\"中型砲 装填 レベルアップ\"", up);
+			Assert.Contains ("\"装填 100 ⇒ 110に\"", up);
+		}
+
+		/// <summary>J21: the beach quest finds an egg and five 経験の書; at the egg shop the egg goes on
+		/// the farm and takes the five as its materials, which bring its hatching down to the shortest
+		/// (60 s), and hatching starts. The game runs on (saved each run) until the farm's notice
+		/// comes, and the egg hatches into a monster.</summary>
+		[Fact]
+		public void J21EggFromTheQuestHatchesIntoAMonster ()
+		{
+			NewGame ();
+			string script = CONTINUE + IslandEnd (450) + "550 tap 65 31\n580 key Return\n620 key Return\n660 key Return\n680 key F2\n";
+			for (int f = 2200; f < 2500; f += 50) {
+				script += f + " print\n";
+			}
+			for (int f = 2500; f <= 3000; f += 50) {
+				script += f + " key Return\n";
+			}
+			string quest = Run (3100, script + "3040 print\n" + SaveFromMenu (3050));
+			Assert.Contains ("\"浜辺の探索から  帰還\"", quest);
+			Assert.Contains ("forms: GameForm\n", Screen (quest, 3040));
+			const int wait = 16000;
+			string output = Run (wait + 250, CONTINUE + IslandEnd (450) + "550 tap 167 60\n580 key Return\n610 print\n620 tap 30 60\n660 key Return\n700 key Return\n740 key Return\n" +
+				"790 key Return\n820 key Return\n850 key Return\n880 key Return\n910 key Return\n940 key Return\n970 print\n990 key F1\n1140 key Return\n1170 print\n1190 key F2\n1210 key F2\n" + SaveOrHatch (wait));
+			Assert.Contains ("\"ﾓﾝｽﾀｰ牧場         ﾀﾏｺﾞ 1個所持\"", Screen (output, 610));
+			Assert.Contains ("\"経験の書\"", Screen (output, 970));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(71)\n", Screen (output, 1170));
+			for (int i = 0; i < 5 && !output.Contains ("が生まれました"); i++) {
+				output = Run (wait + 250, CONTINUE + SaveOrHatch (wait));
+			}
+			string notice = Screen (output, wait);
+			Assert.Contains ("forms: GameForm > SubForm(48)\n", notice);
+			Assert.Contains ("\"ﾓﾝｽﾀｰ牧場からお知らせ\"", notice);
+			string born = Screen (output, wait + 250);
+			Assert.Contains ("forms: GameForm > SubForm(76)\n", born);
+			Assert.Matches ("\".+が生まれました\"", born);
+		}
+
+		/// <summary>J22 and J23: with the egg shop raised to level 12 and 10 medals in the saves (a
+		/// new game reaches neither in a test run), the shop opens on its modes; おみくじ (122) takes
+		/// the medals, the egg chosen gives a level-50 monster on the farm, and the picture book (96)
+		/// lists it as found. The shops' levels are counted when a shop's goods are listed, so
+		/// 道具屋's list comes first.</summary>
+		[Fact]
+		public void J22LotteryDrawsAMonsterThatJ23PictureBookLists ()
+		{
+			NewGame ();
+			// The egg shop's lot (wharf area 3) at level index 11: the count, then 22 bytes per area,
+			// its level after its block id and built flag.
+			EditRecord (AppData.RSSYS_SAVE1, p => PutInt (p.bins [AppData.SAVEB_WAHRF_AREA], 4 + 3 * 22 + 5, 11));
+			// The first coin set (the free medals): after the ledger's check value, the count of
+			// sets, the set's present flag and its item id.
+			EditRecord (AppData.RSSYS_SYSSAVE, p => PutInt (p.bins [AppData.SYSSAVEB_COIN], 13, 10));
+			string output = Run (1560, CONTINUE + IslandList (450) + "500 tap 167 140\n530 key Return\n560 key F2\n" +
+				"600 tap 48 222\n625 key DownArrow\n640 key DownArrow\n655 key DownArrow\n680 tap 167 60\n710 key Return\n740 print\n" +
+				"750 key DownArrow\n760 key DownArrow\n770 key DownArrow\n790 key Return\n820 print\n830 key Return\n1000 print\n1010 key Return\n1210 key Return\n" +
+				"1270 key UpArrow\n1280 key UpArrow\n1290 key UpArrow\n1300 key Return\n1330 print\n1340 key F2\n1360 key F2\n1390 tap 96 222\n" +
+				"1430 key DownArrow\n1450 key DownArrow\n1470 key DownArrow\n1490 key DownArrow\n1510 key DownArrow\n1530 tap 156 183\n1560 print\n");
+			string modes = Screen (output, 740);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(71)\n", modes);
+			Assert.Contains ("\"おみくじ\"", modes);
+			Assert.Contains ("\"モンスターおみくじ\"", Screen (output, 820));
+			Assert.Contains ("\"たまごを選んでね\"", Screen (output, 1000));
+			string farm = Screen (output, 1330);
+			Assert.Contains ("\"Lv50\"", farm);
+			string book = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(96)\n", book);
+			Assert.Contains ("\"発見 1/8\"", book);
+		}
+	}
+}
