@@ -78,11 +78,11 @@ namespace Tests
 			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
 				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
 			string script = CONTINUE;
-			for (int f = 320; f <= 640; f += 40) {
+			for (int f = 320; f <= 760; f += 40) {
 				script += f + " key Return\n";
 			}
-			string output = Run (850, script + "679 print\n690 key F2\n720 key Return\n" + SystemMenu (770, 5) + "830 tap 150 96\n850 print\n");
-			string bounty = Screen (output, 679);
+			string output = Run (970, script + "799 print\n810 key F2\n840 key Return\n" + SystemMenu (890, 5) + "950 tap 150 96\n970 print\n");
+			string bounty = Screen (output, 799);
 			Assert.Contains ("forms: GameForm > SubForm(38)\n", bounty);
 			Assert.Contains ("\"キャプテン\"", bounty);
 			string prison = Screen (output);
