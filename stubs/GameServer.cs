@@ -85,6 +85,7 @@ namespace ServerStandIn
 				try {
 					byte[] body = Answer (context.Request);
 					res.StatusCode = 200;
+					res.ContentLength64 = body.Length;
 					res.OutputStream.Write (body, 0, body.Length);
 				} catch (Refusal r) {
 					res.StatusCode = r.Status;
