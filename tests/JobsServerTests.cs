@@ -12,7 +12,8 @@ namespace Tests
 	/// Jobs that go through the game's own server (J26 friends, J27 campaigns, J34 data migration and
 	/// support transfer, J35 version check and server time), on its stand-in (stubs/GameServer.cs)
 	/// started on this runner's server folder: this runner's save folder is player A, a second runner
-	/// on the same server folder is player B.
+	/// on the same server folder is player B. Entering a game has the server time first (SubForm 22),
+	/// so the scripts begin some hundred frames after the continue.
 	/// </summary>
 	public class JobsServerTests : GameRunner
 	{
@@ -29,12 +30,12 @@ namespace Tests
 		}
 
 		/// <summary>The new game's player registers under name (フレンド asks for it first), saves it
-		/// with the game (main menu, ｾｰﾌﾞ) and opens フレンド again: the list, printed at frame 1300.
+		/// with the game (main menu, ｾｰﾌﾞ) and opens フレンド again: the list, printed at frame 1400.
 		/// Server calls run on threads in real time while frames run flat out: each answer is looked
 		/// at some hundred frames after.</summary>
 		static string Registered (string name)
 		{
-			return SystemRow (420, 148) + "480 type " + name + "\n800 key F2\n810 key F1\n820 key Return\n900 key Return\n940 tap 150 148\n1300 print\n";
+			return SystemRow (520, 148) + "580 type " + name + "\n900 key F2\n910 key F1\n920 key Return\n1000 key Return\n1040 tap 150 148\n1400 print\n";
 		}
 
 		/// <summary>
@@ -44,11 +45,11 @@ namespace Tests
 		/// </summary>
 		string[] BecomeFriends (GameRunner b)
 		{
-			string a1 = Continued (1300, Registered ("Alice"));
+			string a1 = Continued (1400, Registered ("Alice"));
 			string id = Regex.Match (Screen (a1), "あなたのID：(\\d+)").Groups [1].Value;
-			string b1 = b.Continued (1700, Registered ("Bob") + "1310 key F1\n1330 type " + id + "\n1700 print\n");
-			string downs = string.Concat (Enumerable.Range (0, 10).Select (i => (1110 + i * 4) + " key DownArrow\n"));
-			string a2 = Run (1250, CONTINUE + SystemRow (300, 148) + "700 print\n710 key Return\n1100 print\n1105 key F2\n" + downs + "1170 tap 156 125\n1180 key RightArrow\n1250 print\n");
+			string b1 = b.Continued (1800, Registered ("Bob") + "1410 key F1\n1430 type " + id + "\n1800 print\n");
+			string downs = string.Concat (Enumerable.Range (0, 10).Select (i => (1210 + i * 4) + " key DownArrow\n"));
+			string a2 = Run (1350, CONTINUE + SystemRow (400, 148) + "800 print\n810 key Return\n1200 print\n1205 key F2\n" + downs + "1270 tap 156 125\n1280 key RightArrow\n1350 print\n");
 			return new[] { a1, b1, a2 };
 		}
 
@@ -62,10 +63,10 @@ namespace Tests
 				Assert.Matches ("\"あなたのID：\\d+\"", registered);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞはまだいません\"", registered);
 				Assert.Contains ("\"Aliceさんにﾌﾚﾝﾄﾞ申請しました\"", Screen (runs [1]));
-				string request = Screen (runs [2], 700);
+				string request = Screen (runs [2], 800);
 				Assert.Contains ("\"Bob\"", request);
 				Assert.Contains ("\"申請が来ています\"", request);
-				string accepted = Screen (runs [2], 1100);
+				string accepted = Screen (runs [2], 1200);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", accepted);
 				Assert.Contains ("\"Bob\"", accepted);
 				Assert.DoesNotContain ("申請が来ています", accepted);
@@ -74,7 +75,7 @@ namespace Tests
 				Assert.Contains ("> SubForm(123)\n", ledger);
 				Assert.Contains ("\"5⇒12\"", ledger);
 				// B, started again, lists A as its friend.
-				string friends = Screen (b.Run (700, CONTINUE + SystemRow (300, 148)));
+				string friends = Screen (b.Run (800, CONTINUE + SystemRow (400, 148)));
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", friends);
 				Assert.Contains ("\"Alice\"", friends);
 			}
@@ -86,12 +87,12 @@ namespace Tests
 			using (GameRunner b = new GameRunner { Server = Server }) {
 				BecomeFriends (b);
 				// B's campaign (after the server time, SubForm 22) sends B's counts.
-				string campaign = Screen (b.Run (1000, CONTINUE + SystemRow (300, 61)));
+				string campaign = Screen (b.Run (1100, CONTINUE + SystemRow (400, 61)));
 				Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(101)\n", campaign);
 				Assert.Contains ("\"みんなでスライム討伐\"", campaign);
 				Assert.Matches ("\"期限:残り\\d+日\"", campaign);
 				// A's campaign shows them: ﾌﾚﾝﾄﾞ討伐状況 (key 1, SubForm 102), its second page is B's.
-				string friend = Screen (Run (1100, CONTINUE + SystemRow (300, 61) + "1000 key Alpha1\n1050 key RightArrow\n"));
+				string friend = Screen (Run (1200, CONTINUE + SystemRow (400, 61) + "1100 key Alpha1\n1150 key RightArrow\n"));
 				Assert.Contains ("> SubForm(101) > SubForm(102)\n", friend);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ Bob 2/2\"", friend);
 				Assert.Contains ("\"スライム\"", friend);
@@ -105,8 +106,8 @@ namespace Tests
 			// オススメショップ (Items) is wrapped in the version check (106): the server's version is
 			// the game's own, so the shop (BillingForm) opens. キャンペーン first gets the server time
 			// (SubForm 22), without which it would close; with it, it shows its campaign's days left.
-			string output = Continued (1400, "420 key F2\n440 tap 236 222\n460 tap 156 96\n800 print\n810 key F2\n820 key F2\n830 key F2\n" + SystemRow (850, 61));
-			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > BillingForm\n", Screen (output, 800));
+			string output = Continued (1500, "520 key F2\n540 tap 236 222\n560 tap 156 96\n900 print\n910 key F2\n920 key F2\n930 key F2\n" + SystemRow (950, 61));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > BillingForm\n", Screen (output, 900));
 			string campaign = Screen (output);
 			Assert.Contains ("> SubForm(101)\n", campaign);
 			Assert.Matches ("\"期限:残り\\d+日\"", campaign);
@@ -117,7 +118,7 @@ namespace Tests
 		{
 			Directory.CreateDirectory (Server);
 			File.WriteAllText (Path.Combine (Server, "version"), "" + (AppData.APPLI_VERSION + 1));
-			string asked = Screen (Continued (800, "420 key F2\n440 tap 236 222\n460 tap 156 96\n"));
+			string asked = Screen (Continued (900, "520 key F2\n540 tap 236 222\n560 tap 156 96\n"));
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(106) > SubForm(1)\n", asked);
 			Assert.Contains ("\"最新版があります\"", asked);
 			Assert.DoesNotContain ("BillingForm", asked);

@@ -181,6 +181,10 @@ namespace form
 		Vector3D[] checkTriangle_ = new Vector3D[] { new Vector3D(), new Vector3D(), new Vector3D() };
 		Vector3D[] showTriangle_ = new Vector3D[3];
 
+		/// <summary>Entering the game (a new game and a continued one each make a new GameForm): 0
+		/// asks the server time, 1 shows the day's notices once it is had, 2 done (EnterGame).</summary>
+		int enterStep_;
+
 		//------------------------ フォーム ------------------------
 
 		/// <summary>Starts the screen on the player's cursor in the normal state.</summary>
@@ -221,6 +225,10 @@ namespace form
 			{
 				return true;
 			}
+			if (enterStep_ < 2 && apdat_.IsTopForm(this) && EnterGame())
+			{
+				return true;
+			}
 			PlayBGM();
 			CheckFpsBoost();
 			int num = GetFpsSkipNum();
@@ -245,6 +253,43 @@ namespace form
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Entering the game: first the server time (SubForm 22, Player.RefreshServerInfo), when one
+		/// can be had (Player.GetServerTime2: 0 without a server for a game that never had one).
+		/// Once it is had, the week's bonuses hold at once (else from the clock's next second), and
+		/// on the day's first login (Player.LoginBonus moves the login time) come one after another
+		/// (FormManager.Push against this form): the login bonus (SubForm 37) when the streak grows,
+		/// the news (SubForm 7; newsText_ in turn by the day of the month, Player.GetRealDate), the
+		/// notices (36) and the install bonus (78). True when a form was pushed.
+		/// </summary>
+		bool EnterGame()
+		{
+			Player player = apdat_.player_;
+			if (enterStep_++ == 0)
+			{
+				return Player.GetServerTime2() != 0L && player.RefreshServerInfo();
+			}
+			long last = player.loginTime_.Get();
+			bool bonus = player.LoginBonus();
+			player.RefreshWeeklyBonus();
+			if (last == player.loginTime_.Get())
+			{
+				return false;
+			}
+			if (bonus)
+			{
+				formMan_.Push(this, new SubForm(SubForm.TYPE_LOGIN_BONUS));
+			}
+			formMan_.Push(this, SubForm.MakeNews((player.GetRealDate() - 1) % apdat_.newsText_.Length, string.Empty));
+			java.util.Vector notices = new java.util.Vector();
+			foreach (Information information in apdat_.informationList_)
+			{
+				notices.Add(information.text_);
+			}
+			formMan_.Push(this, SubForm.CreateInformation(notices));
+			return formMan_.Push(this, new SubForm(SubForm.TYPE_INSTALL_BONUS));
 		}
 
 		/// <summary>The map (offscreen, scaled), its overlays, the bars, the storey panel and the popups.</summary>

@@ -919,12 +919,14 @@ namespace game
 		/// The list is rebuilt only when the day of month changes, and is sorted with the highest
 		/// sortID_ first. The cached vector itself is returned, so callers share it. The day check
 		/// compares only the day of month, so the same date in another month keeps the old list.
+		/// Without the time (while it is fetched again) the list is emptied, and rebuilt once it is had.
 		/// </summary>
 		public java.util.Vector<data.Campaign> GetActiveCampaign()
 		{
 			if (Player.apdat_.player_.GetTime() == 0L || !this.getServerTime_)
 			{
 				this.getActiveCampaignTmp_.RemoveAllElements();
+				this.getActiveCampaignOldDay_ = -1;
 				return this.getActiveCampaignTmp_;
 			}
 			java.util.JCalendar instance = Player.apdat_.GetCalendar(this.appliUnixTime_.Get() * 1000L);

@@ -1,0 +1,95 @@
+using System.IO;
+using System.Linq;
+using bririlin.unity.util;
+using main;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs that wait on the server time (J28 daily notices, J24 the board game), on the game
+	/// server's stand-in (stubs/GameServer.cs): entering the game (new game, continue) has the
+	/// time (SubForm 22).
+	/// </summary>
+	public class JobsDailyTests : GameRunner
+	{
+		public JobsDailyTests ()
+		{
+			Server = Save + "-server";
+		}
+
+		/// <summary>Slot 1's save (store 0, record 1).</summary>
+		Property Slot ()
+		{
+			Property save = new Property ();
+			save.Load (File.ReadAllBytes (Path.Combine (Save, "rs", "0001")));
+			return save;
+		}
+
+		/// <summary>
+		/// Moves the slot's last login a day back: in the player's record (its first long the game
+		/// clock) the login time is the long within a day before the clock that the login days (an
+		/// int, 1) follow.
+		/// </summary>
+		void LoginADayBefore ()
+		{
+			Property save = Slot ();
+			byte[] player = save.bins [AppData.SAVEB_PLAYER];
+			long now = Long (player, 0);
+			int at = Enumerable.Range (8, player.Length - 20).First (i => now - 86400 < Long (player, i) && Long (player, i) <= now && (Long (player, i + 4) & 0xFFFFFFFFL) == 1);
+			long login = Long (player, at) - 86400;
+			for (int i = 7; i >= 0; i--, login >>= 8) {
+				player [at + i] = (byte) login;
+			}
+			File.WriteAllBytes (Path.Combine (Save, "rs", "0001"), save.ToByteArray ());
+		}
+
+		/// <summary>The big-endian long at at.</summary>
+		static long Long (byte[] b, int at)
+		{
+			return Enumerable.Range (at, 8).Aggregate (0L, (v, i) => (v << 8) | b [i]);
+		}
+
+		[Fact]
+		public void J28TheNextDaysLoginGivesTheBonusTheNewsTheNoticesAndTheWeeklyBonus ()
+		{
+			// Entering a continued game gets the server time (SubForm 22): the first login, on the
+			// day of the menu's save.
+			NewGame ();
+			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Run (600, CONTINUE + "250 print\n500 key F2\n510 key F1\n530 key Return\n"), 250));
+			LoginADayBefore ();
+			// Started again (an empty friend name for the server's friend entry over the title), the
+			// next day's login: one after another, the login bonus for 2 days running, the news, the
+			// notices with the date and the install bonus (none on the stand-in). Then System →
+			// 島情報 (20) shows the weekly bonus, and the medal ledger (ﾒﾀﾞﾙ購入履歴, second page)
+			// the bonus's 4 medals.
+			string output = Run (1040, "150 type\n310 tap 50 160\n340 tap 120 110\n540 print\n550 key Return\n620 key Return\n640 print\n660 key Return\n" +
+				"720 key Return\n740 print\n760 key Return\n820 print\n840 key Return\n860 key F2\n880 tap 95 222\n" + Downs (900, 4) + "930 tap 150 182\n960 print\n" +
+				"970 key F2\n" + Downs (980, 10) + "1020 tap 156 125\n1030 key RightArrow\n");
+			string bonus = Screen (output, 540);
+			Assert.Contains ("forms: GameForm > SubForm(37)\n", bonus);
+			Assert.Contains ("\"2 日連続!!\"", bonus);
+			string news = Screen (output, 640);
+			Assert.Contains ("forms: GameForm > SubForm(7)\n", news);
+			Assert.Contains ("\"海賊船ニュース\"", news);
+			string notices = Screen (output, 740);
+			Assert.Contains ("forms: GameForm > SubForm(36)\n", notices);
+			Assert.Matches ("\"\\d+月\\d+日\\(.曜\\) .\"", notices);
+			Assert.Contains ("\"いつも遊んでくれてありがとう!\"", notices);
+			Assert.Contains ("ｲﾝｽﾄｰﾙﾎﾞｰﾅｽはありませ", Screen (output, 820));
+			string city = Screen (output, 960);
+			Assert.Contains ("> SubForm(20)\n", city);
+			Assert.Contains ("\"ウィークリ\"", city);
+			Assert.Contains ("クエストのスタミナ半分\"", city);
+			string ledger = Screen (output);
+			Assert.Contains ("> SubForm(123)\n", ledger);
+			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"5⇒9\"", ledger);
+		}
+
+		/// <summary>count DownArrow presses from frame start on, one each 4 frames.</summary>
+		static string Downs (int start, int count)
+		{
+			return string.Concat (Enumerable.Range (0, count).Select (i => (start + i * 4) + " key DownArrow\n"));
+		}
+	}
+}
