@@ -86,6 +86,26 @@ namespace Tests
 			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"5⇒9\"", ledger);
 		}
 
+		[Fact]
+		public void J24TheBoardGameSellsThrowsMovesThePieceAndGivesTheSquaresPrize ()
+		{
+			// With the server time had on entering (and the opening event over), the wharf's board
+			// game lot (as in JobsShopTests) → 遊んでいく opens the board (69). ｻｲｺﾛを振る buys
+			// one of today's 7 sets for medals: 3 throws. The throw moves the piece, and the square
+			// it stops on gives its prize (every square: 100G), which the save keeps once the throw
+			// is over (a point bonus of the square's box, if any, is taken with the second Return).
+			NewGame ();
+			long money = Slot ().lngs [AppData.SAVEL_MONEY];
+			string wharf = string.Concat (Enumerable.Range (0, 60).Select (i => (600 + i * 3) + " key LeftArrow\n"));
+			string output = Run (1600, CONTINUE + wharf + "800 tap 125 95\n820 key Return\n880 print\n900 key Return\n920 print\n1000 key Return\n1440 print\n1450 key Return\n1520 key Return\n");
+			string board = Screen (output, 880);
+			Assert.Contains ("forms: GameForm > SubForm(69)\n", board);
+			Assert.Matches ("\"\\d+月\\d+日  本日あと7回\"", board);
+			Assert.Contains ("\"あと3回振れます\"", Screen (output, 920));
+			Assert.Contains ("\"お金｢100G｣ ゲット\"", Screen (output, 1440));
+			Assert.Equal (money + 100, Slot ().lngs [AppData.SAVEL_MONEY]);
+		}
+
 		/// <summary>count DownArrow presses from frame start on, one each 4 frames.</summary>
 		static string Downs (int start, int count)
 		{

@@ -394,8 +394,8 @@ namespace form
 		}
 
 		/// <summary>
-		/// A set can still be bought today: 7 sets a day, renewed on the first check of a new day
-		/// (player time).
+		/// A set can still be bought today: SUGOROKU_SET_NUM (7) sets a day, renewed on the first
+		/// check of a new day (player time).
 		/// </summary>
 		private bool CheckThrowDice()
 		{
@@ -404,16 +404,16 @@ namespace form
 			if (player.sugorokuLastTime_.Get() / 86400L != day)
 			{
 				player.sugorokuLastTime_.Set(player.GetTime());
-				player.sugorokuSetNum_.Set(7);
+				player.sugorokuSetNum_.Set(game.Player.SUGOROKU_SET_NUM);
 			}
 			return 0 < player.sugorokuSetNum_.Get();
 		}
 
-		/// <summary>Buys a set (one of today's): one throw.</summary>
+		/// <summary>Buys a set (one of today's): SUGOROKU_PLAY_NUM (3) throws.</summary>
 		private void PaySugoroku()
 		{
 			apdat_.player_.sugorokuSetNum_.Add(-1);
-			apdat_.player_.sugorokuPlayNum_.Add(1);
+			apdat_.player_.sugorokuPlayNum_.Add(game.Player.SUGOROKU_PLAY_NUM);
 		}
 
 		/// <summary>

@@ -408,8 +408,12 @@ namespace form
 		{
 		}
 
+		/// <summary>The piece (list1_, read by DrawDiceMap and the board's script): job 0's sample of
+		/// kind 0, its offset from its square (x, y), its body sprite set, frame and lean; standing,
+		/// as the end of a move (script command 7) leaves it.</summary>
 		private void InitSugoroku()
 		{
+			list1_ = new int[] { 0, 0, 0, 0, 1, 0, 0 };
 		}
 
 		/// <summary>The offer wall (medals for offers), behind the version check.</summary>
