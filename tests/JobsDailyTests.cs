@@ -56,7 +56,7 @@ namespace Tests
 			// Entering a continued game gets the server time (SubForm 22): the first login, on the
 			// day of the menu's save.
 			NewGame ();
-			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Run (600, CONTINUE + "250 print\n500 key F2\n510 key F1\n530 key Return\n"), 250));
+			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Run (650, CONTINUE + "245 print\n560 key F2\n570 key F1\n590 key Return\n"), 245));
 			LoginADayBefore ();
 			// Started again (an empty friend name for the server's friend entry over the title), the
 			// next day's login: one after another, the login bonus for 2 days running, the news, the
