@@ -65,14 +65,16 @@ namespace Tests
 		}
 
 		/// <summary>Item 4 (J14): with a capture skill (the captain's, made so in the data), the quest's
-		/// enemy captain is captured; from the bounty list it goes to the ship (船へ), and the prison list
+		/// enemy (an apprentice, feeble in the data) is captured; from the bounty list it goes to the ship (船へ), and the prison list
 		/// counts it among the prison's 4 places.</summary>
 		[Fact]
 		public void CapturedEnemyIsKeptInThePrison ()
 		{
 			Patch ("Skill", 2, 2, "5");
 			Patch ("Skill", 2, 6, "100");
-			Patch ("EnemyGroup", 0, 2, "1,0");
+			// The quest's enemy: a feeble apprentice (見習い), so that the fight is won.
+			Patch ("EnemyGroup", 0, 2, "1,1");
+			Patch ("CharModel", 1, 5, "1,1,1,1,1,1");
 			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over (QuestClear, 41, saved)
 			// well before the run ends.
 			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
@@ -84,7 +86,7 @@ namespace Tests
 			string output = Run (970, script + "799 print\n810 key F2\n840 key Return\n" + SystemMenu (890, 5) + "950 tap 150 96\n970 print\n");
 			string bounty = Screen (output, 799);
 			Assert.Contains ("forms: GameForm > SubForm(38)\n", bounty);
-			Assert.Contains ("\"キャプテン\"", bounty);
+			Assert.Contains ("\"見習い\"", bounty);
 			string prison = Screen (output);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(38)\n", prison);
 			Assert.Contains ("\"牢屋内の確保者  1/4人\"", prison);
