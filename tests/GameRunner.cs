@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
+using bririlin.unity.util;
 using Xunit;
 
 // The game runs below start the example as a program of its own, whose server calls run on threads
@@ -110,6 +111,50 @@ namespace Tests
 			Assert.True (i >= 0, "no screen printed at frame " + frame);
 			int j = output.IndexOf ("== frame", i + 1, StringComparison.Ordinal);
 			return j < 0 ? output.Substring (i) : output.Substring (i, j - i);
+		}
+
+		/// <summary>The runs read a copy of the shipped data where field field of row row (-1: of every
+		/// row) of the table reads value; a table named with its extension is that file of the data
+		/// folder (a map: after its size line, a line a cell).</summary>
+		public void Patch (string table, int row, int field, string value)
+		{
+			if (!Data.StartsWith (Save)) {
+				string copy = Path.Combine (Save, "data");
+				foreach (string file in Directory.GetFiles (Data, "*", SearchOption.AllDirectories)) {
+					string to = Path.Combine (copy, Path.GetRelativePath (Data, file));
+					Directory.CreateDirectory (Path.GetDirectoryName (to));
+					File.Copy (file, to);
+				}
+				Data = copy;
+			}
+			string path = Path.Combine (Data, table.Contains ('.') ? table : Path.Combine ("xls", table + ".txt"));
+			string[] lines = File.ReadAllLines (path);
+			for (int i = 1; i < lines.Length; i++) {
+				if (row == -1 || row == i - 1) {
+					string[] fields = lines [i].Split ('\t');
+					fields [field] = value;
+					lines [i] = string.Join ("\t", fields);
+				}
+			}
+			File.WriteAllLines (path, lines);
+		}
+
+		/// <summary>Rewrites record id of store 0 (a Property) through edit.</summary>
+		public void EditRecord (int id, Action<Property> edit)
+		{
+			string file = Path.Combine (Save, "rs", id.ToString ("D4"));
+			Property p = new Property ();
+			p.Load (File.ReadAllBytes (file));
+			edit (p);
+			File.WriteAllBytes (file, p.ToByteArray ());
+		}
+
+		/// <summary>Writes value as the big-endian int at offset of bytes (StreamUtil's order).</summary>
+		public static void PutInt (byte[] bytes, int offset, int value)
+		{
+			for (int i = 0; i < 4; i++) {
+				bytes [offset + i] = (byte)(value >> (24 - 8 * i));
+			}
 		}
 	}
 }

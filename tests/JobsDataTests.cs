@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text.RegularExpressions;
-using bririlin.unity.util;
 using main;
 using Xunit;
 
@@ -48,24 +47,6 @@ namespace Tests
 			Match m = Regex.Match (title, "\"([0-9,]+)G\"");
 			Assert.True (m.Success, "no money on the title:\n" + title);
 			return int.Parse (m.Groups [1].Value.Replace (",", ""));
-		}
-
-		/// <summary>Rewrites record id of store 0 (a Property) through edit.</summary>
-		void EditRecord (int id, System.Action<Property> edit)
-		{
-			string file = Path.Combine (Save, "rs", id.ToString ("D4"));
-			Property p = new Property ();
-			p.Load (File.ReadAllBytes (file));
-			edit (p);
-			File.WriteAllBytes (file, p.ToByteArray ());
-		}
-
-		/// <summary>Writes value as the big-endian int at offset of bytes (StreamUtil's order).</summary>
-		static void PutInt (byte[] bytes, int offset, int value)
-		{
-			for (int i = 0; i < 4; i++) {
-				bytes [offset + i] = (byte)(value >> (24 - 8 * i));
-			}
 		}
 
 		/// <summary>J13: a recruit from the bar (2 medals) lives in the ship's shop room (売店); the

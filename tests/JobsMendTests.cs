@@ -28,31 +28,6 @@ namespace Tests
 		const string PIRATE_HUNT = "1000 key F2\n1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
 			"1130 tap 35 150\n1160 key Return\n1500 key Return\n";
 
-		/// <summary>The runs read a copy of the shipped data where field field of row row (-1: of every
-		/// row) of the table reads value.</summary>
-		void Patch (string table, int row, int field, string value)
-		{
-			if (!Data.StartsWith (Save)) {
-				string copy = Path.Combine (Save, "data");
-				foreach (string file in Directory.GetFiles (Data, "*", SearchOption.AllDirectories)) {
-					string to = Path.Combine (copy, Path.GetRelativePath (Data, file));
-					Directory.CreateDirectory (Path.GetDirectoryName (to));
-					File.Copy (file, to);
-				}
-				Data = copy;
-			}
-			string path = Path.Combine (Data, "xls", table + ".txt");
-			string[] lines = File.ReadAllLines (path);
-			for (int i = 1; i < lines.Length; i++) {
-				if (row == -1 || row == i - 1) {
-					string[] fields = lines [i].Split ('\t');
-					fields [field] = value;
-					lines [i] = string.Join ("\t", fields);
-				}
-			}
-			File.WriteAllLines (path, lines);
-		}
-
 		/// <summary>Item 2: a popup (the dining room's explanation, picked in the build list) leaves
 		/// the main screen after a while.</summary>
 		[Fact]
