@@ -275,7 +275,7 @@ namespace form
 			{
 				apdat_.player_.DrawSearch(g, VIEW_X, VIEW_Y);
 				int barTop = view_.GetGameHeight() - 22;
-				apdat_.player_.DrawAnalyzeTelop(g, 0, barTop - 28);
+				apdat_.player_.DrawAnalyzeTelop(g, view_.GetGameWidth() - view_.GetSidePadX(), barTop - 28);
 				if (top && state_ == 0)
 				{
 					DrawHighSpeedButton(g, view_.GetSidePadX() + 4, barTop - 30 - apdat_.player_.GetBattleHeight(), loopCounter_);

@@ -28,6 +28,8 @@ namespace game
 		public const int SCR_CHANGE_MAP_ROUTE = 13;
 		/// <summary>{202, time}: works at the visited chip (build or harvest).</summary>
 		public const int SCR_VISIT_ACTION = 202;
+		/// <summary>{203, time, item id, lv}: analyses an item from a warehouse in an analysis room.</summary>
+		public const int SCR_ANALYZE = 203;
 		/// <summary>{207, time}: keeps the shop in its own room; merchants are served meanwhile.</summary>
 		public const int SCR_HOME_WORK = 207;
 		/// <summary>{600, time}: serves a merchant.</summary>
@@ -415,11 +417,21 @@ namespace game
 				{
 					chip = FindChip(inMap, false);
 				}
+				int[] work = { SCR_VISIT_ACTION, 200 };
+				// A ship member (in no party) takes an item out of a warehouse and analyses it in an
+				// analysis room of its storey.
+				int[] item;
+				if (chip == null && crew_ is Character && !IsForce() && inMap.analyzeChips_ != null && 0 < inMap.analyzeChips_.Size()
+					&& (item = apdat_.player_.TakeAnalyzeItem()) != null)
+				{
+					chip = (ShipInChip)inMap.analyzeChips_.ElementAt(0);
+					work = new int[] { SCR_ANALYZE, 600, item[0], item[1] };
+				}
 				if (chip != null)
 				{
 					visitChip_ = chip;
 					AddCommandMoveRoute(inMap.GetCellCenter(chip.GetAX(), chip.GetAY()));
-					AddCommand(new int[] { SCR_VISIT_ACTION, 200 });
+					AddCommand(work);
 					return;
 				}
 				ShipInChip house = GetHouseChip();
@@ -548,6 +560,17 @@ namespace game
 					case SCR_VISIT_ACTION:
 						if (!Work() || --a[1] < 0)
 						{
+							ClearVisitQueue();
+							script_.RemoveElementAt(0);
+							continue;
+						}
+						return true;
+					case SCR_ANALYZE:
+						// The analysis speed bought with medals (GetAnalysisUp) shortens it.
+						a[1] -= 1 + apdat_.player_.GetAnalysisUp();
+						if (a[1] < 0)
+						{
+							apdat_.player_.AddAnalyzeTelop((Character)crew_, a[2], a[3]);
 							ClearVisitQueue();
 							script_.RemoveElementAt(0);
 							continue;

@@ -666,6 +666,36 @@ namespace game
 			return true;
 		}
 
+		/// <summary>Takes the first analysis item ({id, lv}) out of the ship's warehouses; null when none holds one.</summary>
+		public int[] TakeAnalyzeItem()
+		{
+			Vector list = GetBuildings(b => b.GetWarehouseInAnalyzeIndex() != -1);
+			if (list.Size() == 0)
+			{
+				return null;
+			}
+			ShipInBuild building = (ShipInBuild)list.ElementAt(0);
+			int index = building.GetWarehouseInAnalyzeIndex();
+			int[] item = (int[])building.GetWarehouseItem().ElementAt(index)[1];
+			building.GetWarehouseItem().RemoveElementAt(index);
+			return item;
+		}
+
+		/// <summary>
+		/// crew has analysed the item (id, lv): its telop (state block; header job, gender, item id,
+		/// level, analysis count) holds GetAnalyzeNum rewards of 物資, GetAnalyzePow for each level,
+		/// which UpdateAnalyzeTelop grants and logs.
+		/// </summary>
+		public void AddAnalyzeTelop(Character crew, int id, int lv)
+		{
+			Vector rewards = new Vector();
+			for (int i = crew.GetAnalyzeNum(); 0 < i; i--)
+			{
+				rewards.AddElement(new int[] { 0, POINT_RESOURCES, crew.GetAnalyzePow() * (lv + 1) });
+			}
+			analyzeTelop_.AddElement(new object[] { new int[5], new int[] { crew.GetJob().id_, crew.gender_, id, lv, analyzeTelopCount_++ }, rewards });
+		}
+
 		/// <summary>Captives held in the ship's prisons.</summary>
 		public int GetPrisonCrewNum()
 		{

@@ -1,0 +1,45 @@
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// J33's analysis from play (an item of the beach quest analysed in an analysis room, then in
+	/// the analysis log).
+	/// </summary>
+	public class JobsAnalysisTests : GameRunner
+	{
+		/// <summary>J33: a slime of the beach quest drops an analysis item (魔物の素材; the drop is made
+		/// sure in the data), which the quest's results put in the warehouse; a recruit of the bar, a
+		/// ship member in no party, analyses it in the analysis room (put beside the warehouse in the
+		/// data): its telop (解析完了) slides in at the main screen's right edge, and the analysis log
+		/// (System → 解析ログ, GameForm state 7) lists the result under its date.</summary>
+		[Fact]
+		public void AnalysisRoomAnalysesAWarehouseItemIntoTheLog ()
+		{
+			Patch ("EnemyModel", 0, 8, "0,1000");
+			Patch ("ship_in_map/ship00.map", 22, 0, "8");
+			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over by the run's end.
+			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
+				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
+			string script = CONTINUE;
+			for (int f = 320; f <= 760; f += 40) {
+				script += f + " key Return\n";
+			}
+			// The bar (酒場) at the island list's end, as J13 recruits there.
+			script += "850 key F2\n870 tap 48 222\n895 key DownArrow\n910 key DownArrow\n925 key DownArrow\n940 tap 71 140\n" +
+				"1000 key Return\n1060 key Return\n1120 key Return\n1180 key Return\n1240 key Return\n1280 key F2\n1300 key F2\n1320 key F2\n";
+			for (int f = 1400; f < 2300; f += 10) {
+				script += f + " print\n";
+			}
+			string output = Run (2380, script + "2300 key F2\n2310 key RightArrow\n2314 key RightArrow\n2320 key Return\n" +
+				"2330 key DownArrow\n2333 key DownArrow\n2336 key DownArrow\n2339 key DownArrow\n2342 key DownArrow\n2360 tap 150 67\n2380 print\n");
+			// The telop holds at the screen's right edge (x 240 - 125 + 38).
+			Assert.Matches ("text 153,[0-9]+ \\S+ \\S+ \"解析完了\"", output);
+			string log = Screen (output);
+			Assert.Contains ("forms: GameForm\n", log);
+			Assert.Contains ("\"解析ログ\"", log);
+			Assert.DoesNotContain ("まだログはありません", log);
+			Assert.Matches ("\"[0-9]{2}日 ?[0-9]{2}:[0-9]{2}\"", log);
+		}
+	}
+}
