@@ -4,7 +4,7 @@ namespace Tests
 {
 	/// <summary>
 	/// J33's analysis from play (an item of the beach quest analysed in an analysis room, then in
-	/// the analysis log).
+	/// the analysis log), and a slip seen in use: the shop goods list's key scrolling.
 	/// </summary>
 	public class JobsAnalysisTests : GameRunner
 	{
@@ -40,6 +40,20 @@ namespace Tests
 			Assert.Contains ("\"解析ログ\"", log);
 			Assert.DoesNotContain ("まだログはありません", log);
 			Assert.Matches ("\"[0-9]{2}日 ?[0-9]{2}:[0-9]{2}\"", log);
+		}
+
+		/// <summary>Slip a: key scrolling in the goods list (52) of 道具屋 brings its last goods into
+		/// view (卵のかけら, the 62nd), and a tap on it opens its purchase.</summary>
+		[Fact]
+		public void ShopGoodsListScrollsToItsLastGoods ()
+		{
+			string script = "440 key UpArrow\n460 tap 46 54\n490 key Return\n530 key Return\n";
+			for (int i = 0; i < 60; i++) {
+				script += (560 + 4 * i) + " key DownArrow\n";
+			}
+			string output = Continued (850, script + "820 print\n830 tap 100 206\n850 print\n");
+			Assert.Contains ("\"卵のかけら\"", Screen (output, 820));
+			Assert.Contains ("\"卵のかけらの購入\"", Screen (output));
 		}
 	}
 }
