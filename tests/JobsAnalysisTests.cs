@@ -1,10 +1,12 @@
+using main;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
 	/// J33's analysis from play (an item of the beach quest analysed in an analysis room, then in
-	/// the analysis log), and a slip seen in use: the shop goods list's key scrolling.
+	/// the analysis log), and two slips seen in use: the shop goods list's key scrolling and the
+	/// shops' levels after a restart.
 	/// </summary>
 	public class JobsAnalysisTests : GameRunner
 	{
@@ -54,6 +56,20 @@ namespace Tests
 			string output = Continued (850, script + "820 print\n830 tap 100 206\n850 print\n");
 			Assert.Contains ("\"卵のかけら\"", Screen (output, 820));
 			Assert.Contains ("\"卵のかけらの購入\"", Screen (output));
+		}
+
+		/// <summary>Slip b: with the egg shop's lot at level 12 in the save (as J22 sets it), the
+		/// continued game's egg shop (71) opens on its modes (おみくじ) at once: the shops' levels are
+		/// counted when the game is loaded.</summary>
+		[Fact]
+		public void EggShopShowsItsModesAfterARestart ()
+		{
+			NewGame ();
+			EditRecord (AppData.RSSYS_SAVE1, p => PutInt (p.bins [AppData.SAVEB_WAHRF_AREA], 4 + 3 * 22 + 5, 11));
+			string screen = Screen (Run (611, CONTINUE + "450 key F2\n470 tap 48 222\n495 key DownArrow\n510 key DownArrow\n525 key DownArrow\n" +
+				"550 tap 167 60\n580 key Return\n610 print\n"));
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(71)\n", screen);
+			Assert.Contains ("\"おみくじ\"", screen);
 		}
 	}
 }

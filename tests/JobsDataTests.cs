@@ -118,8 +118,7 @@ namespace Tests
 		/// <summary>J22 and J23: with the egg shop raised to level 12 and 10 medals in the saves (a
 		/// new game reaches neither in a test run), the shop opens on its modes; おみくじ (122) takes
 		/// the medals, the egg chosen gives a level-50 monster on the farm, and the picture book (96)
-		/// lists it as found. The shops' levels are counted when a shop's goods are listed, so
-		/// 道具屋's list comes first.</summary>
+		/// lists it as found.</summary>
 		[Fact]
 		public void J22LotteryDrawsAMonsterThatJ23PictureBookLists ()
 		{

@@ -245,7 +245,7 @@ namespace game
 			}
 		}
 
-		/// <summary>Recomputes the land, the wharf and every map of the player's ship.</summary>
+		/// <summary>Recomputes the land, the wharf (and its shops' levels) and every map of the player's ship.</summary>
 		public void UpdataMapInfo()
 		{
 			if (landMap_ != null)
@@ -255,6 +255,7 @@ namespace game
 			if (wharf_ != null && wharf_.wharfMap_ != null)
 			{
 				wharf_.wharfMap_.UpdataMapInfo();
+				UpdateWharfShopLv();
 			}
 			if (currentShip_ != null && currentShip_.GetShip() != null)
 			{
