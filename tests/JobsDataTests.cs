@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text.RegularExpressions;
-using bririlin.unity.util;
 using main;
 using Xunit;
 
@@ -48,24 +47,6 @@ namespace Tests
 			Match m = Regex.Match (title, "\"([0-9,]+)G\"");
 			Assert.True (m.Success, "no money on the title:\n" + title);
 			return int.Parse (m.Groups [1].Value.Replace (",", ""));
-		}
-
-		/// <summary>Rewrites record id of store 0 (a Property) through edit.</summary>
-		void EditRecord (int id, System.Action<Property> edit)
-		{
-			string file = Path.Combine (Save, "rs", id.ToString ("D4"));
-			Property p = new Property ();
-			p.Load (File.ReadAllBytes (file));
-			edit (p);
-			File.WriteAllBytes (file, p.ToByteArray ());
-		}
-
-		/// <summary>Writes value as the big-endian int at offset of bytes (StreamUtil's order).</summary>
-		static void PutInt (byte[] bytes, int offset, int value)
-		{
-			for (int i = 0; i < 4; i++) {
-				bytes [offset + i] = (byte)(value >> (24 - 8 * i));
-			}
 		}
 
 		/// <summary>J13: a recruit from the bar (2 medals) lives in the ship's shop room (売店); the
@@ -137,8 +118,7 @@ namespace Tests
 		/// <summary>J22 and J23: with the egg shop raised to level 12 and 10 medals in the saves (a
 		/// new game reaches neither in a test run), the shop opens on its modes; おみくじ (122) takes
 		/// the medals, the egg chosen gives a level-50 monster on the farm, and the picture book (96)
-		/// lists it as found. The shops' levels are counted when a shop's goods are listed, so
-		/// 道具屋's list comes first.</summary>
+		/// lists it as found.</summary>
 		[Fact]
 		public void J22LotteryDrawsAMonsterThatJ23PictureBookLists ()
 		{
