@@ -10,16 +10,14 @@ namespace Tests
 	/// </summary>
 	public class JobsAnalysisTests : GameRunner
 	{
-		/// <summary>J33: a slime of the beach quest drops an analysis item (魔物の素材; the drop is made
-		/// sure in the data), which the quest's results put in the warehouse; a recruit of the bar, a
-		/// ship member in no party, analyses it in the analysis room (put beside the warehouse in the
-		/// data): its telop (解析完了) slides in at the main screen's right edge, and the analysis log
+		/// <summary>J33: a slime of the beach quest drops an analysis item (魔物の素材, which it always
+		/// drops), which the quest's results put in the warehouse; a recruit of the bar, a
+		/// ship member in no party, analyses it in the analysis room beside the
+		/// warehouse: its telop (解析完了) slides in at the main screen's right edge, and the analysis log
 		/// (System → 解析ログ, GameForm state 7) lists the result under its date.</summary>
 		[Fact]
 		public void AnalysisRoomAnalysesAWarehouseItemIntoTheLog ()
 		{
-			Patch ("EnemyModel", 0, 8, "0,1000");
-			Patch ("ship_in_map/ship00.map", 22, 0, "8");
 			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over by the run's end.
 			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
 				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
