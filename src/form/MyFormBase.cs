@@ -611,6 +611,7 @@ namespace form
 				camY_ += step;
 			}
 			SlipScrollUpdate((num + cols - 1) / cols, (visible + cols - 1) / cols, step);
+			SlipScrolled(step, cols);
 		}
 
 		/// <summary>
@@ -654,6 +655,13 @@ namespace form
 			{
 				camY_ = 0;
 			}
+			SlipScrolled(step, 1);
+		}
+
+		/// <summary>Called once a slip-scroll list (step pixels a row, cols items a row) has scrolled: a form that
+		/// draws its list from a first item keeps it here.</summary>
+		protected virtual void SlipScrolled(int step, int cols)
+		{
 		}
 
 		/// <summary>Scrolls so that item focus (of num in cols columns) is in view, then as SlipScrollUpdate.</summary>
@@ -669,6 +677,7 @@ namespace form
 				camY_ = (row - visible + 1) * step;
 			}
 			SlipScrollUpdate((num + cols - 1) / cols, visible, step);
+			SlipScrolled(step, cols);
 		}
 	}
 }

@@ -248,7 +248,6 @@ namespace form
 					num2++;
 				}
 				SlipScrollControl(num2, 4, 80, 2);
-				scrollValue_ = (int)camY_ / 80 * 2;
 				if (canvas_.CheckKeyPulse(1048576))
 				{
 					int index = select_;

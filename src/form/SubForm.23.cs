@@ -649,7 +649,6 @@ namespace form
                 case 1:
                     this.SetSoftLabel(0x1f, 3);
                     this.SlipScrollControl(this.ary1_.Size(), 5, 0x16);
-                    this.scrollValue_ = (int) this.camY_ / 0x16;
                     if (this.canvas_.CheckKeyPulse(0x100000))
                     {
                         object[] objArray2 = (object[]) this.ary1_.ElementAt(this.select_);
@@ -738,7 +737,6 @@ namespace form
                     }
                     this.SetSoftLabel(0x1f, 3);
                     this.SlipScrollControl(this.ary1_.Size(), 5, 0x16);
-                    this.scrollValue_ = (int) this.camY_ / 0x16;
                     if (this.canvas_.CheckKeyPulse(0x100000))
                     {
                         object[] objArray3 = (object[]) this.ary1_.ElementAt(this.select_);

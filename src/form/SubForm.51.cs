@@ -343,6 +343,12 @@ namespace form
 			return focus;
 		}
 
+		/// <summary>A slip-scroll list is drawn from its first visible item (scrollValue_).</summary>
+		protected override void SlipScrolled(int step, int cols)
+		{
+			scrollValue_ = (int)camY_ / step * cols;
+		}
+
 		public void ScrollUpdate(int num, int visible)
 		{
 			scrollValue_ = ScrollUpdate(num, visible, select_, scrollValue_);
