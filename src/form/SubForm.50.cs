@@ -18,6 +18,7 @@ namespace form
 		public bool Update(bool current)
 		{
 			untilActiveHide_ = false;
+			loopCounter_ = (loopCounter_ + 1) % 2147483647;
 			// A screen (or step) just come up waits a frame, so that the key or tap that opened it
 			// is not taken by it too.
 			if (oldType_ != type_ || oldProcessStep_ != processStep_)

@@ -35,7 +35,6 @@ namespace form
 		/// <summary>The keys move over the grid; Enter on a monster found opens its detail; back closes.</summary>
 		private bool ProPictureBook()
 		{
-			loopCounter_++;
 			int focus = SlipScrollControl(ary1_.Size(), BOOK_ROWS, BOOK_STEP_Y, BOOK_COLS, value1_);
 			if (canvas_.CheckKeyPulse(BririlinKey.ENTER))
 			{
@@ -131,7 +130,6 @@ namespace form
 			{
 				return Pop();
 			}
-			loopCounter_++;
 			return true;
 		}
 

@@ -260,6 +260,20 @@ namespace game{
 		}
 		
 		/**
+		 * @brief 出現ポイントが変わった時、船がそのどこにもいなければ出現地点を決め直す
+		 */
+		public void CheckNetShipPos() {
+			Vector<LandChip> netBattlePos = apdat_.player_.GetLandMap ().netBattlePos_;
+			for (int i = 0; i < netBattlePos.Size (); i++) {
+				LandChip chip = netBattlePos.ElementAt (i);
+				if (netBattleShipX_ == chip.GetAX () && netBattleShipY_ == chip.GetAY ()) {
+					return;
+				}
+			}
+			DecideNetShipPos ();
+		}
+		
+		/**
 		 * @brief ネット戦船の出現場所の取得
 		 * @return 船の位置
 		 */

@@ -162,15 +162,20 @@ namespace game
 			return STAMINA_RECOVERY_TIME;
 		}
 
-		/// <summary>Adds experience; each rank reached refills the rings.</summary>
+		/// <summary>Adds experience; each rank reached queues the rank-up screen (SubForm 59), which
+		/// refills the rings. Net battle opens at NetBattleManager.NET_BATTLE_OPEN_RANK.</summary>
 		public void AddStaminaExp(int exp)
 		{
 			stamina_[STAMINA_EXP].Add(exp);
 			while (GetStaminaRank() < STAMINA_LV_MAX && GetStaminaLvExp(GetStaminaRank() + 1) <= stamina_[STAMINA_EXP].Get())
 			{
 				stamina_[STAMINA_RANK].Add(1);
-				stamina_[STAMINA_NOW].Set(GetStaminaMax());
-				apdat_.AddPopup(Language.TranslateText("ランクアップ!", true));
+				AddEvent(form.SubForm.TYPE_RANK_UP);
+			}
+			if (NetBattleManager.NET_BATTLE_OPEN_RANK <= GetStaminaRank() && !CheckEventFlag(FLAG_NET_BATTLE))
+			{
+				EventFlagOn(FLAG_NET_BATTLE);
+				netManager_.DecideNetShipPos();
 			}
 		}
 

@@ -255,7 +255,8 @@ namespace main
 
 		/// <summary>
 		/// While the form formId is on top: pushes the next stocked event form (eventFormStock_) over
-		/// it, else runs the player's next queued event (Player.ProEvent); true when one ran.
+		/// it, else the step of a net or friend battle under way (NetBattleManager.ProNetBattle,
+		/// ProFriendBattle), else the player's next queued event (Player.ProEvent); true when one ran.
 		/// </summary>
 		public bool ExeEvent(int formId)
 		{
@@ -266,7 +267,7 @@ namespace main
 			}
 			if (eventFormStock_.Size() <= 0)
 			{
-				return player_.ProEvent(top);
+				return player_.netManager_.ProNetBattle(top) || player_.netManager_.ProFriendBattle(top) || player_.ProEvent(top);
 			}
 			FormBase form = (FormBase)eventFormStock_.ElementAt(0);
 			eventFormStock_.RemoveElementAt(0);
@@ -995,6 +996,7 @@ namespace main
 			player_.SaveOldCrews(oos);
 			save_.bins[SAVEB_OLD_CREW] = oos.ToByteArray();
 			save_.bins[SAVEB_EDIT_FORCE_DATA] = ForceEditData.GetInstance().Pack();
+			save_.bins[SAVEB_NET_BATTLE] = netBattleData_.PackData();
 			save_.bins[SAVEB_BRIRILIN_SERVICE] = system.BririlinService.GetInstance().WriteGame();
 
 			save_.strs[SAVES_NAME] = player_.saveName_;
@@ -1079,6 +1081,7 @@ namespace main
 				system.BririlinService.GetInstance().LoadGame(save_.bins[SAVEB_BRIRILIN_SERVICE]);
 				player_.LoadFinal();
 				ForceEditData.GetInstance().UnPack(save_.bins[SAVEB_EDIT_FORCE_DATA]);
+				netBattleData_.UnPackData(save_.bins[SAVEB_NET_BATTLE]);
 				return true;
 			}
 			catch (System.Exception e)

@@ -236,6 +236,11 @@ namespace game.map
                     }
                 }
             }
+            //ネット戦の船の位置
+            if (MapBase.apdat_.player_ != null && this == MapBase.apdat_.player_.GetLandMap())
+            {
+                MapBase.apdat_.player_.netManager_.CheckNetShipPos();
+            }
             //■View補正
             viewY_ -= CHIP_H * 3;
             // The view rectangle from the base class is widened after the lists are built: three

@@ -12,8 +12,9 @@ namespace system.form
 {
 	/// <summary>
 	/// Form 902, friends: mode 0 registers the player under a name, mode 1 lists the friends and
-	/// the requests (ENTER accepts a request; the left soft key searches a player by friend id and
-	/// sends a request), mode 5 tells that a request was sent to friend_. Server work runs on a
+	/// the requests (ENTER accepts a request, or offers a friend battle against a friend; the left
+	/// soft key searches a player by friend id and sends a request), mode 5 tells that a request
+	/// was sent to friend_. Server work runs on a
 	/// thread of its own while "connecting" shows.
 	/// </summary>
 	public class FriendForm : MyFormBase
@@ -152,6 +153,11 @@ namespace system.form
 					data.CgiAcceptFriend(SecureString.ToString(f.friendId_));
 					data.RefreshFriendList();
 				});
+			}
+			else if (canvas_.CheckKeyPulse(BririlinKey.ENTER) && select_ < num)
+			{
+				Friend f = (Friend)data.friendList_.ElementAt(select_ - data.applyList_.Size());
+				return Push(SubForm.CreateMyFriendBattle(SecureString.ToString(f.friendId_)));
 			}
 			else if (canvas_.CheckKeyPulse(Canvas.KEY_SOFT1))
 			{
