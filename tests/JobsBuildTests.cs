@@ -54,6 +54,28 @@ namespace Tests
 			Assert.Contains ("\"300G\"", Screen (Run (200, "")));
 		}
 
+		/// <summary>J6: a dining room put from the build list stands as a building site; a recruit of
+		/// the bar (a ship member) changed to a carpenter (仲間リスト, its page of ship members → ｼﾞｮﾌﾞﾁｪﾝｼﾞ
+		/// → 大工) walks to the site and builds it, and the room stands finished on the upper floor.</summary>
+		[Fact]
+		public void J6BuiltRoomIsFinishedByACarpenter ()
+		{
+			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
+			string output = Continued (2800, INSIDE + "580 key F2\n600 tap 8 222\n640 key Return\n670 tap 90 154\n700 key F2\n715 key F2\n730 key F2\n750 print\n" +
+				"850 key F2\n870 tap 48 222\n895 key DownArrow\n910 key DownArrow\n925 key DownArrow\n940 tap 71 140\n1000 key Return\n1060 key Return\n1120 key Return\n1180 key Return\n1240 key Return\n1280 key F2\n1300 key F2\n1320 key F2\n" +
+				"1400 key F2\n1420 tap 190 222\n1440 tap 126 124\n1470 key RightArrow\n1490 key Return\n1510 tap 60 104\n1540 key DownArrow\n1545 key DownArrow\n1550 key Return\n1570 key Return\n1700 key Return\n1720 print\n" +
+				"1740 key F2\n1760 key F2\n1780 key F2\n1800 key F2\n1820 print\n2800 print\n", true);
+			Assert.DoesNotContain (room, Screen (output, 750));
+			string change = Screen (output, 1720);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(15) > SubForm(63)\n", change);
+			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"大工\"", change);
+			Assert.Contains ("\"現在の職業です\"", change);
+			Assert.DoesNotContain (room, Screen (output, 1820));
+			string built = Screen (output);
+			Assert.Contains ("forms: GameForm\n", built);
+			Assert.Contains (room, built);
+		}
+
 		/// <summary>J7: the empty lot offers the shops the player owns; building one (300G) starts
 		/// the work, whose remaining time the lot then shows; the game saved then holds 200G.</summary>
 		[Fact]
