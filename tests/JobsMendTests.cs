@@ -39,21 +39,24 @@ namespace Tests
 			Assert.DoesNotContain ("食事をとる部屋", Screen (output));
 		}
 
-		/// <summary>Item 4 (J14): with a capture skill (the captain's, made so in the data), the quest's
-		/// enemy (an apprentice, feeble in the data) is captured; from the bounty list it goes to the ship (船へ), and the prison list
-		/// counts it among the prison's 4 places.</summary>
+		/// <summary>Item 4 (J14): with a capture skill (捕獲, which the monster master 魔物使い teaches:
+		/// the captain's job changed to it), the quest's enemy (an apprentice, feeble in the data) is
+		/// captured; from the bounty list it goes to the ship (船へ), and the prison list counts it
+		/// among the prison's 4 places.</summary>
 		[Fact]
 		public void CapturedEnemyIsKeptInThePrison ()
 		{
-			Patch ("Skill", 2, 2, "5");
-			Patch ("Skill", 2, 6, "100");
 			// The quest's enemy: a feeble apprentice (見習い), so that the fight is won.
 			Patch ("EnemyGroup", 0, 2, "1,1");
 			Patch ("CharModel", 1, 5, "1,1,1,1,1,1");
-			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over (QuestClear, 41, saved)
-			// well before the run ends.
-			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
-				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
+			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then 島内 → the
+			// quest board (掲示板) → 浜辺の探索 → 出発; the quest is over (QuestClear, 41, saved) well
+			// before the run ends.
+			string change = Run (3000, NEW_GAME + "1000 key F2\n1020 tap 190 222\n1040 tap 126 124\n1070 key Return\n1090 tap 60 104\n" +
+				"1120 key DownArrow\n1125 key DownArrow\n1130 key DownArrow\n1135 key DownArrow\n1140 key Return\n1160 key Return\n1290 key Return\n1310 print\n" +
+				"1330 key F2\n1350 key F2\n1370 key F2\n1390 key F2\n1500 key F2\n1520 tap 48 222\n1540 key DownArrow\n1550 key DownArrow\n1560 key DownArrow\n" +
+				"1580 tap 65 31\n1610 key Return\n1640 key Return\n1680 key Return\n1700 key F2\n");
+			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"魔物使い\"", Screen (change, 1310));
 			string script = CONTINUE;
 			for (int f = 320; f <= 760; f += 40) {
 				script += f + " key Return\n";
