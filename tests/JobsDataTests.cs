@@ -7,8 +7,8 @@ namespace Tests
 {
 	/// <summary>
 	/// Jobs J13, J18 and J21-J23 on the shipped data (merchants at the ship's shop room, the deck's
-	/// cannon, an egg from the beach quest hatching on the farm, the lottery and the picture book),
-	/// driven from a continued new game.
+	/// cannon and its gunner, an egg from the beach quest hatching on the farm, the lottery and the
+	/// picture book), driven from a continued new game.
 	/// </summary>
 	public class JobsDataTests : GameRunner
 	{
@@ -62,11 +62,20 @@ namespace Tests
 		}
 
 		/// <summary>J18: the deck's cannon opens the cannon list (85); the 中型砲 is bought (300G) and
-		/// equipped, and its loading (装填) is raised a level (118).</summary>
+		/// equipped, and its loading (装填) is raised a level (118). The captain changed to a gunner
+		/// (仲間リスト → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 砲手, the fourth job) then hunts the pirate (as JobsWorldTests does):
+		/// in the ship-to-ship battle (91) he mans the cannon, drawn beside him.</summary>
 		[Fact]
-		public void J18DeckCannonIsBoughtAndStrengthened ()
+		public void J18DeckCannonIsBoughtAndStrengthenedAndAGunnerMansIt ()
 		{
-			string output = Continued (700, "500 tap 65 42\n530 print\n540 tap 120 100\n560 key Return\n580 print\n590 key Return\n620 key DownArrow\n640 key Return\n670 key Return\n700 print\n");
+			string script = "500 tap 65 42\n530 print\n540 tap 120 100\n560 key Return\n580 print\n590 key Return\n620 key DownArrow\n640 key Return\n670 key Return\n700 print\n" +
+				"720 key Return\n750 key F2\n770 key F2\n800 key F2\n820 tap 190 222\n840 tap 126 124\n870 key Return\n890 tap 60 104\n" +
+				"920 key DownArrow\n925 key DownArrow\n930 key DownArrow\n940 key Return\n960 key Return\n1090 key Return\n1110 print\n1130 key F2\n1150 key F2\n1170 key F2\n1190 key F2\n" +
+				"1300 key F2\n1320 tap 138 222\n1360 key Return\n1380 key UpArrow\n1400 key Return\n1430 tap 35 150\n1460 key Return\n1800 key Return\n";
+			for (int f = 2400; f <= 3100; f += 5) {
+				script += f + " print\n";
+			}
+			string output = Continued (3100, script, true);
 			string list = Screen (output, 530);
 			Assert.Contains ("forms: GameForm > SubForm(85)\n", list);
 			Assert.Contains ("\"大砲の取り変え\"", list);
@@ -74,10 +83,13 @@ namespace Tests
 			string bought = Screen (output, 580);
 			Assert.Contains ("\"まいどー\"", bought);
 			Assert.Contains ("text 18,76 30x10 #ffffffff \"装備中\"", bought);
-			string up = Screen (output);
+			string up = Screen (output, 700);
 			Assert.Contains ("forms: GameForm > SubForm(85) > SubForm(118)\n", up);
 			Assert.Contains ("\"中型砲 装填 レベルアップ\"", up);
 			Assert.Contains ("\"装填 100 ⇒ 110に\"", up);
+			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"砲手\"", Screen (output, 1110));
+			// The cannon (a 60x40 deck object) and then its gunner standing beside it.
+			Assert.Matches ("forms: GameForm > SubForm\\(91\\)\n((?!== frame).*\n)*?image \\S+ 60x40 #ffffffff \"deck_obj\"\nimage \\S+ 24x32 #ffffffff \"body\"\n", output);
 		}
 
 		/// <summary>J21: the beach quest finds an egg and five 経験の書; at the egg shop the egg goes on
