@@ -7,8 +7,9 @@ namespace Tests
 {
 	/// <summary>
 	/// Jobs J13, J18 and J21-J23 on the shipped data (merchants at the ship's shop room, the deck's
-	/// cannon and its gunner, an egg from the beach quest hatching on the farm, the lottery and the
-	/// picture book), driven from a continued new game.
+	/// cannon and its gunner, an egg from the beach quest hatching on the farm, the lottery, the
+	/// picture book and a monster on a quest with its monster master), driven from a continued new
+	/// game.
 	/// </summary>
 	public class JobsDataTests : GameRunner
 	{
@@ -129,10 +130,12 @@ namespace Tests
 
 		/// <summary>J22 and J23: with the egg shop raised to level 12 and 10 medals in the saves (a
 		/// new game reaches neither in a test run), the shop opens on its modes; おみくじ (122) takes
-		/// the medals, the egg chosen gives a level-50 monster on the farm, and the picture book (96)
-		/// lists it as found.</summary>
+		/// the medals, the egg chosen gives a level-50 monster on the farm, which goes aboard (船内),
+		/// and the picture book (96) lists it as found. With the captain changed to a monster master
+		/// (魔物使い), the monster goes with him on the beach quest and fights in its battle beside
+		/// him: two monsters (32x32) stand in the battle, the quest's one slime and the crew's.</summary>
 		[Fact]
-		public void J22LotteryDrawsAMonsterThatJ23PictureBookLists ()
+		public void J22LotteryDrawsAMonsterThatJ23PictureBookListsAndAMonsterMasterTakesOnAQuest ()
 		{
 			NewGame ();
 			// The egg shop's lot (wharf area 3) at level index 11: the count, then 22 bytes per area,
@@ -141,21 +144,50 @@ namespace Tests
 			// The first coin set (the free medals): after the ledger's check value, the count of
 			// sets, the set's present flag and its item id.
 			EditRecord (AppData.RSSYS_SYSSAVE, p => PutInt (p.bins [AppData.SYSSAVEB_COIN], 13, 10));
-			string output = Run (1560, CONTINUE + IslandList (450) + "500 tap 167 140\n530 key Return\n560 key F2\n" +
-				"600 tap 48 222\n625 key DownArrow\n640 key DownArrow\n655 key DownArrow\n680 tap 167 60\n710 key Return\n740 print\n" +
-				"750 key DownArrow\n760 key DownArrow\n770 key DownArrow\n790 key Return\n820 print\n830 key Return\n1000 print\n1010 key Return\n1210 key Return\n" +
-				"1270 key UpArrow\n1280 key UpArrow\n1290 key UpArrow\n1300 key Return\n1330 print\n1340 key F2\n1360 key F2\n1390 tap 96 222\n" +
-				"1430 key DownArrow\n1450 key DownArrow\n1470 key DownArrow\n1490 key DownArrow\n1510 key DownArrow\n1530 tap 156 183\n1560 print\n");
+			// The middle egg is chosen; a large one's (大) monster goes into battle only from a
+			// fleet rank of 20, which a test run does not reach, so its draw is run again from the
+			// save kept here. The game is saved with the monster aboard.
+			string rs = Path.Combine (Save, "rs"), kept = Path.Combine (Save, "kept");
+			CopyFiles (rs, kept);
+			string output = null;
+			for (int i = 0; i < 8 && (output == null || Regex.Matches (Screen (output, 1000), "\"([小中大])\"") [2].Groups [1].Value == "大"); i++) {
+				CopyFiles (kept, rs);
+				output = Run (1850, CONTINUE + IslandList (450) + "500 tap 167 140\n530 key Return\n560 key F2\n" +
+					"600 tap 48 222\n625 key DownArrow\n640 key DownArrow\n655 key DownArrow\n680 tap 167 60\n710 key Return\n740 print\n" +
+					"750 key DownArrow\n760 key DownArrow\n770 key DownArrow\n790 key Return\n820 print\n830 key Return\n1000 print\n1010 key Return\n1210 key Return\n" +
+					"1270 key UpArrow\n1280 key UpArrow\n1290 key UpArrow\n1300 key Return\n1330 print\n1340 key Return\n1380 key Return\n1400 print\n1420 key F2\n1440 key F2\n1470 tap 96 222\n" +
+					"1510 key DownArrow\n1530 key DownArrow\n1550 key DownArrow\n1570 key DownArrow\n1590 key DownArrow\n1610 tap 156 183\n1640 print\n1660 key F2\n1680 key F2\n1700 key F2\n" + SaveFromMenu (1750));
+			}
 			string modes = Screen (output, 740);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(71)\n", modes);
 			Assert.Contains ("\"おみくじ\"", modes);
 			Assert.Contains ("\"モンスターおみくじ\"", Screen (output, 820));
 			Assert.Contains ("\"たまごを選んでね\"", Screen (output, 1000));
-			string farm = Screen (output, 1330);
-			Assert.Contains ("\"Lv50\"", farm);
-			string book = Screen (output);
+			Assert.Contains ("\"Lv50\"", Screen (output, 1330));
+			Assert.Contains ("\"船内\"", Screen (output, 1400));
+			string book = Screen (output, 1640);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(96)\n", book);
 			Assert.Contains ("\"発見 1/8\"", book);
+			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then 島内 → the
+			// quest board (掲示板) → 浜辺の探索 → 出発, whose battle is under way by frame 1600.
+			string script = CONTINUE + "450 key F2\n470 tap 190 222\n490 tap 126 124\n520 key Return\n540 tap 60 104\n" +
+				"570 key DownArrow\n575 key DownArrow\n580 key DownArrow\n585 key DownArrow\n590 key Return\n610 key Return\n740 key Return\n760 print\n" +
+				"780 key F2\n800 key F2\n820 key F2\n840 key F2\n" + IslandEnd (900) + "1000 tap 65 31\n1030 key Return\n1060 key Return\n1100 key Return\n1120 key F2\n";
+			for (int f = 1300; f <= 2200; f += 10) {
+				script += f + " print\n";
+			}
+			string quest = Run (2200, script, true);
+			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"魔物使い\"", Screen (quest, 760));
+			Assert.Matches ("image \\S+ 32x32 #ffffffff \"enemy[0-9]+\"\n((?!== frame).*\n)*?image \\S+ 32x32 #ffffffff \"enemy[0-9]+\"\n", quest.Substring (quest.IndexOf ("== frame 1300\n")));
+		}
+
+		/// <summary>Copies the files of folder from into folder to (made when missing).</summary>
+		static void CopyFiles (string from, string to)
+		{
+			Directory.CreateDirectory (to);
+			foreach (string file in Directory.GetFiles (from)) {
+				File.Copy (file, Path.Combine (to, Path.GetFileName (file)), true);
+			}
 		}
 	}
 }
