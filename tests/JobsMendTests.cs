@@ -57,9 +57,11 @@ namespace Tests
 				"1330 key F2\n1350 key F2\n1370 key F2\n1390 key F2\n1500 key F2\n1520 tap 48 222\n1540 key DownArrow\n1550 key DownArrow\n1560 key DownArrow\n" +
 				"1580 tap 65 31\n1610 key Return\n1640 key Return\n1680 key Return\n1700 key F2\n");
 			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"魔物使い\"", Screen (change, 1310));
+			// The report's steps are taps (its full-screen touch), which the bounty list after it
+			// does not take, so that their count need not match the report's.
 			string script = CONTINUE;
 			for (int f = 320; f <= 760; f += 40) {
-				script += f + " key Return\n";
+				script += f + " tap 120 5\n";
 			}
 			string output = Run (970, script + "799 print\n810 key F2\n840 key Return\n" + SystemMenu (890, 5) + "950 tap 150 96\n970 print\n");
 			string bounty = Screen (output, 799);
