@@ -8,7 +8,8 @@ namespace form
 	/// The title screen: the two save slots of the system save. An empty slot starts a new game
 	/// (SubForm 57, then the new-game thread); a used one offers to continue it (its LoadGame,
 	/// then the game form) or to start over in it. The row below them opens the data migration
-	/// (SubForm 127).
+	/// (SubForm 127); while a sent data code is held, the title shows it with its state, checked
+	/// on the server when the title opens (SubForm 130 mode 3), and that row cancels it (mode 2).
 	/// </summary>
 	public class TitleForm : MyFormBase
 	{
@@ -41,17 +42,29 @@ namespace form
 			command_ = 0;
 			bgmStep_ = 0;
 			SetSoftLabel(0, 0);
-			return true;
+			return !IsMigrating() || Push(SubForm.CreateMigrationState(3));
 		}
 
 		public override bool Resume()
 		{
 			// The new-game dialog ends with Pop(1) when the player starts the game.
-			if (dialog_ != null && dialog_.result_ == 1)
+			if (dialog_ != null && dialog_.type_ == 57 && dialog_.result_ == 1)
 			{
 				SubForm start = dialog_;
 				dialog_ = null;
 				return Push(SubForm.CreateNewGameThread(AppData.RSSYS_SAVE1 + select_, start));
+			}
+			// The cancel of the held code, answered はい, runs on the server (SubForm 130 mode 2).
+			if (dialog_ != null && dialog_.type_ == 1 && dialog_.result_ == 0)
+			{
+				dialog_ = SubForm.CreateMigrationState(2);
+				return Push(dialog_);
+			}
+			// Cancelled there: the code is no longer held.
+			if (dialog_ != null && dialog_.type_ == SubForm.TYPE_MIGRATION_STATE && dialog_.threadState_ == 2)
+			{
+				apdat_.sysSave_.strs[AppData.SYSSAVES_MIGRATION_CODE] = "";
+				apdat_.SaveSystem();
 			}
 			dialog_ = null;
 			SetSoftLabel(0, step_ == 0 ? 0 : 3);
@@ -71,6 +84,12 @@ namespace form
 				apdat_.PlayBgm(AppData.RESSND_BGM_TITLE_USHIRO);
 				bgmStep_ = 2;
 			}
+		}
+
+		/// <summary>A data code of the migration is held (sent and not cancelled).</summary>
+		bool IsMigrating()
+		{
+			return apdat_.sysSave_.strs[AppData.SYSSAVES_MIGRATION_CODE].Length > 0;
 		}
 
 		/// <summary>A save is stored in slot (0 or 1).</summary>
@@ -96,6 +115,11 @@ namespace form
 			{
 				if (step_ == 0)
 				{
+					if (select_ == SLOT_NUM && IsMigrating())
+					{
+						dialog_ = SubForm.MakeDialog(LT("データ移行を取り消しますか"), SubForm.BUTTONSTR_HAI_IIE);
+						return Push(dialog_);
+					}
 					if (select_ == SLOT_NUM)
 					{
 						return Push(new SubForm(SubForm.TYPE_MIGRATION));
@@ -208,7 +232,13 @@ namespace form
 			{
 				FillCommandArea(g, migration, 20, 230, 200, 18, true, Click(TOUCH_SELECT | SLOT_NUM));
 			}
-			DrawCommandString(g, migration, LT("データ移行"), 120, 232, Graphics.HCENTER);
+			DrawCommandString(g, migration, IsMigrating() ? LT("データ移行を取り消す") : LT("データ移行"), 120, 232, Graphics.HCENTER);
+			if (IsMigrating())
+			{
+				apdat_.resCom_.DrawSeb(g, 20, 254, AppData.RESCOM_SEB_MIGRATION, 0);
+				g.SetColor(AppData.COLOR_FONT_BLACK);
+				g.DrawString(LT("ﾃﾞｰﾀｺｰﾄﾞ：<0>", apdat_.sysSave_.strs[AppData.SYSSAVES_MIGRATION_CODE]) + (apdat_.sysSave_.ints[AppData.SYSSAVEI_MIGRATION_STATE] == 1 ? LT("(移行済み)") : ""), 40, 256);
+			}
 			if (step_ == 1)
 			{
 				string[] commands = { LT("つづきから"), LT("はじめから") };
