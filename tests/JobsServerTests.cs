@@ -38,18 +38,24 @@ namespace Tests
 			return SystemRow (520, 148) + "580 type " + name + "\n900 key F2\n910 key F1\n920 key Return\n1000 key Return\n1040 tap 150 148\n1400 print\n";
 		}
 
+		/// <summary>From frame f in the System sub-menu (or a form it opened): the medal ledger (its
+		/// end, ﾒﾀﾞﾙ購入履歴), its second page.</summary>
+		static string Ledger (int f)
+		{
+			return f + " key F2\n" + string.Concat (Enumerable.Range (0, 10).Select (i => (f + 5 + i * 4) + " key DownArrow\n")) + (f + 65) + " tap 156 125\n" + (f + 75) + " key RightArrow\n";
+		}
+
 		/// <summary>
 		/// A (this runner) and B register as Alice and Bob; B finds A by A's friend ID and applies; A,
-		/// continued, takes the request from its list (Return) and then opens the medal ledger (the
-		/// System sub-menu's end, ﾒﾀﾞﾙ購入履歴, its second page). Returns what the three runs printed.
+		/// continued, takes the request from its list (Return) and then opens the medal ledger.
+		/// Returns what the three runs printed.
 		/// </summary>
 		string[] BecomeFriends (GameRunner b)
 		{
 			string a1 = Continued (1400, Registered ("Alice"));
 			string id = Regex.Match (Screen (a1), "あなたのID：(\\d+)").Groups [1].Value;
 			string b1 = b.Continued (1800, Registered ("Bob") + "1410 key F1\n1430 type " + id + "\n1800 print\n");
-			string downs = string.Concat (Enumerable.Range (0, 10).Select (i => (1210 + i * 4) + " key DownArrow\n"));
-			string a2 = Run (1350, CONTINUE + SystemRow (400, 148) + "800 print\n810 key Return\n1200 print\n1205 key F2\n" + downs + "1270 tap 156 125\n1280 key RightArrow\n1350 print\n");
+			string a2 = Run (1350, CONTINUE + SystemRow (400, 148) + "800 print\n810 key Return\n1200 print\n" + Ledger (1205) + "1350 print\n");
 			return new[] { a1, b1, a2 };
 		}
 
@@ -74,10 +80,12 @@ namespace Tests
 				string ledger = Screen (runs [2]);
 				Assert.Contains ("> SubForm(123)\n", ledger);
 				Assert.Contains ("\"5⇒12\"", ledger);
-				// B, started again, lists A as its friend.
-				string friends = Screen (b.Run (800, CONTINUE + SystemRow (400, 148)));
+				// B, started again, lists A as its friend, and the new friend's medals reached B's slot.
+				string again = b.Run (1000, CONTINUE + SystemRow (400, 148) + "800 print\n" + Ledger (805));
+				string friends = Screen (again, 800);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", friends);
 				Assert.Contains ("\"Alice\"", friends);
+				Assert.Contains ("\"5⇒12\"", Screen (again));
 			}
 		}
 

@@ -136,6 +136,9 @@ namespace system.friend.ui
 			if (0 < bonus)
 			{
 				PlayBonus(bonus);
+				// Saved at once with the list: paid at the start, before a slot is loaded, the medals
+				// would otherwise be reloaded from the system save by the slot's load.
+				system.BririlinService.GetInstance().Save();
 			}
 		}
 
