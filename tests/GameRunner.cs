@@ -67,12 +67,17 @@ namespace Tests
 			}
 		}
 
-		/// <summary>The new game of NewGame, continued, then the script.</summary>
+		/// <summary>The new game of NewGame, continued, then the script. With the server, the new game
+		/// has its server id, so the start first asks for a friend name: an empty one passes.</summary>
 		public string Continued (int frames, string script, bool all = false)
 		{
 			NewGame ();
-			return Run (frames, CONTINUE + script, all);
+			return Run (frames, (Server == null ? "" : FRIEND_ENTRY) + CONTINUE + script, all);
 		}
+
+		/// <summary>The friend entry that a start with the server opens over the title while the player
+		/// has a server id and no friend name: an empty name typed ahead passes it.</summary>
+		public const string FRIEND_ENTRY = "1 type\n";
 
 		/// <summary>Runs the example for frames frames with the script and returns what it printed.</summary>
 		public string Run (int frames, string script, bool all = false)

@@ -56,7 +56,7 @@ namespace Tests
 			// Entering a continued game gets the server time (SubForm 22): the first login, on the
 			// day of the menu's save.
 			NewGame ();
-			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Run (650, CONTINUE + "245 print\n560 key F2\n570 key F1\n590 key Return\n"), 245));
+			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Continued (650, "245 print\n560 key F2\n570 key F1\n590 key Return\n"), 245));
 			LoginADayBefore ();
 			// Started again (an empty friend name for the server's friend entry over the title), the
 			// next day's login: one after another, the login bonus for 2 days running, the news, the
@@ -84,6 +84,8 @@ namespace Tests
 			string ledger = Screen (output);
 			Assert.Contains ("> SubForm(123)\n", ledger);
 			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"5⇒9\"", ledger);
+			// The three starts logged in as the one user that the new game registered.
+			Assert.Single (Directory.GetFiles (Path.Combine (Server, "users")));
 		}
 
 		[Fact]
@@ -97,7 +99,7 @@ namespace Tests
 			NewGame ();
 			long money = Slot ().lngs [AppData.SAVEL_MONEY];
 			string wharf = string.Concat (Enumerable.Range (0, 60).Select (i => (600 + i * 3) + " key LeftArrow\n"));
-			string output = Run (1600, CONTINUE + wharf + "800 tap 125 95\n820 key Return\n880 print\n900 key Return\n920 print\n1000 key Return\n1440 print\n1450 key Return\n1520 key Return\n");
+			string output = Continued (1600, wharf + "800 tap 125 95\n820 key Return\n880 print\n900 key Return\n920 print\n1000 key Return\n1440 print\n1450 key Return\n1520 key Return\n");
 			string board = Screen (output, 880);
 			Assert.Contains ("forms: GameForm > SubForm(69)\n", board);
 			Assert.Matches ("\"\\d+月\\d+日  本日あと7回\"", board);

@@ -138,32 +138,33 @@ namespace Tests
 			// Title → データ移行 (127) → ゲームデータを送る, confirmed: the server's code is kept in the
 			// system save and shown on the title.
 			NewGame ();
-			string sent = Screen (Run (900, "210 tap 120 238\n240 tap 120 200\n280 key Return\n"));
+			string sent = Screen (Run (900, FRIEND_ENTRY + "210 tap 120 238\n240 tap 120 200\n280 key Return\n"));
 			Assert.Contains ("forms: TitleForm\n", sent);
 			Property system = new Property ();
 			system.Load (File.ReadAllBytes (Path.Combine (Save, "rs", "0000")));
 			string code = system.strs [AppData.SYSSAVES_MIGRATION_CODE];
 			Assert.Matches ("^\\w{12}$", code);
 			Assert.Contains ("\"ﾃﾞｰﾀｺｰﾄﾞ：" + code + "\"", sent);
-			// B, with no game: ゲームデータを受け取る with the code brings A's slot, and B continues it.
+			// B, with no game: ゲームデータを受け取る with the code brings A's slot, with A's server id
+			// (the restart asks for a friend name), and B continues it.
 			using (GameRunner b = new GameRunner { Server = Server }) {
-				string title = Screen (b.Run (900, "200 print\n210 tap 120 238\n240 key DownArrow\n250 key Return\n260 type " + code + "\n"));
+				string title = Screen (b.Run (900, "200 print\n210 tap 120 238\n240 key DownArrow\n250 key Return\n260 type " + code + "\n300 type\n"));
 				Assert.Contains ("forms: TitleForm\n", title);
 				Assert.Contains ("\"Umi\"", title);
 				Assert.Contains ("\"500G\"", title);
-				Assert.Contains ("forms: GameForm", Screen (b.Run (500, CONTINUE)));
+				Assert.Contains ("forms: GameForm", Screen (b.Run (500, FRIEND_ENTRY + CONTINUE)));
 				// A started again: the title checks the code's state on the server (SubForm 130 mode 3),
 				// taken; then データ移行を取り消す, はい, cancels it there (mode 2) and drops it. The friend
 				// entry that the start opens over the title passes with an empty name; each is run again
 				// while a busy machine has not shown it yet.
 				string state = "";
 				for (int i = 0; i < 3 && !state.Contains ("(移行済み)"); i++) {
-					state = Screen (Run (600, "150 type\n"));
+					state = Screen (Run (600, FRIEND_ENTRY));
 				}
 				Assert.Contains ("\"ﾃﾞｰﾀｺｰﾄﾞ：" + code + "(移行済み)\"", state);
 				string cancelled = "";
 				for (int i = 0; i < 3 && !cancelled.Contains ("\"データ移行\""); i++) {
-					cancelled = Screen (Run (900, "150 type\n600 tap 120 238\n630 key Return\n"));
+					cancelled = Screen (Run (900, FRIEND_ENTRY + "600 tap 120 238\n630 key Return\n"));
 				}
 				Assert.Contains ("forms: TitleForm\n", cancelled);
 				Assert.Contains ("\"データ移行\"", cancelled);

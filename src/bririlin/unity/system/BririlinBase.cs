@@ -191,14 +191,15 @@ namespace bririlin.unity.system
 		/// <summary>
 		/// Logs in ("login.php"); the answer is the user id and the friend id, one a line. With
 		/// <paramref name="regist"/> a user without an id is registered; with <paramref name="force"/>
-		/// it logs in again when already logged in.
+		/// it logs in again when already logged in. An id given to a new user is saved at once.
 		/// </summary>
 		public void ConnectLogin(bool regist, bool force)
 		{
 			if (login_ && !force) {
 				return;
 			}
-			if (!CheckUserId() && !regist) {
+			bool registered = CheckUserId();
+			if (!registered && !regist) {
 				return;
 			}
 			string[] lines = StringUtil.Split(System.Text.Encoding.UTF8.GetString(Connect("login.php", null, false)), "\n", true);
@@ -207,6 +208,9 @@ namespace bririlin.unity.system
 				friendId_ = lines[1];
 			}
 			login_ = CheckUserId();
+			if (!registered && login_) {
+				Save();
+			}
 		}
 
 		/// <summary>Uploads save data to move; the answer is the code to fetch it with.</summary>
