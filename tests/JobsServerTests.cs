@@ -126,10 +126,15 @@ namespace Tests
 		{
 			Directory.CreateDirectory (Server);
 			File.WriteAllText (Path.Combine (Server, "version"), "" + (AppData.APPLI_VERSION + 1));
-			string asked = Screen (Continued (900, "520 key F2\n540 tap 236 222\n560 tap 156 96\n"));
+			string output = Continued (1000, "520 key F2\n540 tap 236 222\n560 tap 156 96\n900 print\n910 key Return\n");
+			string asked = Screen (output, 900);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(106) > SubForm(1)\n", asked);
 			Assert.Contains ("\"最新版があります\"", asked);
 			Assert.DoesNotContain ("BillingForm", asked);
+			// あとで (the dialog's choice) closes it and the check, and no other dialog follows.
+			string later = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30)\n", later);
+			Assert.DoesNotContain ("最新版があります", later);
 		}
 
 		[Fact]

@@ -324,6 +324,7 @@ namespace form
                     {
                         return Push(CreateAppliEnd());
                     }
+                    return true;
 				}
 
 				if (th_ == null)
