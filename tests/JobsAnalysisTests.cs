@@ -1,3 +1,4 @@
+using System.IO;
 using main;
 using Xunit;
 
@@ -18,9 +19,18 @@ namespace Tests
 		[Fact]
 		public void AnalysisRoomAnalysesAWarehouseItemIntoTheLog ()
 		{
-			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest is over by the run's end.
-			Run (2500, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
-				"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n");
+			// 島内 → the quest board (掲示板) → 浜辺の探索 → 出発; the quest comes back (QuestClear, 41,
+			// saved) once its battle, drawn by chance, is over, later on a busy machine: the run, from a
+			// new game, is made again while its end does not show it.
+			string back = "";
+			for (int i = 0; i < 3 && !back.Contains ("> SubForm(41)\n"); i++) {
+				if (Directory.Exists (Save)) {
+					Directory.Delete (Save, true);
+				}
+				back = Screen (Run (3200, NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n" +
+					"1080 tap 65 31\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n"));
+			}
+			Assert.Contains ("> SubForm(41)\n", back);
 			string script = CONTINUE;
 			for (int f = 320; f <= 760; f += 40) {
 				script += f + " key Return\n";
