@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using bririlin.unity.util;
@@ -29,6 +30,12 @@ namespace Tests
 			"280 type Umi\n" +
 			"300 key DownArrow\n304 key DownArrow\n308 key DownArrow\n312 key DownArrow\n" +
 			"320 key Return\n";
+
+		/// <summary>With the server, entering a new game is its first login: the login bonus (which
+		/// saves the game), the news, the notices and the install bonus come one after another. Return
+		/// each 20 frames from frame 400 to 1180 passes them as they come (on the main screen it does
+		/// nothing).</summary>
+		public static readonly string DAILY = string.Concat (Enumerable.Range (0, 40).Select (i => (400 + i * 20) + " key Return\n"));
 
 		/// <summary>Continues slot 1 from the title ("つづきから"); the main screen by frame 300.</summary>
 		public const string CONTINUE = "210 tap 50 160\n240 tap 120 110\n";
@@ -59,11 +66,12 @@ namespace Tests
 
 		/// <summary>Makes the new game of NEW_GAME in slot 1, running it again (at most 3 times) while
 		/// the slot is not written yet: the new game saves once its server thread (SubForm 125) is
-		/// over, which a busy machine may not reach in the run's frames.</summary>
+		/// over, which a busy machine may not reach in the run's frames. With the server the day's
+		/// first login is passed too (DAILY).</summary>
 		public void NewGame ()
 		{
 			for (int i = 0; i < 3 && !File.Exists (Path.Combine (Save, "rs", "0001")); i++) {
-				Run (900, NEW_GAME);
+				Run (Server == null ? 900 : 1300, NEW_GAME + (Server == null ? "" : DAILY));
 			}
 		}
 

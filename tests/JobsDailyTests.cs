@@ -53,16 +53,22 @@ namespace Tests
 		[Fact]
 		public void J28TheNextDaysLoginGivesTheBonusTheNewsTheNoticesAndTheWeeklyBonus ()
 		{
-			// Entering a continued game gets the server time (SubForm 22): the first login, on the
-			// day of the menu's save.
-			NewGame ();
+			// A new game's entering is its first login: after the server time (SubForm 22), one after
+			// another, the login bonus for its first day, the news and the notices (each printed the
+			// frame before a Return of DAILY).
+			string first = Run (1300, NEW_GAME + DAILY + string.Concat (Enumerable.Range (0, 40).Select (i => (399 + i * 20) + " print\n")));
+			Assert.Matches ("forms: GameForm > SubForm\\(37\\)\n[^=]*\"1 日連続!!\"", first);
+			Assert.Matches ("forms: GameForm > SubForm\\(7\\)\n[^=]*\"海賊船ニュース\"", first);
+			Assert.Matches ("forms: GameForm > SubForm\\(36\\)\n[^=]*\"いつも遊んでくれてありがとう!\"", first);
+			// Entering the continued game gets the server time (SubForm 22) again, on the day of the
+			// menu's save.
 			Assert.Contains ("forms: GameForm > SubForm(22)\n", Screen (Continued (650, "245 print\n560 key F2\n570 key F1\n590 key Return\n"), 245));
 			LoginADayBefore ();
 			// Started again (an empty friend name for the server's friend entry over the title), the
 			// next day's login: one after another, the login bonus for 2 days running, the news, the
 			// notices with the date and the install bonus (none on the stand-in). Then System →
 			// 島情報 (20) shows the weekly bonus, and the medal ledger (ﾒﾀﾞﾙ購入履歴, second page)
-			// the bonus's 4 medals.
+			// the bonus's 4 medals after the first day's 3.
 			string output = Run (1040, "150 type\n310 tap 50 160\n340 tap 120 110\n540 print\n550 key Return\n620 key Return\n640 print\n660 key Return\n" +
 				"720 key Return\n740 print\n760 key Return\n820 print\n840 key Return\n860 key F2\n880 tap 95 222\n" + Downs (900, 4) + "930 tap 150 182\n960 print\n" +
 				"970 key F2\n" + Downs (980, 10) + "1020 tap 156 125\n1030 key RightArrow\n");
@@ -83,7 +89,8 @@ namespace Tests
 			Assert.Contains ("クエストのスタミナ半分\"", city);
 			string ledger = Screen (output);
 			Assert.Contains ("> SubForm(123)\n", ledger);
-			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"5⇒9\"", ledger);
+			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"8⇒12\"", ledger);
+			Assert.Matches ("\"起動ﾎﾞｰﾅｽ\"\ntext [^\n]*\"5⇒8\"", ledger);
 			// The three starts logged in as the one user that the new game registered.
 			Assert.Single (Directory.GetFiles (Path.Combine (Server, "users")));
 		}

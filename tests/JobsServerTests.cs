@@ -76,16 +76,16 @@ namespace Tests
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", accepted);
 				Assert.Contains ("\"Bob\"", accepted);
 				Assert.DoesNotContain ("申請が来ています", accepted);
-				// The new friend's 7 medals, on top of the new game's 5.
+				// The new friend's 7 medals, on top of the new game's 5 and its first login bonus's 3.
 				string ledger = Screen (runs [2]);
 				Assert.Contains ("> SubForm(123)\n", ledger);
-				Assert.Contains ("\"5⇒12\"", ledger);
+				Assert.Contains ("\"8⇒15\"", ledger);
 				// B, started again, lists A as its friend, and the new friend's medals reached B's slot.
 				string again = b.Run (1000, CONTINUE + SystemRow (400, 148) + "800 print\n" + Ledger (805));
 				string friends = Screen (again, 800);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", friends);
 				Assert.Contains ("\"Alice\"", friends);
-				Assert.Contains ("\"5⇒12\"", Screen (again));
+				Assert.Contains ("\"8⇒15\"", Screen (again));
 			}
 		}
 

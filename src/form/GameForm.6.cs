@@ -184,6 +184,8 @@ namespace form
 		/// <summary>Entering the game (a new game and a continued one each make a new GameForm): 0
 		/// asks the server time, 1 shows the day's notices once it is had, 2 done (EnterGame).</summary>
 		int enterStep_;
+		/// <summary>The login time before entering: the server time sets it for a game that had none.</summary>
+		long enterLoginTime_;
 
 		//------------------------ フォーム ------------------------
 
@@ -259,8 +261,9 @@ namespace form
 		/// Entering the game: first the server time (SubForm 22, Player.RefreshServerInfo), when one
 		/// can be had (Player.GetServerTime2: 0 without a server for a game that never had one).
 		/// Once it is had, the week's bonuses hold at once (else from the clock's next second), and
-		/// on the day's first login (Player.LoginBonus moves the login time) come one after another
-		/// (FormManager.Push against this form): the login bonus (SubForm 37) when the streak grows,
+		/// on the day's first login (the login time moved since entering: by Player.LoginBonus, or by
+		/// the server time for the game's first login) come one after another (FormManager.Push
+		/// against this form): the login bonus (SubForm 37) when the streak grows or begins,
 		/// the news (SubForm 7; newsText_ in turn by the day of the month, Player.GetRealDate), the
 		/// notices (36) and the install bonus (78). True when a form was pushed.
 		/// </summary>
@@ -269,16 +272,17 @@ namespace form
 			Player player = apdat_.player_;
 			if (enterStep_++ == 0)
 			{
+				enterLoginTime_ = player.loginTime_.Get();
 				return Player.GetServerTime2() != 0L && player.RefreshServerInfo();
 			}
-			long last = player.loginTime_.Get();
 			bool bonus = player.LoginBonus();
 			player.RefreshWeeklyBonus();
-			if (last == player.loginTime_.Get())
+			if (enterLoginTime_ == player.loginTime_.Get())
 			{
 				return false;
 			}
-			if (bonus)
+			// The streak grows, or begins with the game's first login.
+			if (bonus || enterLoginTime_ == 0L)
 			{
 				formMan_.Push(this, new SubForm(SubForm.TYPE_LOGIN_BONUS));
 			}
