@@ -42,7 +42,9 @@ namespace main
 
 		void OnApplicationQuit ()
 		{
-			app_.Destroy ();
+			if (app_ != null) {
+				app_.Destroy ();
+			}
 		}
 	}
 }
