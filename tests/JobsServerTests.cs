@@ -38,18 +38,24 @@ namespace Tests
 			return SystemRow (520, 148) + "580 type " + name + "\n900 key F2\n910 key F1\n920 key Return\n1000 key Return\n1040 tap 150 148\n1400 print\n";
 		}
 
+		/// <summary>From frame f in the System sub-menu (or a form it opened): the medal ledger (its
+		/// end, ﾒﾀﾞﾙ購入履歴), its second page.</summary>
+		static string Ledger (int f)
+		{
+			return f + " key F2\n" + string.Concat (Enumerable.Range (0, 10).Select (i => (f + 5 + i * 4) + " key DownArrow\n")) + (f + 65) + " tap 156 125\n" + (f + 75) + " key RightArrow\n";
+		}
+
 		/// <summary>
 		/// A (this runner) and B register as Alice and Bob; B finds A by A's friend ID and applies; A,
-		/// continued, takes the request from its list (Return) and then opens the medal ledger (the
-		/// System sub-menu's end, ﾒﾀﾞﾙ購入履歴, its second page). Returns what the three runs printed.
+		/// continued, takes the request from its list (Return) and then opens the medal ledger.
+		/// Returns what the three runs printed.
 		/// </summary>
 		string[] BecomeFriends (GameRunner b)
 		{
 			string a1 = Continued (1400, Registered ("Alice"));
 			string id = Regex.Match (Screen (a1), "あなたのID：(\\d+)").Groups [1].Value;
 			string b1 = b.Continued (1800, Registered ("Bob") + "1410 key F1\n1430 type " + id + "\n1800 print\n");
-			string downs = string.Concat (Enumerable.Range (0, 10).Select (i => (1210 + i * 4) + " key DownArrow\n"));
-			string a2 = Run (1350, CONTINUE + SystemRow (400, 148) + "800 print\n810 key Return\n1200 print\n1205 key F2\n" + downs + "1270 tap 156 125\n1280 key RightArrow\n1350 print\n");
+			string a2 = Run (1350, CONTINUE + SystemRow (400, 148) + "800 print\n810 key Return\n1200 print\n" + Ledger (1205) + "1350 print\n");
 			return new[] { a1, b1, a2 };
 		}
 
@@ -70,14 +76,16 @@ namespace Tests
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", accepted);
 				Assert.Contains ("\"Bob\"", accepted);
 				Assert.DoesNotContain ("申請が来ています", accepted);
-				// The new friend's 7 medals, on top of the new game's 5.
+				// The new friend's 7 medals, on top of the new game's 5 and its first login bonus's 3.
 				string ledger = Screen (runs [2]);
 				Assert.Contains ("> SubForm(123)\n", ledger);
-				Assert.Contains ("\"5⇒12\"", ledger);
-				// B, started again, lists A as its friend.
-				string friends = Screen (b.Run (800, CONTINUE + SystemRow (400, 148)));
+				Assert.Contains ("\"8⇒15\"", ledger);
+				// B, started again, lists A as its friend, and the new friend's medals reached B's slot.
+				string again = b.Run (1000, CONTINUE + SystemRow (400, 148) + "800 print\n" + Ledger (805));
+				string friends = Screen (again, 800);
 				Assert.Contains ("\"ﾌﾚﾝﾄﾞ 1/10\"", friends);
 				Assert.Contains ("\"Alice\"", friends);
+				Assert.Contains ("\"8⇒15\"", Screen (again));
 			}
 		}
 
@@ -118,30 +126,54 @@ namespace Tests
 		{
 			Directory.CreateDirectory (Server);
 			File.WriteAllText (Path.Combine (Server, "version"), "" + (AppData.APPLI_VERSION + 1));
-			string asked = Screen (Continued (900, "520 key F2\n540 tap 236 222\n560 tap 156 96\n"));
+			string output = Continued (1000, "520 key F2\n540 tap 236 222\n560 tap 156 96\n900 print\n910 key Return\n");
+			string asked = Screen (output, 900);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(106) > SubForm(1)\n", asked);
 			Assert.Contains ("\"最新版があります\"", asked);
 			Assert.DoesNotContain ("BillingForm", asked);
+			// あとで (the dialog's choice) closes it and the check, and no other dialog follows.
+			string later = Screen (output);
+			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30)\n", later);
+			Assert.DoesNotContain ("最新版があります", later);
 		}
 
 		[Fact]
 		public void J34MigrationSendsTheSlotAndAnotherFolderReceivesAndContinuesIt ()
 		{
 			// Title → データ移行 (127) → ゲームデータを送る, confirmed: the server's code is kept in the
-			// system save.
+			// system save and shown on the title.
 			NewGame ();
-			Assert.Contains ("forms: TitleForm\n", Screen (Run (900, "210 tap 120 238\n240 tap 120 200\n280 key Return\n")));
+			string sent = Screen (Run (900, FRIEND_ENTRY + "210 tap 120 238\n240 tap 120 200\n280 key Return\n"));
+			Assert.Contains ("forms: TitleForm\n", sent);
 			Property system = new Property ();
 			system.Load (File.ReadAllBytes (Path.Combine (Save, "rs", "0000")));
 			string code = system.strs [AppData.SYSSAVES_MIGRATION_CODE];
 			Assert.Matches ("^\\w{12}$", code);
-			// B, with no game: ゲームデータを受け取る with the code brings A's slot, and B continues it.
+			Assert.Contains ("\"ﾃﾞｰﾀｺｰﾄﾞ：" + code + "\"", sent);
+			// B, with no game: ゲームデータを受け取る with the code brings A's slot, with A's server id
+			// (the restart asks for a friend name), and B continues it.
 			using (GameRunner b = new GameRunner { Server = Server }) {
-				string title = Screen (b.Run (900, "200 print\n210 tap 120 238\n240 key DownArrow\n250 key Return\n260 type " + code + "\n"));
+				string title = Screen (b.Run (900, "200 print\n210 tap 120 238\n240 key DownArrow\n250 key Return\n260 type " + code + "\n300 type\n"));
 				Assert.Contains ("forms: TitleForm\n", title);
 				Assert.Contains ("\"Umi\"", title);
 				Assert.Contains ("\"500G\"", title);
-				Assert.Contains ("forms: GameForm", Screen (b.Run (500, CONTINUE)));
+				Assert.Contains ("forms: GameForm", Screen (b.Run (500, FRIEND_ENTRY + CONTINUE)));
+				// A started again: the title checks the code's state on the server (SubForm 130 mode 3),
+				// taken; then データ移行を取り消す, はい, cancels it there (mode 2) and drops it. The friend
+				// entry that the start opens over the title passes with an empty name; each is run again
+				// while a busy machine has not shown it yet.
+				string state = "";
+				for (int i = 0; i < 3 && !state.Contains ("(移行済み)"); i++) {
+					state = Screen (Run (600, FRIEND_ENTRY));
+				}
+				Assert.Contains ("\"ﾃﾞｰﾀｺｰﾄﾞ：" + code + "(移行済み)\"", state);
+				string cancelled = "";
+				for (int i = 0; i < 3 && !cancelled.Contains ("\"データ移行\""); i++) {
+					cancelled = Screen (Run (900, FRIEND_ENTRY + "600 tap 120 238\n630 key Return\n"));
+				}
+				Assert.Contains ("forms: TitleForm\n", cancelled);
+				Assert.Contains ("\"データ移行\"", cancelled);
+				Assert.DoesNotContain (code, cancelled);
 			}
 		}
 
