@@ -18,7 +18,8 @@ namespace form
 
 		/// <summary>
 		/// The six buttons of MAIN_MENU_LIST; 建築 and 島内 (they work on the current ship and its
-		/// port) are disabled while there is no ship.
+		/// port) are disabled while there is no ship, and 島内 (21) also while the ship is away from
+		/// a port (no wharf_).
 		/// </summary>
 		private void InitMainMenu()
 		{
@@ -26,7 +27,7 @@ namespace form
 			for (int i = 0; i < MAIN_MENU_LIST.Length; i++)
 			{
 				int[] info = (int[])((int[])MAIN_MENU_LIST[i][1]).Clone();
-				if (info[1] == 1 && apdat_.player_.currentShip_ == null)
+				if (info[1] == 1 && (apdat_.player_.currentShip_ == null || info[0] == 21 && apdat_.player_.wharf_ == null))
 				{
 					info[3] = 1;
 				}
