@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using bririlin.unity.util;
 using Xunit;
 
@@ -124,6 +125,14 @@ namespace Tests
 			Assert.True (i >= 0, "no screen printed at frame " + frame);
 			int j = output.IndexOf ("== frame", i + 1, StringComparison.Ordinal);
 			return j < 0 ? output.Substring (i) : output.Substring (i, j - i);
+		}
+
+		/// <summary>The middle of the text drawn on the screen.</summary>
+		public static int[] Centre (string screen, string text)
+		{
+			Match m = Regex.Match (screen, "text (-?\\d+),(-?\\d+) (\\d+)x(\\d+) \\S+ \"" + text + "\"");
+			Assert.True (m.Success, text + " not on the screen");
+			return new int[] { int.Parse (m.Groups[1].Value) + int.Parse (m.Groups[3].Value) / 2, int.Parse (m.Groups[2].Value) + int.Parse (m.Groups[4].Value) / 2 };
 		}
 
 		/// <summary>The runs read a copy of the shipped data where field field of row row (-1: of every

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -217,6 +218,91 @@ namespace Tests
 			Assert.Contains ("\"Umi\"", title);
 			Assert.Contains ("\"500G\"", title);
 			Assert.Contains ("forms: GameForm", Screen (output));
+		}
+
+		/// <summary>The wins (v3) and losses (v4) of friend id's record on the server stand-in.</summary>
+		int[] WinsAndLosses (string id)
+		{
+			string[] lines = File.ReadAllLines (Path.Combine (Server, "data", id + ".0"));
+			return new[] { "v3", "v4" }.Select (v => lines.Where (l => l.StartsWith (v + "\t")).Select (l => int.Parse (l.Substring (3))).SingleOrDefault ()).ToArray ();
+		}
+
+		/// <summary>
+		/// J25: A, at fleet rank 19 (a save edit for long play), surveys 北の浜: the survey's battle
+		/// brings rank 20, the rank-up screen (SubForm 59) shows, net battle opens and its ship stands
+		/// at the cleared area's search point (its bonus, お金, drawn beside it). B takes that slot;
+		/// A and B become friends; A, home again, offers its friend battle to B, which uploads A's
+		/// force. B taps the ship, finds A (対戦相手を探す), fights, and its result (SubForm 92) shows
+		/// its win or loss, which A's record on the server counts; A's palace lists both in the BP
+		/// ranking (SubForm 108).
+		/// </summary>
+		[Fact]
+		public void J25NetBattleOpensAtRank20AndTwoPlayersMeetInIt ()
+		{
+			NewGame ();
+			// The stamina array of the player's save: an int length 5, then rank 1 and 0 experience
+			// (StreamUtil's big-endian longs) become rank 19 with 1899 of the 1900 that 20 needs.
+			EditRecord (AppData.RSSYS_SAVE1, p => {
+				byte[] player = p.bins [AppData.SAVEB_PLAYER];
+				int at = player.AsSpan ().IndexOf (new byte[] { 0, 0, 0, 5, 0, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+				PutInt (player, at + 8, 19);
+				PutInt (player, at + 16, 1899);
+			});
+			// Map → the world map → 北の浜 → 出航する → 測量開始; the survey's battle is won by frame 3300.
+			string survey = string.Concat (Enumerable.Range (3, 31).Select (i => i * 100 + " print\n"));
+			survey = Run (3300, FRIEND_ENTRY + CONTINUE + "520 key F2\n540 tap 138 222\n580 key Return\n600 key UpArrow\n620 key Return\n650 tap 55 165\n680 key Return\n1060 key F2\n" + survey);
+			Assert.Matches ("SubForm\\(59\\)\n(text .*\n)*text [^\n]*\"船団ランクが20になった!\"", survey);
+			// The report is closed by taps on the base (its full-screen touch; the cursor rests on the
+			// base, whose island information the taps after it open, up to its 出航する, which two
+			// backs close): the area is cleared and the ship stands on it; saved (main menu, ｾｰﾌﾞ).
+			string closed = string.Concat (Enumerable.Range (8, 17).Select (i => i * 40 + " tap 110 92\n"));
+			closed = Run (1200, FRIEND_ENTRY + CONTINUE + closed + "1000 key F2\n1040 key F2\n1080 print\n1100 key F2\n1110 key F1\n1140 print\n1150 key Return\n1190 key F2\n");
+			Assert.Contains ("forms: GameForm\n", Screen (closed, 1080));
+			Assert.Contains ("#341717ff \"お金\"", Screen (closed, 1080));
+			Assert.Contains ("\"ゲームセーブ中\"", Screen (closed, 1140));
+			using (GameRunner b = new GameRunner { Server = Server }) {
+				b.NewGame ();
+				File.Copy (Path.Combine (Save, "rs", "0001"), Path.Combine (b.Save, "rs", "0001"), true);
+				string id = Regex.Match (Screen (BecomeFriends (b) [0]), "あなたのID：(\\d+)").Groups [1].Value;
+				// A sails home (a tap on its base, beneath its name, opens its island information:
+				// 出航する); the palace met there grants its prizes; saved. (The map's view is where the
+				// runs before left it: the taps on it are found on a screen printed first.)
+				int[] home = Centre (Screen (Run (450, CONTINUE + "450 print\n")), "Umiの拠点");
+				Run (1400, CONTINUE + "500 tap " + home [0] + " " + (home [1] + 22) + "\n540 key Return\n570 key Return\n1010 key F2\n1090 key Return\n1150 key Return\n1190 key Return\n1260 key F2\n1270 key F1\n1310 key Return\n");
+				// A's friend list: Return on Bob offers the friend battle (88), which first uploads
+				// A's force.
+				string friend = Screen (Run (1200, CONTINUE + SystemRow (400, 148) + "800 key Return\n1200 print\n"));
+				Assert.Contains ("> FriendForm > SubForm(88)\n", friend);
+				Assert.Matches ("\"ｽﾀﾐﾅ\\d+で挑戦\"", friend);
+				Assert.Contains ("d0\t", File.ReadAllText (Path.Combine (Server, "data", id + ".0")));
+				// B's world map: the ship beside its bonus; tapped, 対戦相手を探す finds A, 挑戦する
+				// sails there and the battle's start (89) opens.
+				// (At sea, the main menu's 島内, which works on a port, opens nothing.)
+				string map = b.Run (560, CONTINUE + "500 print\n510 key F2\n530 tap 48 222\n560 print\n");
+				Assert.Contains ("forms: GameForm > SubForm(2)\n", Screen (map));
+				int[] ship = Centre (Screen (map, 500), "お金");
+				string found = b.Run (1300, CONTINUE + "500 tap " + ship [0] + " " + (ship [1] + 10) + "\n620 key Return\n950 print\n1000 key Return\n1250 print\n");
+				Assert.Contains ("\"Alice海賊団と対戦\"", Screen (found, 950));
+				Assert.Contains ("forms: GameForm > SubForm(89)\n", Screen (found, 1250));
+				// 対決開始!!; the battle is over by frame 6000.
+				b.Run (6000, CONTINUE + "500 key Return\n");
+				// Its steps after the battle (each saved) are passed a run at a time, as they come,
+				// until the result shows: back (89's win, 88's friend offer, a dialog), Return (the
+				// win's bonus), and the crew offered (105) cashed in (Return, down, Return).
+				string result = "";
+				for (int i = 0; i < 12 && !result.Contains ("SubForm(92)"); i++) {
+					result = b.Run (700, CONTINUE + "410 key F2\n470 key F2\n530 key Return\n590 key DownArrow\n620 key Return\n" + string.Concat (Enumerable.Range (20, 16).Select (f => f * 20 + " print\n")));
+				}
+				Assert.Matches ("SubForm\\(92\\)\n(text .*\n)*text [^\n]*\"通算 (1勝 0敗|0勝 1敗)\"", result);
+				Assert.Equal (1, WinsAndLosses (id).Sum ());
+				// A's palace (島内 → 上陸地): its last row, the BP ranking, lists both.
+				string ranking = Run (1000, CONTINUE + "500 key F2\n520 tap 48 222\n560 tap 65 31\n640 print\n650 key DownArrow\n660 key DownArrow\n670 key DownArrow\n690 key Return\n1000 print\n");
+				Assert.Contains ("\"Net対戦BPランキング\"", Screen (ranking, 640));
+				string list = Screen (ranking);
+				Assert.Contains ("> SubForm(108)\n", list);
+				Assert.Contains ("\"Alice\"", list);
+				Assert.Contains ("\"Bob\"", list);
+			}
 		}
 	}
 }

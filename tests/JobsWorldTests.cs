@@ -90,13 +90,5 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
 			Assert.Contains ("\"海賊船を撃破\"", screen);
 		}
-
-		/// <summary>The middle of the text drawn on the screen.</summary>
-		static int[] Centre (string screen, string text)
-		{
-			Match m = Regex.Match (screen, "text (-?\\d+),(-?\\d+) (\\d+)x(\\d+) \\S+ \"" + text + "\"");
-			Assert.True (m.Success, text + " not on the screen");
-			return new int[] { int.Parse (m.Groups[1].Value) + int.Parse (m.Groups[3].Value) / 2, int.Parse (m.Groups[2].Value) + int.Parse (m.Groups[4].Value) / 2 };
-		}
 	}
 }
