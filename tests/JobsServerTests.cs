@@ -270,10 +270,10 @@ namespace Tests
 				int[] home = Centre (Screen (Run (450, CONTINUE + "450 print\n")), "Umiの拠点");
 				Run (1400, CONTINUE + "500 tap " + home [0] + " " + (home [1] + 22) + "\n540 key Return\n570 key Return\n1010 key F2\n1090 key Return\n1150 key Return\n1190 key Return\n1260 key F2\n1270 key F1\n1310 key Return\n");
 				// A's friend list: Return on Bob offers the friend battle (88), which first uploads
-				// A's force.
+				// A's force, then finds none of B's.
 				string friend = Screen (Run (1200, CONTINUE + SystemRow (400, 148) + "800 key Return\n1200 print\n"));
-				Assert.Contains ("> FriendForm > SubForm(88)\n", friend);
-				Assert.Matches ("\"ｽﾀﾐﾅ\\d+で挑戦\"", friend);
+				Assert.Contains ("> FriendForm > SubForm(88) > SubForm(1)\n", friend);
+				Assert.Contains ("\"対戦相手の取得に失敗しました\"", friend);
 				Assert.Contains ("d0\t", File.ReadAllText (Path.Combine (Server, "data", id + ".0")));
 				// B's world map: the ship beside its bonus; tapped, 対戦相手を探す finds A, 挑戦する
 				// sails there and the battle's start (89) opens.
@@ -295,8 +295,19 @@ namespace Tests
 				}
 				Assert.Matches ("SubForm\\(92\\)\n(text .*\n)*text [^\n]*\"通算 (1勝 0敗|0勝 1敗)\"", result);
 				Assert.Equal (1, WinsAndLosses (id).Sum ());
-				// A's palace (島内 → 上陸地): its last row, the BP ranking, lists both.
-				string ranking = Run (1000, CONTINUE + "500 key F2\n520 tap 48 222\n560 tap 65 31\n640 print\n650 key DownArrow\n660 key DownArrow\n670 key DownArrow\n690 key Return\n1000 print\n");
+				// B's force is up now: A's friend battle against B (ｽﾀﾐﾅで挑戦, the menus closed) is
+				// fought on the main screen, and its result (92, 閉じる) shows after the win's bonus.
+				string fight = string.Concat (Enumerable.Range (14, 47).Select (i => i * 100 + " print\n"));
+				fight = Run (6000, CONTINUE + SystemRow (400, 148) + "800 key Return\n1200 print\n1210 key Return\n1320 key F2\n1340 key F2\n1360 key F2\n" + fight);
+				Assert.Matches ("\"ｽﾀﾐﾅ\\d+で挑戦\"", Screen (fight, 1200));
+				Assert.Contains ("SubForm(91)", fight);
+				for (int i = 0; i < 4 && !fight.Contains ("SubForm(92)"); i++) {
+					fight = Run (600, CONTINUE + "410 key Return\n" + string.Concat (Enumerable.Range (20, 11).Select (f => f * 20 + " print\n")));
+				}
+				Assert.Matches ("SubForm\\(92\\)\n(text .*\n)*text [^\n]*\"閉じる\"", fight);
+				// The friend battle's result (its last step, which saves nothing) closed; A's palace
+				// (島内 → 上陸地): its last row, the BP ranking, lists both.
+				string ranking = Run (1000, CONTINUE + "410 key Return\n500 key F2\n520 tap 48 222\n560 tap 65 31\n640 print\n650 key DownArrow\n660 key DownArrow\n670 key DownArrow\n690 key Return\n1000 print\n");
 				Assert.Contains ("\"Net対戦BPランキング\"", Screen (ranking, 640));
 				string list = Screen (ranking);
 				Assert.Contains ("> SubForm(108)\n", list);

@@ -228,6 +228,11 @@ namespace form
 				netBattleData.friendId_ = new ExInt(gameDataRecord.GetFriendId());
 				netBattleData.recordNumber_ = new ExInt(gameDataRecord.GetNumber());
 				netBattleData.forceData_ = netBattleData.Decompress(netBattleData.forceData_);
+				if (netBattleData.forceData_ == null)
+				{
+					Http.SetErrorText(Language.TranslateText("対戦相手の取得に失敗しました", true));
+					throw new System.Exception();
+				}
 				this.netBattleData_ = netBattleData;
 			}
 			this.threadState_ = 2;
