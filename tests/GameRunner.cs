@@ -127,6 +127,12 @@ namespace Tests
 			return j < 0 ? output.Substring (i) : output.Substring (i, j - i);
 		}
 
+		/// <summary>The main menu's save (soft keys ﾒﾆｭｰ, ｾｰﾌﾞ, then Return) from frame f.</summary>
+		public static string SaveFromMenu (int f)
+		{
+			return f + " key F2\n" + (f + 10) + " key F1\n" + (f + 30) + " key Return\n";
+		}
+
 		/// <summary>The middle of the text drawn on the screen.</summary>
 		public static int[] Centre (string screen, string text)
 		{

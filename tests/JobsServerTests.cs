@@ -268,7 +268,7 @@ namespace Tests
 				// 出航する); the palace met there grants its prizes; saved. (The map's view is where the
 				// runs before left it: the taps on it are found on a screen printed first.)
 				int[] home = Centre (Screen (Run (450, CONTINUE + "450 print\n")), "Umiの拠点");
-				Run (1400, CONTINUE + "500 tap " + home [0] + " " + (home [1] + 22) + "\n540 key Return\n570 key Return\n1010 key F2\n1090 key Return\n1150 key Return\n1190 key Return\n1260 key F2\n1270 key F1\n1310 key Return\n");
+				Run (1400, CONTINUE + "500 tap " + home [0] + " " + (home [1] + 22) + "\n540 key Return\n570 key Return\n1010 key F2\n1090 key Return\n1150 key Return\n1190 key Return\n" + SaveFromMenu (1260));
 				// A's friend list: Return on Bob offers the friend battle (88), which first uploads
 				// A's force, then finds none of B's.
 				string friend = Screen (Run (1200, CONTINUE + SystemRow (400, 148) + "800 key Return\n1200 print\n"));

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using bririlin.unity.util;
 using main;
 using Xunit;
@@ -15,12 +14,6 @@ namespace Tests
 	/// </summary>
 	public class RulesTests : GameRunner
 	{
-		/// <summary>The main menu's save (soft keys ﾒﾆｭｰ, ｾｰﾌﾞ, then Return) from frame f.</summary>
-		static string SaveFromMenu (int f)
-		{
-			return f + " key F2\n" + (f + 10) + " key F1\n" + (f + 30) + " key Return\n";
-		}
-
 		byte[] Record (int id)
 		{
 			return File.ReadAllBytes (Path.Combine (Save, "rs", id.ToString ("D4")));
@@ -106,9 +99,8 @@ namespace Tests
 		public void GameSavedDuringAQuestContinuesTheQuest ()
 		{
 			string lots = NEW_GAME + "1000 key F2\n1020 tap 48 222\n1040 key DownArrow\n1050 key DownArrow\n1060 key DownArrow\n1070 print\n";
-			Match m = Regex.Match (Screen (Run (1070, lots)), "text (-?\\d+),(-?\\d+) (\\d+)x(\\d+) \\S+ \"掲示板\"");
-			Assert.True (m.Success, "no quest board in the island list");
-			string board = (int.Parse (m.Groups [1].Value) + int.Parse (m.Groups [3].Value) / 2) + " " + (int.Parse (m.Groups [2].Value) + int.Parse (m.Groups [4].Value) / 2);
+			int[] centre = Centre (Screen (Run (1070, lots)), "掲示板");
+			string board = centre [0] + " " + centre [1];
 			Directory.Delete (Save, true);
 			string saved = Screen (Run (1360, lots + "1080 tap " + board + "\n1110 key Return\n1140 key Return\n1180 key Return\n1200 key F2\n" + SaveFromMenu (1300)));
 			Assert.Contains ("forms: GameForm > SubForm(2)\n", saved);
