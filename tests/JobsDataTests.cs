@@ -20,12 +20,6 @@ namespace Tests
 			return f + " key F2\n" + (f + 20) + " tap 48 222\n" + (f + 45) + " key DownArrow\n" + (f + 60) + " key DownArrow\n" + (f + 75) + " key DownArrow\n";
 		}
 
-		/// <summary>The main menu's save (ﾒﾆｭｰ, ｾｰﾌﾞ, then Return) from frame f.</summary>
-		static string SaveFromMenu (int f)
-		{
-			return f + " key F2\n" + (f + 10) + " key F1\n" + (f + 30) + " key Return\n";
-		}
-
 		/// <summary>From frame f: the main menu's island list (島内, 21), whose first page has 道具屋 at
 		/// 167,140.</summary>
 		static string IslandList (int f)
