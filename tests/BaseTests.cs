@@ -128,5 +128,16 @@ namespace Tests
 			Assert.Equal (new int[] { -45, 3 }, XInt.ToArray (XInt.ToArray (new int[] { -45, 3 })));
 			Assert.Equal (hacking, XConfig.HackingCount);
 		}
+
+		/// <summary>A SecureString equals its plain text (the net battle's check that a winner is
+		/// already a friend compares a friend's id with a string), and no other.</summary>
+		[Fact]
+		public void SecureStringEqualsItsPlainText ()
+		{
+			SecureString id = new SecureString ("10001");
+			Assert.True (id.Equals ("10001"));
+			Assert.True (id.Equals (new SecureString ("10001")));
+			Assert.False (id.Equals ("10002"));
+		}
 	}
 }

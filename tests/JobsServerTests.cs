@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -227,6 +228,29 @@ namespace Tests
 			return new[] { "v3", "v4" }.Select (v => lines.Where (l => l.StartsWith (v + "\t")).Select (l => int.Parse (l.Substring (3))).SingleOrDefault ()).ToArray ();
 		}
 
+		/// <summary>The week passes for player r (a save edit: its net battle's next Monday is 1, in the
+		/// past) and, where exp is not -1, its net experience becomes exp. The net battle's state
+		/// (NetBattleManager.Save, the player's last) is found by its rank 1, its empty list of
+		/// results to send and the next Monday that the game took, some days ahead.</summary>
+		static void WeekPasses (GameRunner r, int exp)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds ();
+			r.EditRecord (AppData.RSSYS_SAVE1, p => {
+				byte[] player = p.bins [AppData.SAVEB_PLAYER];
+				Func<int, int> at = i => BinaryPrimitives.ReadInt32BigEndian (player.AsSpan (i));
+				int net = Enumerable.Range (0, player.Length - 52).Single (i => at (i) == 1 && at (i + 24) == 0 && at (i + 44) == 0 && Math.Abs (at (i + 48) - now - 4 * 86400) < 5 * 86400);
+				if (exp != -1) {
+					PutInt (player, net + 4, exp);
+				}
+				PutInt (player, net + 48, 1);
+			});
+		}
+
+		/// <summary>From frame 400 of a continued game: a print each 10 frames to 1300 and a Return
+		/// each 20 (on the main screen it does nothing), which pass the week's report and rank-up
+		/// screens as they come.</summary>
+		static readonly string Weekly = string.Concat (Enumerable.Range (40, 90).Select (i => i * 10 + " print\n" + (i % 2 == 0 ? "" : (i * 10 - 5) + " key Return\n")));
+
 		/// <summary>
 		/// J25: A, at fleet rank 19 (a save edit for long play), surveys 北の浜: the survey's battle
 		/// brings rank 20, the rank-up screen (SubForm 59) shows, net battle opens and its ship stands
@@ -234,10 +258,11 @@ namespace Tests
 		/// A and B become friends; A, home again, offers its friend battle to B, which uploads A's
 		/// force. B taps the ship, finds A (対戦相手を探す), fights, and its result (SubForm 92) shows
 		/// its win or loss, which A's record on the server counts; A's palace lists both in the BP
-		/// ranking (SubForm 108).
+		/// ranking (SubForm 108). A week on, each has the report of the battles fought against its
+		/// force, and A, with the wins for it, the net rank-up.
 		/// </summary>
 		[Fact]
-		public void J25NetBattleOpensAtRank20AndTwoPlayersMeetInIt ()
+		public void J25NetBattleOpensAtRank20AndTwoPlayersMeetInItAndRankUpWeekly ()
 		{
 			NewGame ();
 			// The stamina array of the player's save: an int length 5, then rank 1 and 0 experience
@@ -287,11 +312,13 @@ namespace Tests
 				// 対決開始!!; the battle is over by frame 6000.
 				b.Run (6000, CONTINUE + "500 key Return\n");
 				// Its steps after the battle (each saved) are passed a run at a time, as they come,
-				// until the result shows: back (89's win, 88's friend offer, a dialog), Return (the
-				// win's bonus), and the crew offered (105) cashed in (Return, down, Return).
+				// until the result shows: back (89's win, the next search's dialog), Return (the win's
+				// bonus), and the crew offered (105) cashed in (Return, down, Return). A, already B's
+				// friend, is not offered as a new one (ﾌﾚﾝﾄﾞ申請する).
 				string result = "";
 				for (int i = 0; i < 12 && !result.Contains ("SubForm(92)"); i++) {
 					result = b.Run (700, CONTINUE + "410 key F2\n470 key F2\n530 key Return\n590 key DownArrow\n620 key Return\n" + string.Concat (Enumerable.Range (20, 16).Select (f => f * 20 + " print\n")));
+					Assert.DoesNotContain ("ﾌﾚﾝﾄﾞ申請する", result);
 				}
 				Assert.Matches ("SubForm\\(92\\)\n(text .*\n)*text [^\n]*\"通算 (1勝 0敗|0勝 1敗)\"", result);
 				Assert.Equal (1, WinsAndLosses (id).Sum ());
@@ -313,6 +340,29 @@ namespace Tests
 				Assert.Contains ("> SubForm(108)\n", list);
 				Assert.Contains ("\"Alice\"", list);
 				Assert.Contains ("\"Bob\"", list);
+				// The week passes for both (WeekPasses), with A's net experience at rank 2's 5 wins and
+				// B's short of it. Continued, A's week's report (87) tells of B's battle against A's
+				// force, with its bonus medal (104); then the rank-up (94), whose Return pays 10 medals
+				// and uploads rank 2. The medal ledger (from the friend list) shows both.
+				WeekPasses (this, 5);
+				WeekPasses (b, -1);
+				string week = Run (1900, CONTINUE + Weekly + SystemRow (1300, 148) + Ledger (1700) + "1900 print\n");
+				Assert.Contains ("\"登録ﾃﾞｰﾀが 1戦 挑まれた!\"", week);
+				Assert.Contains ("\"Net海賊ﾗﾝｸ 2に昇格!\"", week);
+				Assert.Contains ("v0\t2\n", File.ReadAllText (Path.Combine (Server, "data", id + ".0")));
+				int[][] medals = Regex.Matches (Screen (week), "(\\d+)⇒(\\d+)").Select (m => new[] { int.Parse (m.Groups [1].Value), int.Parse (m.Groups [2].Value) }).ToArray ();
+				Assert.Equal (new[] { medals [1] [1], medals [1] [1] + 10 }, medals [0]);
+				Assert.Equal (medals [1] [0] + 1, medals [1] [1]);
+				// Started again, A has neither (the next Monday is a week ahead); the palace's ranking
+				// shows A at rank 2.
+				string again = Run (1000, CONTINUE + string.Concat (Enumerable.Range (40, 10).Select (i => i * 10 + " print\n")) + "500 key F2\n520 tap 48 222\n560 tap 65 31\n650 key DownArrow\n660 key DownArrow\n670 key DownArrow\n690 key Return\n1000 print\n");
+				Assert.DoesNotContain ("SubForm(87)", again);
+				Assert.DoesNotContain ("SubForm(94)", again);
+				Assert.Matches ("\"Alice\"\ntext [^\n]*\"ランク:2\"", Screen (again));
+				// B's report tells of A's friend battle against B's force; no rank-up follows.
+				string report = b.Run (1300, CONTINUE + Weekly);
+				Assert.Contains ("\"登録ﾃﾞｰﾀが 1戦 挑まれた!\"", report);
+				Assert.DoesNotContain ("SubForm(94)", report);
 			}
 		}
 	}

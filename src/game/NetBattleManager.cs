@@ -306,7 +306,7 @@ namespace game{
 				// 次回月曜日取得
 				if (nextWeekMonday_ == 0) {
 					// The next Monday is fetched once and cached, so this stays true after that
-					// moment until nextWeekMonday_ is reset elsewhere.
+					// moment until the week's report (ProRankUp) takes the next one.
 					nextWeekMonday_ = apdat_.player_.GetNextWeekMondaySec();
 				}
 				if (nextWeekMonday_ <= apdat_.player_.GetTime()) {
@@ -314,6 +314,28 @@ namespace game{
 				}
 			}
 			return false;
+		}
+
+		/**
+		 * @brief 週一回の報告: once a week (CheckRankUpTiming) the registered force's report, then the
+		 * next Monday is taken and, where the next rank's wins are reached, the rank-up screen.
+		 * @param[in] form 処理結果を受け取るFormの参照
+		 * @return 処理結果(Form処理が行われたならばtrue、無処理ならばfalse)
+		 */
+		public bool ProRankUp(FormBase form){
+			if (dialog_ == null) {
+				if (!CheckRankUpTiming()) {
+					return false;
+				}
+				dialog_ = SubForm.CreateNetBattleData (3);
+				return form.Push (dialog_);
+			}
+			dialog_ = null;
+			nextWeekMonday_ = apdat_.player_.GetNextWeekMondaySec();
+			if (GetNetRankNextExp() <= 0) {
+				form.Push (new SubForm (SubForm.TYPE_NET_RANK_UP));
+			}
+			return apdat_.AutoSave();
 		}
 
 		/**

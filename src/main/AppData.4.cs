@@ -256,7 +256,8 @@ namespace main
 		/// <summary>
 		/// While the form formId is on top: pushes the next stocked event form (eventFormStock_) over
 		/// it, else the step of a net or friend battle under way (NetBattleManager.ProNetBattle,
-		/// ProFriendBattle), else the player's next queued event (Player.ProEvent); true when one ran.
+		/// ProFriendBattle), else the player's next queued event (Player.ProEvent), else the net
+		/// battle's weekly report and rank-up (NetBattleManager.ProRankUp); true when one ran.
 		/// </summary>
 		public bool ExeEvent(int formId)
 		{
@@ -267,7 +268,7 @@ namespace main
 			}
 			if (eventFormStock_.Size() <= 0)
 			{
-				return player_.netManager_.ProNetBattle(top) || player_.netManager_.ProFriendBattle(top) || player_.ProEvent(top);
+				return player_.netManager_.ProNetBattle(top) || player_.netManager_.ProFriendBattle(top) || player_.ProEvent(top) || player_.netManager_.ProRankUp(top);
 			}
 			FormBase form = (FormBase)eventFormStock_.ElementAt(0);
 			eventFormStock_.RemoveElementAt(0);

@@ -42,6 +42,17 @@ namespace bririlin.unity.util
 			return Get();
 		}
 
+		/// <summary>Equal to a string, or another SecureString, of the same plain text.</summary>
+		public override bool Equals(object obj)
+		{
+			return (obj is string || obj is SecureString) && Get() == obj.ToString();
+		}
+
+		public override int GetHashCode()
+		{
+			return Get() == null ? 0 : Get().GetHashCode();
+		}
+
 		public static SecureString ValueOf(string value)
 		{
 			return new SecureString(value);
