@@ -1,5 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using main;
 using Xunit;
 
 namespace Tests
@@ -23,10 +26,14 @@ namespace Tests
 			return s;
 		}
 
-		/// <summary>From a new game's main screen (frame 1000): the world map (地図) → the pirate (海賊船,
-		/// PirateShip 81) → 討伐に向かう, as JobsWorldTests does; the hunt is under way by frame 1500.</summary>
-		const string PIRATE_HUNT = "1000 key F2\n1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
-			"1130 tap 35 150\n1160 key Return\n1500 key Return\n";
+		/// <summary>From frame f on the main screen of a new game (or of one continued from it): the
+		/// world map (地図) → the pirate (海賊船, PirateShip 81) → 討伐に向かう, as JobsWorldTests does; the
+		/// hunt is under way by frame f + 500.</summary>
+		static string PirateHunt (int f)
+		{
+			return f + " key F2\n" + (f + 20) + " tap 138 222\n" + (f + 60) + " key Return\n" + (f + 80) + " key UpArrow\n" + (f + 100) + " key Return\n" +
+				(f + 130) + " tap 35 150\n" + (f + 160) + " key Return\n" + (f + 500) + " key Return\n";
+		}
 
 		/// <summary>Item 2: a popup (the dining room's explanation, picked in the build list) leaves
 		/// the main screen after a while.</summary>
@@ -40,31 +47,35 @@ namespace Tests
 		}
 
 		/// <summary>Item 4 (J14): with a capture skill (捕獲, which the monster master 魔物使い teaches:
-		/// the captain's job changed to it), the quest's enemy (an apprentice, feeble in the data) is
-		/// captured; from the bounty list it goes to the ship (船へ), and the prison list counts it
-		/// among the prison's 4 places.</summary>
+		/// the captain's job changed to it), the pirate's leader (an apprentice, 見習い) is captured
+		/// in the ship-to-ship battle; from the bounty list it goes to the ship (船へ), and the prison
+		/// list counts it among the prison's 4 places.</summary>
 		[Fact]
 		public void CapturedEnemyIsKeptInThePrison ()
 		{
-			// The quest's enemy: a feeble apprentice (見習い), so that the fight is won.
-			Patch ("EnemyGroup", 0, 2, "1,1");
-			Patch ("CharModel", 1, 5, "1,1,1,1,1,1");
-			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then 島内 → the
-			// quest board (掲示板) → 浜辺の探索 → 出発; the quest is over (QuestClear, 41, saved) well
-			// before the run ends.
-			string change = Run (3000, NEW_GAME + "1000 key F2\n1020 tap 190 222\n1040 tap 126 124\n1070 key Return\n1090 tap 60 104\n" +
-				"1120 key DownArrow\n1125 key DownArrow\n1130 key DownArrow\n1135 key DownArrow\n1140 key Return\n1160 key Return\n1290 key Return\n1310 print\n" +
-				"1330 key F2\n1350 key F2\n1370 key F2\n1390 key F2\n1500 key F2\n1520 tap 48 222\n1540 key DownArrow\n1550 key DownArrow\n1560 key DownArrow\n" +
-				"1580 tap 65 31\n1610 key Return\n1640 key Return\n1680 key Return\n1700 key F2\n");
-			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"魔物使い\"", Screen (change, 1310));
+			NewGame ();
+			// The captain's attack and defence raised by 50 (his added params, after his model id, name,
+			// type and their count), as long play would, so that the hunt is won.
+			EditRecord (AppData.RSSYS_SAVE1, p => {
+				byte[] taro = { 0, 0, 0, 0, 0, 0, 0, 4, (byte)'T', (byte)'a', (byte)'r', (byte)'o', 0, 0, 0, 0, 0, 0, 0, 6 };
+				byte[] crew = p.bins.Single (b => b != null && b.AsSpan ().IndexOf (taro) >= 0);
+				int param = crew.AsSpan ().IndexOf (taro) + taro.Length;
+				PutInt (crew, param + 8, 50);
+				PutInt (crew, param + 12, 50);
+			});
+			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then the
+			// pirate hunt, won by frame 2300; its report (41) from frame 2600.
+			string script = CONTINUE + "450 key F2\n470 tap 190 222\n490 tap 126 124\n520 key Return\n540 tap 60 104\n" +
+				"570 key DownArrow\n575 key DownArrow\n580 key DownArrow\n585 key DownArrow\n590 key Return\n610 key Return\n740 key Return\n760 print\n" +
+				"780 key F2\n800 key F2\n820 key F2\n840 key F2\n" + PirateHunt (950) + "2600 key F2\n";
 			// The report's steps are taps (its full-screen touch), which the bounty list after it
 			// does not take, so that their count need not match the report's.
-			string script = CONTINUE;
-			for (int f = 320; f <= 760; f += 40) {
+			for (int f = 2650; f <= 3100; f += 40) {
 				script += f + " tap 120 5\n";
 			}
-			string output = Run (970, script + "799 print\n810 key F2\n840 key Return\n" + SystemMenu (890, 5) + "950 tap 150 96\n970 print\n");
-			string bounty = Screen (output, 799);
+			string output = Run (3330, script + "3150 print\n3160 key F2\n3190 key Return\n" + SystemMenu (3240, 5) + "3300 tap 150 96\n3330 print\n");
+			Assert.Matches ("text [0-9]{1,2},106 \\S+ \\S+ \"魔物使い\"", Screen (output, 760));
+			string bounty = Screen (output, 3150);
 			Assert.Contains ("forms: GameForm > SubForm(38)\n", bounty);
 			Assert.Contains ("\"見習い\"", bounty);
 			string prison = Screen (output);
@@ -90,13 +101,14 @@ namespace Tests
 			Assert.Matches ("\"メダル\"\ntext \\S+ \\S+ \\S+ \"10\"", info);
 		}
 
-		/// <summary>Item 6 (J19): the pirates (8 slimes a group, in the data) win the deck fight; after
+		/// <summary>Item 6 (J19): the pirates (their boarders' group, EnemyGroup 0, of 8 slimes in the
+		/// data) win the deck fight; after
 		/// 回復して再挑戦 the crew go back on deck and fight again, and lose again.</summary>
 		[Fact]
 		public void LostDeckFightIsFoughtAgainAfterTheRetry ()
 		{
 			Patch ("EnemyGroup", 0, 2, "0,0,8,8");
-			string script = NEW_GAME + PIRATE_HUNT + "2550 print\n2600 key Return\n";
+			string script = NEW_GAME + PirateHunt (1000) + "2550 print\n2600 key Return\n";
 			for (int f = 2700; f <= 4200; f += 50) {
 				script += f + " print\n";
 			}
@@ -115,7 +127,7 @@ namespace Tests
 			Patch ("ShipData", 1, 8, "30");
 			Patch ("ShipData", 1, 11, "");
 			Patch ("ShipData", 1, 12, "");
-			string script = NEW_GAME + PIRATE_HUNT;
+			string script = NEW_GAME + PirateHunt (1000);
 			for (int f = 1600; f <= 2600; f += 50) {
 				script += f + " print\n";
 			}
