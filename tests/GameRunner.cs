@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -175,6 +176,12 @@ namespace Tests
 			p.Load (File.ReadAllBytes (file));
 			edit (p);
 			File.WriteAllBytes (file, p.ToByteArray ());
+		}
+
+		/// <summary>The big-endian int at offset of bytes (StreamUtil's order).</summary>
+		public static int GetInt (byte[] bytes, int offset)
+		{
+			return BinaryPrimitives.ReadInt32BigEndian (bytes.AsSpan (offset));
 		}
 
 		/// <summary>Writes value as the big-endian int at offset of bytes (StreamUtil's order).</summary>

@@ -113,6 +113,43 @@ namespace Tests
 			Assert.Contains ("\"あと3回振れます\"", Screen (output, 920));
 			Assert.Contains ("\"お金｢100G｣ ゲット\"", Screen (output, 1440));
 			Assert.Equal (money + 100, Slot ().lngs [AppData.SAVEL_MONEY]);
+			// Played on (a save edit: the piece, after the level (0), at 14, a square before the goal
+			// of the data's one level of 16 squares), the next throw reaches the goal; past the last
+			// level the stage select (98) offers the one that exists, and Return on it plays it from its
+			// start: the next throw moves the piece again. A Return each 100 frames passes each prize.
+			Property save = Slot ();
+			byte[] player = save.bins [AppData.SAVEB_PLAYER];
+			int dice = Enumerable.Range (0, player.Length - 28).Single (i => GetInt (player, i) == 0 && GetInt (player, i + 8) == 3 && Enumerable.Range (3, 3).All (k => GetInt (player, i + 4 * k) is >= 1 and <= 6) && GetInt (player, i + 24) == 16);
+			PutInt (player, dice + 4, 14);
+			File.WriteAllBytes (Path.Combine (Save, "rs", "0001"), save.ToByteArray ());
+			string goal = Run (2900, FRIEND_ENTRY + CONTINUE + "800 tap 125 95\n820 key Return\n900 key Return\n1000 key Return\n" +
+				string.Concat (Enumerable.Range (16, 13).Select (i => i * 100 + " key Return\n")) + string.Concat (Enumerable.Range (75, 70).Select (i => i * 20 + " print\n")));
+			Assert.Contains ("\"お金｢1,000G｣ ゲット\"", goal);
+			string select = goal.Substring (goal.IndexOf ("> SubForm(98)\n"));
+			Assert.Contains ("\"海賊すごろく Lv1\"", select);
+			Assert.DoesNotContain ("Lv2", select);
+			Assert.Contains ("\"お金｢100G｣ ゲット\"", select);
+			Assert.Contains ("forms: GameForm > SubForm(69)\n", Screen (goal));
+		}
+
+		/// <summary>
+		/// A new game made without the server and not saved after its first ship's event (SubForm 26),
+		/// then started with it: the day's first login's bonus saves the game before the event plays
+		/// again (the crew, not yet placed since the load, are saved on the maps they were loaded on);
+		/// a third start plays the event once more and reaches the main screen.
+		/// </summary>
+		[Fact]
+		public void J28AGameMadeOfflineGoesOnAfterItsFirstLoginWithTheServerSavedIt ()
+		{
+			string server = Server;
+			Server = null;
+			NewGame ();
+			Server = server;
+			Assert.Contains ("SubForm(37)", Run (1250, FRIEND_ENTRY + CONTINUE + DAILY + "390 print\n"));
+			string third = Run (1250, FRIEND_ENTRY + CONTINUE + string.Concat (Enumerable.Range (10, 40).Select (i => i * 25 + " print\n")));
+			Assert.Contains ("> SubForm(26)\n", third);
+			Assert.DoesNotContain ("the game quit", third);
+			Assert.Contains ("forms: GameForm\n", Screen (third));
 		}
 
 		/// <summary>count DownArrow presses from frame start on, one each 4 frames.</summary>

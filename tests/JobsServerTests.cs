@@ -1,5 +1,4 @@
 using System;
-using System.Buffers.Binary;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -237,7 +236,7 @@ namespace Tests
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds ();
 			r.EditRecord (AppData.RSSYS_SAVE1, p => {
 				byte[] player = p.bins [AppData.SAVEB_PLAYER];
-				Func<int, int> at = i => BinaryPrimitives.ReadInt32BigEndian (player.AsSpan (i));
+				Func<int, int> at = i => GetInt (player, i);
 				int net = Enumerable.Range (0, player.Length - 52).Single (i => at (i) == 1 && at (i + 24) == 0 && at (i + 44) == 0 && Math.Abs (at (i + 48) - now - 4 * 86400) < 5 * 86400);
 				if (exp != -1) {
 					PutInt (player, net + 4, exp);

@@ -151,18 +151,24 @@ namespace form
 
 		//------------------------ すごろくのステージ選択 (98) ------------------------
 
-		/// <summary>The sugoroku levels reached so far (up to the current one).</summary>
+		/// <summary>The sugoroku levels reached so far (up to the current one), starting on the last.</summary>
 		private void InitSugorokuStageSelect()
 		{
+			select_ = GetSugorokuStageNum() - 1;
+		}
+
+		/// <summary>The levels offered: those reached, up to the last one that sugorokuList_ holds.</summary>
+		private int GetSugorokuStageNum()
+		{
 			game.Dice dice = apdat_.player_.dice_;
-			select_ = dice != null ? dice.level_ : 0;
+			return System.Math.Min(dice != null ? dice.level_ + 1 : 1, apdat_.sugorokuList_.Length);
 		}
 
 		/// <summary>Up/down pick a level reached; Enter plays it from its start; back closes.</summary>
 		private bool ProSugorokuStageSelect()
 		{
 			game.Dice dice = apdat_.player_.dice_;
-			int num = dice != null ? dice.level_ + 1 : 1;
+			int num = GetSugorokuStageNum();
 			if (canvas_.CheckKeyRepeat(BririlinKey.UP))
 			{
 				select_ = (select_ - 1 + num) % num;
@@ -190,8 +196,7 @@ namespace form
 
 		private void DrawSugorokuStageSelect(Graphics g)
 		{
-			game.Dice dice = apdat_.player_.dice_;
-			int num = dice != null ? dice.level_ + 1 : 1;
+			int num = GetSugorokuStageNum();
 			string[] names = new string[num];
 			for (int i = 0; i < num; i++)
 			{

@@ -750,7 +750,8 @@ namespace game
 			StreamUtil.WriteByte(os, (crew_ is Monster) ? (sbyte)1 : (sbyte)0);
 			crew_.Save(os);
 			SaveBase(os);
-			int[] map = apdat_.player_.MapIndexOf(map_);
+			// A person loaded and not yet updated keeps the map it was loaded on.
+			int[] map = loadMap_ ?? apdat_.player_.MapIndexOf(map_);
 			for (int i = 0; i < 3; i++)
 			{
 				StreamUtil.WriteInt(os, map[i]);
