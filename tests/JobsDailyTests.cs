@@ -113,15 +113,15 @@ namespace Tests
 			Assert.Contains ("\"あと3回振れます\"", Screen (output, 920));
 			Assert.Contains ("\"お金｢100G｣ ゲット\"", Screen (output, 1440));
 			Assert.Equal (money + 100, Slot ().lngs [AppData.SAVEL_MONEY]);
-			// Played on (a save edit: the piece, after the level (0), at 14, a square before the goal
-			// of the data's one level of 16 squares), the next throw reaches the goal; past the last
+			// Played on (a save edit of the board, Dice.Save: level 0, the piece, its three dice, its 16
+			// squares; the piece at 14, a square before the goal), the next throw reaches the goal; past the last
 			// level the stage select (98) offers the one that exists, and Return on it plays it from its
 			// start: the next throw moves the piece again. A Return each 100 frames passes each prize.
-			Property save = Slot ();
-			byte[] player = save.bins [AppData.SAVEB_PLAYER];
-			int dice = Enumerable.Range (0, player.Length - 28).Single (i => GetInt (player, i) == 0 && GetInt (player, i + 8) == 3 && Enumerable.Range (3, 3).All (k => GetInt (player, i + 4 * k) is >= 1 and <= 6) && GetInt (player, i + 24) == 16);
-			PutInt (player, dice + 4, 14);
-			File.WriteAllBytes (Path.Combine (Save, "rs", "0001"), save.ToByteArray ());
+			EditRecord (AppData.RSSYS_SAVE1, p => {
+				byte[] player = p.bins [AppData.SAVEB_PLAYER];
+				int dice = Enumerable.Range (0, player.Length - 28).Single (i => GetInt (player, i) == 0 && GetInt (player, i + 8) == 3 && Enumerable.Range (3, 3).All (k => GetInt (player, i + 4 * k) is >= 1 and <= 6) && GetInt (player, i + 24) == 16);
+				PutInt (player, dice + 4, 14);
+			});
 			string goal = Run (2900, FRIEND_ENTRY + CONTINUE + "800 tap 125 95\n820 key Return\n900 key Return\n1000 key Return\n" +
 				string.Concat (Enumerable.Range (16, 13).Select (i => i * 100 + " key Return\n")) + string.Concat (Enumerable.Range (75, 70).Select (i => i * 20 + " print\n")));
 			Assert.Contains ("\"お金｢1,000G｣ ゲット\"", goal);
