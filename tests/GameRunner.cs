@@ -39,6 +39,12 @@ namespace Tests
 		/// nothing).</summary>
 		public static readonly string DAILY = string.Concat (Enumerable.Range (0, 40).Select (i => (400 + i * 20) + " key Return\n"));
 
+		/// <summary>From frame 450 of a continued game: 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ →
+		/// 魔物使い (the fifth job) → はい, printed at frame 760; the menus are closed by frame 850.</summary>
+		public const string MONSTER_MASTER = "450 key F2\n470 tap 190 222\n490 tap 126 124\n520 key Return\n540 tap 60 104\n" +
+			"570 key DownArrow\n575 key DownArrow\n580 key DownArrow\n585 key DownArrow\n590 key Return\n610 key Return\n740 key Return\n760 print\n" +
+			"780 key F2\n800 key F2\n820 key F2\n840 key F2\n";
+
 		/// <summary>Continues slot 1 from the title ("つづきから"); the main screen by frame 300.</summary>
 		public const string CONTINUE = "210 tap 50 160\n240 tap 120 110\n";
 

@@ -162,11 +162,9 @@ namespace Tests
 			string book = Screen (output, 1640);
 			Assert.Contains ("forms: GameForm > SubForm(2) > SubForm(30) > SubForm(96)\n", book);
 			Assert.Contains ("\"発見 1/8\"", book);
-			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then 島内 → the
-			// quest board (掲示板) → 浜辺の探索 → 出発, whose battle is under way by frame 1600.
-			string script = CONTINUE + "450 key F2\n470 tap 190 222\n490 tap 126 124\n520 key Return\n540 tap 60 104\n" +
-				"570 key DownArrow\n575 key DownArrow\n580 key DownArrow\n585 key DownArrow\n590 key Return\n610 key Return\n740 key Return\n760 print\n" +
-				"780 key F2\n800 key F2\n820 key F2\n840 key F2\n" + IslandEnd (900) + "1000 tap 65 31\n1030 key Return\n1060 key Return\n1100 key Return\n1120 key F2\n";
+			// The captain changed to a monster master (MONSTER_MASTER); then 島内 → the quest board (掲示板)
+			// → 浜辺の探索 → 出発, whose battle is under way by frame 1600.
+			string script = CONTINUE + MONSTER_MASTER + IslandEnd (900) + "1000 tap 65 31\n1030 key Return\n1060 key Return\n1100 key Return\n1120 key F2\n";
 			for (int f = 1300; f <= 2200; f += 10) {
 				script += f + " print\n";
 			}

@@ -63,11 +63,9 @@ namespace Tests
 				PutInt (crew, param + 8, 50);
 				PutInt (crew, param + 12, 50);
 			});
-			// 仲間 → 仲間リスト → the captain → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 魔物使い (the fifth job) → はい; then the
-			// pirate hunt, won by frame 2300; its report (41) from frame 2600.
-			string script = CONTINUE + "450 key F2\n470 tap 190 222\n490 tap 126 124\n520 key Return\n540 tap 60 104\n" +
-				"570 key DownArrow\n575 key DownArrow\n580 key DownArrow\n585 key DownArrow\n590 key Return\n610 key Return\n740 key Return\n760 print\n" +
-				"780 key F2\n800 key F2\n820 key F2\n840 key F2\n" + PirateHunt (950) + "2600 key F2\n";
+			// The captain changed to a monster master (MONSTER_MASTER); then the pirate hunt, won by frame
+			// 2300; its report (41) from frame 2600.
+			string script = CONTINUE + MONSTER_MASTER + PirateHunt (950) + "2600 key F2\n";
 			// The report's steps are taps (its full-screen touch), which the bounty list after it
 			// does not take, so that their count need not match the report's.
 			for (int f = 2650; f <= 3100; f += 40) {
