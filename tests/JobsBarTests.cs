@@ -7,12 +7,12 @@ namespace Tests
 	{
 		/// <summary>島内 (21) scrolled three rows down to the bar, which a tap opens (47); 仲間を集める
 		/// opens the recruit list (50).</summary>
-		const string BAR = "450 key F2\n470 tap 48 222\n495 key DownArrow\n510 key DownArrow\n525 key DownArrow\n540 tap 71 140\n600 key Return\n";
+		public const string BAR = "450 key F2\n470 tap 48 222\n495 key DownArrow\n510 key DownArrow\n525 key DownArrow\n540 tap 71 140\n600 key Return\n";
 
 		/// <summary>One recruit from the list (50) at frame: the cheapest tier (2 medals) → the three
 		/// candidates (24) → the first → 決定 → 39 "…が加わった!!" → よろしく → the new member's
 		/// parameters (16), closed back to 50 at frame + 220.</summary>
-		static string Recruit (int frame)
+		public static string Recruit (int frame)
 		{
 			return frame + " key Return\n" + (frame + 60) + " key Return\n" + (frame + 120) + " key Return\n" + (frame + 180) + " key Return\n" + (frame + 220) + " key F2\n";
 		}

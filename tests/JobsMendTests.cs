@@ -29,7 +29,7 @@ namespace Tests
 		/// <summary>From frame f on the main screen of a new game (or of one continued from it): the
 		/// world map (地図) → the pirate (海賊船, PirateShip 81) → 討伐に向かう, as JobsWorldTests does; the
 		/// hunt is under way by frame f + 500.</summary>
-		static string PirateHunt (int f)
+		public static string PirateHunt (int f)
 		{
 			return f + " key F2\n" + (f + 20) + " tap 138 222\n" + (f + 60) + " key Return\n" + (f + 80) + " key UpArrow\n" + (f + 100) + " key Return\n" +
 				(f + 130) + " tap 35 150\n" + (f + 160) + " key Return\n" + (f + 500) + " key Return\n";

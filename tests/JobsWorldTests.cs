@@ -90,5 +90,25 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
 			Assert.Contains ("\"海賊船を撃破\"", screen);
 		}
+
+		/// <summary>J19's deck battle: a recruit of the bar (a ship member in no party), once the pirate
+		/// is beaten, walks to the deck for the boarder's loot (a slime's analysis item, which it always
+		/// drops) and puts it in the warehouse, whence it is analysed: the telop (解析完了) slides in.</summary>
+		[Fact]
+		public void DeckLootIsPickedUpByAShipMember ()
+		{
+			string script = CONTINUE + JobsBarTests.BAR + JobsBarTests.Recruit (660) + "910 key F2\n930 key F2\n950 key F2\n970 key F2\n" +
+				JobsMendTests.PirateHunt (1000) + "3400 print\n3450 key F2\n";
+			for (int f = 3500; f <= 4400; f += 60) {
+				script += f + " tap 120 5\n";
+			}
+			for (int f = 4420; f <= 5600; f += 20) {
+				script += f + " print\n";
+			}
+			NewGame ();
+			string output = Run (5600, script);
+			Assert.Contains ("\"Lv 1 海賊船 撃破\"", Screen (output, 3400));
+			Assert.Contains ("\"解析完了\"", output.Substring (output.IndexOf ("== frame 4420\n")));
+		}
 	}
 }

@@ -30,6 +30,9 @@ namespace game
 		public const int SCR_VISIT_ACTION = 202;
 		/// <summary>{203, time, item id, lv}: analyses an item from a warehouse in an analysis room.</summary>
 		public const int SCR_ANALYZE = 203;
+		/// <summary>{204, ship level, ax, ay}: takes the loot on the deck that the person went for, then goes
+		/// back to cell (ax, ay) of the ship's storey it came from (level -1: stays on the deck).</summary>
+		public const int SCR_PICK_UP = 204;
 		/// <summary>{207, time}: keeps the shop in its own room; merchants are served meanwhile.</summary>
 		public const int SCR_HOME_WORK = 207;
 		/// <summary>{600, time}: serves a merchant.</summary>
@@ -400,6 +403,26 @@ namespace game
 				AddCommandChangeMapRoute(deck, deck.connectPoint_[1][0], deck.connectPoint_[1][1]);
 				return;
 			}
+			// No enemies on board: a ship member in no party, or a monster, aboard goes to the deck for
+			// loot that nobody else is going for, takes it there and comes back.
+			if ((crew_ is Monster || !IsForce()) && !crew_.IsDead() && (map_ is ShipInMap || map_ is DeckMap)
+				&& apdat_.player_.battleGroup_[1].Size() == 0 && ship != null && ship.GetShip() != null)
+			{
+				for (int i = 0; i < apdat_.player_.dropItems_.Size(); i++)
+				{
+					DeckFighter item = (DeckFighter)apdat_.player_.dropItems_.ElementAt(i);
+					if (item.itemCatchHumanID_ == -1 || item.itemCatchHumanID_ == id_)
+					{
+						DeckMap deck = ship.GetShip().deck_;
+						int[] cell = deck.GetCellLocation(item.x_, item.y_);
+						item.itemCatchHumanID_ = id_;
+						AddCommandChangeMapRoute(deck, cell[0], cell[1]);
+						int[] at = map_.GetCellLocation(x_, y_);
+						AddCommand(new int[] { SCR_PICK_UP, (map_ is ShipInMap) ? ((ShipInMap)map_).level_ : -1, at[0], at[1] });
+						return;
+					}
+				}
+			}
 			if (map_ is ShipInMap)
 			{
 				ShipInMap inMap = (ShipInMap)map_;
@@ -576,6 +599,14 @@ namespace game
 							continue;
 						}
 						return true;
+					case SCR_PICK_UP:
+						PickUp();
+						script_.RemoveElementAt(0);
+						if (0 <= a[1])
+						{
+							AddCommandChangeMapRoute(apdat_.player_.currentShip_.GetShip().inMap_[a[1]], a[2], a[3]);
+						}
+						continue;
 					case SCR_HOME_WORK:
 						if (--a[1] < 0 || GetHouseChip() == null)
 						{
@@ -599,6 +630,54 @@ namespace game
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Takes the loot that the person went for: an analysis item goes into a warehouse, a mini
+		/// item gives its drop (money, 補給品 or an item, as a quest's), a captive goes into an empty
+		/// prison. Loot with no room for it stays where it lies.
+		/// </summary>
+		private void PickUp()
+		{
+			Player player = apdat_.player_;
+			for (int i = player.dropItems_.Size() - 1; 0 <= i; i--)
+			{
+				DeckFighter item = (DeckFighter)player.dropItems_.ElementAt(i);
+				if (item.itemCatchHumanID_ != id_)
+				{
+					continue;
+				}
+				item.itemCatchHumanID_ = -1;
+				bool taken = true;
+				if (item.itemType_ == DeckFighter.ITEM_TYPE_ANALYZE)
+				{
+					taken = player.AddAnalyzeItem(item.itemID_, item.itemLv_, 1);
+				}
+				else if (item.itemType_ == DeckFighter.ITEM_TYPE_DROP)
+				{
+					int[] drop = apdat_.dropItemList_[item.itemLv_].Get(item.itemID_);
+					if (drop[0] == DropItem.SCR_MONEY)
+					{
+						player.AddMoney(2, drop[2]);
+					}
+					else if (drop[0] == DropItem.SCR_RESOURCES)
+					{
+						player.AddResearchPoint(0, Player.POINT_RESOURCES, drop[2]);
+					}
+					else if (drop[0] == DropItem.SCR_ITEM)
+					{
+						apdat_.itemList_[drop[1]].Add(drop[2]);
+					}
+				}
+				else if (item.itemType_ == DeckFighter.ITEM_TYPE_CAPTURE)
+				{
+					taken = player.AddPrisonCrew(item.itemCapture_);
+				}
+				if (taken)
+				{
+					player.dropItems_.RemoveElementAt(i);
+				}
+			}
 		}
 
 		/// <summary>

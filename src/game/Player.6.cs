@@ -672,6 +672,18 @@ namespace game
 			return true;
 		}
 
+		/// <summary>Puts a captive in a prison with room; false when every one is full.</summary>
+		public bool AddPrisonCrew(Crew crew)
+		{
+			Vector list = GetBuildings(b => b.IsPrizonModel() && b.IsPrizonEmpty());
+			if (list.Size() == 0)
+			{
+				return false;
+			}
+			((ShipInBuild)list.ElementAt(0)).captureCrew_.AddElement(crew);
+			return true;
+		}
+
 		/// <summary>Takes the first analysis item ({id, lv}) out of the ship's warehouses; null when none holds one.</summary>
 		public int[] TakeAnalyzeItem()
 		{
