@@ -1,3 +1,7 @@
+using System.IO;
+using System.Linq;
+using bririlin.unity.util;
+using main;
 using Xunit;
 
 namespace Tests
@@ -31,6 +35,21 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(40)\n", room);
 			Assert.Contains ("text 28,0 24x12 #ffffffff \"寝室\"", room);
 			Assert.Contains ("\"快適\"", room);
+		}
+
+		/// <summary>A new game continued before it was saved after its first ship's event: the event plays
+		/// again and puts the captain (the crew's only one) on the deck, as the new game's own event
+		/// does; the game saved then holds that map (the ship's, ships_ 0, Ship.IndexOf 0), the first of
+		/// the 41 last bytes of his record (map, id, home, works, party, monster flag, wharf site).</summary>
+		[Fact]
+		public void ContinuedNewGamePutsTheCaptainOnTheDeckAgain ()
+		{
+			Continued (460, SaveFromMenu (420));
+			Property save = new Property ();
+			save.Load (File.ReadAllBytes (Path.Combine (Save, "rs", AppData.RSSYS_SAVE1.ToString ("D4"))));
+			byte[] humans = save.bins [AppData.SAVEB_HUMAN];
+			Assert.Equal (1, GetInt (humans, 0));
+			Assert.Equal (new[] { 0, 0, 0 }, Enumerable.Range (0, 3).Select (i => GetInt (humans, humans.Length - 41 + 4 * i)));
 		}
 
 		/// <summary>J6: Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor

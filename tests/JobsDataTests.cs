@@ -99,7 +99,9 @@ namespace Tests
 			for (int f = 2200; f < 2500; f += 50) {
 				script += f + " print\n";
 			}
-			for (int f = 2500; f <= 3000; f += 50) {
+			// The report's five steps and no more: a Return on the main screen opens the person at the
+			// cursor, where the captain may stand on the deck.
+			for (int f = 2500; f <= 2700; f += 50) {
 				script += f + " key Return\n";
 			}
 			string quest = Run (3100, script + "3040 print\n" + SaveFromMenu (3050));

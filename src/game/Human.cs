@@ -64,7 +64,12 @@ namespace game
 
 		public int id_;
 		public Crew crew_;
-		public MapBase map_;
+		/// <summary>The map the person stands on; one set after a load stands, not the loaded one.</summary>
+		public MapBase map_
+		{
+			get { return standMap_; }
+			set { standMap_ = value; loadMap_ = null; }
+		}
 		/// <summary>Bedroom: ship level and cell of its parent chip.</summary>
 		public int homeLevel_;
 		public int homeX_ = -1;
@@ -84,8 +89,9 @@ namespace game
 		/// <summary>The "new" mark of a crew list entry: every screen sets it to 1.</summary>
 		public sbyte newDelete_ = 1;
 
+		private MapBase standMap_;
 		private MapBase changeMap_;
-		/// <summary>Player.MapIndexOf of the map a loaded person stands on, until it is found.</summary>
+		/// <summary>Player.MapIndexOf of the map a loaded person stands on, until it is found or another is set.</summary>
 		private int[] loadMap_;
 		private ShipInChip workChip_;
 		private ShipInChip visitChip_;
@@ -367,7 +373,6 @@ namespace game
 			if (loadMap_ != null)
 			{
 				map_ = apdat_.player_.GetMap(loadMap_[0], loadMap_[1], loadMap_[2]);
-				loadMap_ = null;
 			}
 			Script(index);
 			dir_ = GetDir(dir_, vx_, vy_, GetMoveSpeed(), map_);
@@ -829,7 +834,7 @@ namespace game
 			StreamUtil.WriteByte(os, (crew_ is Monster) ? (sbyte)1 : (sbyte)0);
 			crew_.Save(os);
 			SaveBase(os);
-			// A person loaded and not yet updated keeps the map it was loaded on.
+			// A person loaded, and neither updated nor placed since, keeps the map it was loaded on.
 			int[] map = loadMap_ ?? apdat_.player_.MapIndexOf(map_);
 			for (int i = 0; i < 3; i++)
 			{
@@ -845,7 +850,7 @@ namespace game
 			StreamUtil.WriteInt(os, wharfBuildAreaID_);
 		}
 
-		/// <summary>The map is found on the first Update, once the player's ships are loaded.</summary>
+		/// <summary>The map is found on the first Update, once the player's ships are loaded, unless one is set before.</summary>
 		public void Load(java.io.InputStream var_in)
 		{
 			Crew crew = (StreamUtil.ReadByte(var_in) == 1) ? (Crew)new Monster() : new Character();
