@@ -186,17 +186,27 @@ namespace bririlin.unity.native.util
 			return result;
 		}
 
+		private static String[] UnescapeAll(String src, char sep)
+		{
+			String[] parts = Split(src, sep);
+			for (int i = 0; i < parts.Length; ++i)
+			{
+				parts[i] = Unescape(parts[i]);
+			}
+			return parts;
+		}
+
 		public static String[][] GetStrArray2(String src)
 		{
 			if (src == null)
 			{
 				return null;
 			}
-			String[] parts = Split(src, '&');
+			String[] parts = Split(src, ',');
 			String[][] result = new String[parts.Length][];
 			for (int i = 0; i < result.Length; ++i)
 			{
-				result[i] = GetStrArray(parts[i]);
+				result[i] = UnescapeAll(parts[i], '&');
 			}
 			return result;
 		}
@@ -207,11 +217,16 @@ namespace bririlin.unity.native.util
 			{
 				return null;
 			}
-			String[] parts = Split(src, '@');
+			String[] parts = Split(src, ',');
 			String[][][] result = new String[parts.Length][][];
 			for (int i = 0; i < result.Length; ++i)
 			{
-				result[i] = GetStrArray2(parts[i]);
+				String[] mids = Split(parts[i], '&');
+				result[i] = new String[mids.Length][];
+				for (int j = 0; j < mids.Length; ++j)
+				{
+					result[i][j] = UnescapeAll(mids[j], '@');
+				}
 			}
 			return result;
 		}
