@@ -157,9 +157,10 @@ namespace bririlin.unity.util
 						// settings and throws.
 						processed = TryReadInt(v, out settings.priority_);
 						// Priorities are scaled by 100 so the file-order tiebreak added below
-						// never outweighs an explicit priority. An empty value gives -1, which
-						// becomes -100 here, so the "unset" check against -1 no longer matches it.
-						settings.priority_ *= 100;
+						// never outweighs an explicit priority. An empty value stays -1 ("unset").
+						if (settings.priority_ != -1) {
+							settings.priority_ *= 100;
+						}
 					}
 					if (key == "flag") {
 						Flag flag = 0;
@@ -180,7 +181,9 @@ namespace bririlin.unity.util
 			// Earlier entries get a larger bonus. With 3 entries the bonuses are 3, 2 and 1.
 			for (int i = 0; i < settings_.Count; i++) {
 				Settings settings2 = settings_[i];
-				settings2.priority_ += settings_.Count - i;
+				if (settings2.priority_ != -1) {
+					settings2.priority_ += settings_.Count - i;
+				}
 			}
 		}
 		/// <summary>
