@@ -826,9 +826,16 @@ namespace data
 
 			this.exp_.Add(exp);
 
-			// Level only rises here. The exp total is not capped, so lv_ can jump past
-			// GetSmithLvMax in one call.
+			// Level only rises here. It stops at GetSmithLvMax, and the exp is then pinned to
+			// that level's total.
 			int finalLv = this.GetExpLv();
+
+			if (GetSmithLvMax() < finalLv)
+			{
+				finalLv = GetSmithLvMax();
+				this.exp_.Set(GetLvExp(finalLv));
+			}
+
 			int lvUp = finalLv - lv_;
 
 			if (0 < lvUp)

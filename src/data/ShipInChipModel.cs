@@ -601,8 +601,11 @@ namespace data
 			}
 			exp_.Add(exp);
 			// Returns the number of levels gained, which can exceed 1 for a large grant; the level
-			// is not clamped to LV_MAX here.
+			// stops at LV_MAX.
 			int expLv = GetExpLv();
+			if(LV_MAX < expLv){
+				expLv = LV_MAX;
+			}
 			int addLv = expLv - lv_.Get();
 			if(0 < addLv){
 				lv_.Set(expLv);

@@ -1187,6 +1187,7 @@ namespace game
 			
 			exp_ += exp;
 			int nextLv = GetExpLv();
+			if( GetLvMax() < nextLv ) nextLv = GetLvMax();
 			int upLv = nextLv - lv_;
 			if( 0 < upLv )
 			{
