@@ -135,7 +135,7 @@ namespace data
                 apdat_.save_.ints[ch] = Lib.Random(1000);
             // An empty candidate list makes the modulo divide by zero, so the table must hold at
             // least one matching name for each gender and kind.
-            NameData nm = (NameData)candindates.ElementAt(Lib.Random(apdat_.save_.ints[ch] % candindates.Size()));
+            NameData nm = (NameData)candindates.ElementAt(apdat_.save_.ints[ch] % candindates.Size());
             // Advancing the saved cursor after each pick keeps successive names from repeating the
             // same draw.
             apdat_.save_.ints[ch] = (apdat_.save_.ints[ch] + 1) % int.MaxValue;
