@@ -653,7 +653,7 @@ namespace form
 					}
 					else if (this.replaceModel_ == -1)
 					{
-						if (shipInChip8.GetModel().buildNone_ == 1 && shipInChip8.GetModel() != null && shipInChip8.GetModel().type_ != 0)
+						if (shipInChip8.GetModel() != null && shipInChip8.GetModel().buildNone_ == 1 && shipInChip8.GetModel().type_ != 0)
 						{
 							this.replaceX_ = shipInChip8.GetAX();
 							

@@ -383,7 +383,7 @@ namespace form
 										frame = 1;
 									}
 								}
-								else if (state_ == 6 && replaceModel_ == -1 && curChip != null && (curChip.GetModel().buildNone_ == 0 || curChip.GetModel() == null || curChip.GetModel().type_ == 0))
+								else if (state_ == 6 && replaceModel_ == -1 && curChip != null && (curChip.GetModel() == null || curChip.GetModel().buildNone_ == 0 || curChip.GetModel().type_ == 0))
 								{
 									frame = 1;
 								}
