@@ -54,7 +54,6 @@ namespace form
 				apdat_.RegistZSortEffect(wharfMap, ofsX, ofsY);
 				apdat_.Zsort(0);
 				apdat_.DrawZSortObjects(g, 0, -1, false);
-				apdat_.ClearZSortObjects();
 				// Second pass over the same sorted wharf objects with render mode 1. Mode 0 is
 				// restored so that everything after draws normally.
 				if (quality)
@@ -63,6 +62,7 @@ namespace form
 					apdat_.DrawZSortObjects(g, 0, 8, false);
 					g.SetRenderMode(0, 255, 0);
 				}
+				apdat_.ClearZSortObjects();
 				for (int i3 = 0; i3 < apdat_.humans_.Length; i3++)
 				{
 					java.util.Vector vector__1 = apdat_.humans_[i3];
@@ -283,8 +283,8 @@ namespace form
 					{
 						DrawWharfBlockSignboard(g, curChip, ofsX, ofsY);
 						game.map.WharfChip shopParentX_ = ((game.map.WharfChip)curChip).areaParent_;
-						data.WharfArea shopAreaX_ = shopParentX_.GetArea();
-						if (shopParentX_.IsOpenArea() && shopAreaX_ != null)
+						data.WharfArea shopAreaX_ = shopParentX_ != null ? shopParentX_.GetArea() : null;
+						if (shopParentX_ != null && shopParentX_.IsOpenArea() && shopAreaX_ != null)
 						{
 							int x_1 = shopParentX_.GetDrawX() + wharfX_ + ofsX;
 							int y_1 = shopParentX_.GetDrawY() + wharfY_ + ofsY - shopParentX_.GetHeight(
