@@ -628,6 +628,9 @@ namespace form
 					getMapChangeListTmp_[i] = hoge[i];
 				}
 			}
+			if (getMapChangeListTmp_.Length <= mapSelectFocus_){
+				mapSelectFocus_ = getMapChangeListTmp_.Length - 1;
+			}
 			return getMapChangeListTmp_;
 		}
 
