@@ -571,6 +571,15 @@ namespace form
                         }
                         catch (System.Exception th4)
                         {
+                            if (bririlin.common.cfg.Config.PRINT)
+                            {
+                                bririlin.unity.util.Log.Info(th4);
+                            }
+                            Dialog dialogFail = new Dialog(0, Language.TranslateText("失敗", true));
+                            dialogFail.SetText(Language.TranslateText("受信データの書き込みに失敗しました。", true));
+                            dialogFail.Show();
+                            this.ChangeState(0);
+                            return true;
                         }
                         Dialog dialog2 = new Dialog(0, Language.TranslateText("完了", true));
                         dialog2.SetText(Language.TranslateText("受信完了しました。", true) + (RESTART_FLAG ? Language.TranslateText("\nアプリを終了します", true) : ""));
@@ -1009,7 +1018,7 @@ namespace form
                             // 通信エラー
                             throw new System.IO.IOException();
                         }
-                        if (connect.Length > iArr[1] || iArr[0] + connect.Length > this.recv_.Length)
+                        if (connect.Length != iArr[1] || iArr[0] + connect.Length > this.recv_.Length)
                         {
                             // 通信エラー
                             throw new System.IO.IOException();
