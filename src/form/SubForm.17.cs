@@ -633,12 +633,13 @@ namespace form
 					this.processStep_ = 0;
 					return true;
 				}
-				// Every prisoner still listed is collected, whether checked or not.
+				// Every listed prisoner not already held in a ship prison is collected, whether
+				// checked or not.
 				java.util.Vector vector = new java.util.Vector();
 				for (int i = 0; i < this.ary1_.Size(); i++)
 				{
 					object[] array12 = (object[])this.ary1_.ElementAt(i);
-					if (array12 != null)
+					if (array12 != null && ((int[])array12[1]).Length == 0)
 					{
 						vector.AddElement((game.Crew)array12[0]);
 					}
