@@ -391,7 +391,7 @@ namespace form
 					// Removing a skill can take away the only type-28 skill, whether base or among
 					// the other slots. In that case equipment slot 1 is taken off as well. Removal
 					// is blocked only if that item cannot go back into the stock.
-					if (apdat_.IsPushSoftLabel(15)) {
+					if (mode_ == 0 && apdat_.IsPushSoftLabel(15)) {
 						EquipData ed = chara.GetEquip(1);
 						if (ed != null) {
 							Skill bs = chara.GetBaseSkill();
