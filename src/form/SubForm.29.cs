@@ -533,7 +533,7 @@ namespace form
 						else if(kind == TYPE_VISIT_CITY_EVENT) {
 							if(this.canvas_.CheckKeyPulse(BririlinKey.ENTER)) {
 								this.ary1_ = new java.util.Vector();
-								for(int i = 0; i < MyFormBase.apdat_.treasureList_.Length; i++) {
+								for(int i = 0; i < MyFormBase.apdat_.prizeList_.Length; i++) {
 									Prize pri = MyFormBase.apdat_.prizeList_[i];
 									if(pri.isGet_ == 0) {
 										int kind2 = (int)pri.prize_[0];
