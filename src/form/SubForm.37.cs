@@ -1011,11 +1011,8 @@ namespace form
 						, null, null), e.GetParam(4, null, null), e.GetParam(5, null, null) };
 					int exp = item.smithValue_ * selectX_;
 					value1_ = e.GetLv();
-					// Experience is added one level's worth at a time until it runs out or the
-					// level is maxed. Any experience left over at max level is lost.
-					for (; 0 < exp && !e.IsLvMax(); exp -= e.AddExp(e.GetNextExp()))
-					{
-					}
+					// Experience is added at once; any left over at max level is lost.
+					e.AddExp(exp);
 					for (int i = 0; i < list1_.Length; i++)
 					{
 						list1_[i] = e.GetParam(i, null, null) - list1_[i];
