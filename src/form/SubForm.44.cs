@@ -378,9 +378,12 @@ namespace form
                 }
             }
 
-            // drawFramFighter is dereferenced here before the null check below. It is set only
+            // drawFramFighter is checked for null before use. It is set only
             // when focus_ matches a slot in the loop above.
-            DrawParamBox(g, drawFramFighter.crew_, 21, 165, null, 0, true);
+            if (drawFramFighter != null)
+            {
+                DrawParamBox(g, drawFramFighter.crew_, 21, 165, null, 0, true);
+            }
 
             if (drawFramFighter != null)
             {
