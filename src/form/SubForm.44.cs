@@ -927,7 +927,7 @@ namespace form
                             }
                             if (fighter.GetModel().sortID_ == model.sortID_)
                             {
-                                status = 2;
+                                if (status == 3) status = 2;
                                 if (monster.GetModel().GetFinalEvoLv() <= fighter.GetLv())
                                 {
                                     if (fighter.human_ == null)

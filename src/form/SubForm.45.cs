@@ -43,7 +43,7 @@ namespace form
 						game.Monster mo = (game.Monster)notPartyMonster.ElementAt(i);
 						if (mo.finalEvoFlag_ == 0) continue;
 						if (mo.GetModel().sortID_ == model.sortID_) {
-							result = 2;
+							if (result == 3) result = 2;
 							// A creature at or above the level is either taken at once when free,
 							// or remembered as t while the search goes on for a free one.
 							if (select.GetModel().GetFinalEvoLv() <= mo.GetLv()) {
