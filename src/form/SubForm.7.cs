@@ -113,7 +113,7 @@ namespace form {
 					}
 					// step records how far the list build got so the log line shows the failing
 					// point before the exception is thrown again.
-					if(canvas_.CheckKeyPulse(1048576)) {
+					if(canvas_.CheckKeyPulse(1048576) && crew is Character) {
 						int step = 0;
 						try {
 							int classIndex = (int)value2_;
