@@ -515,6 +515,22 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
                 // leveled-up rows go to step 8 for evolution checks. page_ is kept in range so
                 // drawing stays valid.
                 page_++;
+                if (qary1_.Length <= page_)
+                {
+                    ary2_ = new java.util.Vector();
+                    for (int pi = 0; pi < qary1_.Length; pi++)
+                    {
+                        for (int i = 0; i < qary1_[pi].Size(); i++)
+                        {
+                            object[] o = (object[])qary1_[pi].ElementAt(i);
+                            int[] a = (int[])o[0];
+                            if (0 < a[8])
+                            {
+                                ary2_.Add(o);
+                            }
+                        }
+                    }
+                }
                 if (page_ < qary1_.Length)
                 {
                     processStep_ = 1;
