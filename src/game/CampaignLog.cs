@@ -74,7 +74,7 @@ public class CampaignLog {
         // time_ holds seconds, while the calendar takes milliseconds.
         instance.SetTimeInMillis(time_ * 1000L);
         int value = instance.Get(1);
-        int value2 = instance.Get(2);
+        int value2 = instance.Get(2) + 1;
         int value3 = instance.Get(5);
         // Field 7 is the weekday, 1 for Sunday, so num - 1 indexes the array starting on Sunday.
         int num = instance.Get(7);
