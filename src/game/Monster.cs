@@ -604,6 +604,9 @@ namespace game
 			exp_ = (XInt)((int)exp_ + exp);
 			
 			int newLv = GetExpLv();
+			if (GetLvMax() < newLv){
+				newLv = GetLvMax();
+			}
 			int addLv = newLv - (int)lv_;
 			if (0 < addLv){
 				//レベルアップした
