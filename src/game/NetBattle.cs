@@ -864,6 +864,7 @@ namespace game
 							}
 							nes += header[j];
 						}
+						this.script_.RemoveElementAt(0);
 					}
 					ext.util.Lib.Log("script err : " + this.ToString() + " : " + nes);
 					continue;
