@@ -31,9 +31,9 @@ namespace game
                 // シュタインベルガー加速の時間
                 apdat_.sysSave_.lngs[5] -= (sec);
 
-                if (apdat_.sysSave_.ints[5] < 0)
+                if (apdat_.sysSave_.lngs[5] < 0)
                 {
-                    apdat_.sysSave_.ints[5] = 0;
+                    apdat_.sysSave_.lngs[5] = 0;
                 }
 
                 long curRealTime = JSystem.CurrentTimeMillis();
