@@ -1035,14 +1035,13 @@ namespace game
 				if (bririlin.unity.util.StreamUtil.ReadByte(_in) == 0)
 				{
 					int type = bririlin.unity.util.StreamUtil.ReadInt(_in);
-					// Both type values build a Character.
 					if (type == 0)
 					{
 						crew = new Character();
 					}
 			        if (type == 1)
 					{
-						crew = new Character();
+						crew = new Monster();
 					}
 					((Crew)crew).Load(_in, null);
 				}

@@ -1094,8 +1094,11 @@ namespace game {
 						}
 					}
 					Lib.Log("script err : "+ToString()+" : "+str);
-					// A failing entry is logged with its full int array, and the loop goes round
-					// again with the same head entry.
+					// A failing entry is logged with its full int array and dropped, and the loop
+					// goes on with the next entry.
+					if (0<script_.Size()) {
+						script_.RemoveElementAt(0);
+					}
 					continue;
 				}finally{
 					insertScriptIndex_ = -1;
@@ -1568,7 +1571,7 @@ namespace game {
 						crew = new Character();
 					}
 					if (type==1) {
-						crew = new Character();
+						crew = new Monster();
 					}
 					crew.Load(var_in, null);
 				}
