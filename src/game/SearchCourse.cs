@@ -266,6 +266,7 @@ namespace game
             courseClear_ = 1;
             perfect_ = 0;
             active_ = 0;
+            processStep_ = 0;
             script_ = new Vector();
             effect_ = new Vector();
             continueCount_ = 0;
