@@ -254,7 +254,7 @@ namespace game.map
         }
 
         /// <summary>
-        /// When opend is true, only chips already fully shown (state 2) are recomputed; when false,
+        /// When opend is true, only chips still fully hidden (state 2) are recomputed; when false,
         /// every chip is. A chip without an area is always hidden.
         /// </summary>
         public void UpdateOpenState(bool opend)
@@ -775,7 +775,7 @@ namespace game.map
                             var dx = targetX - chipX;
                             var dy = targetY - chipY;
                             sbyte areaIsClear = (dx != 0 || dy != 0) ? (sbyte)1 : (sbyte)0;
-                            var zSort = areaIsClear != 0 ? (j + 4 + TMP_Y + CUR_Y) : int.MaxValue;
+                            var zSort = areaIsClear != 0 ? (drawY + 4 + TMP_Y + CUR_Y) : int.MaxValue;
                             MapBase.apdat_.InsertGameObject(
                                                             0,
                                                             18,
