@@ -642,11 +642,11 @@ namespace game.map {
 			return new object[]{ building , human };
 		}
 		public void LoadFinal( int [] human ){
-			// Each index resolves through humans_[0].ElementAt, so every stored index must be a
-			// valid position in that list.
+			// Each non-negative index resolves through humans_[0].ElementAt; a negative index
+			// marks an empty slot.
 			visitHuman_ = new Human[human.Length];
 			for( int i=0 ; i<human.Length ; ++i ){
-				visitHuman_[i] =
+				visitHuman_[i] = human[i] < 0 ? null :
 					(Human)apdat_.humans_[0].ElementAt(human[i]);
 			}
 		}
