@@ -45,15 +45,15 @@ namespace game.map {
 
 		public WharfChip(StringArrayStream sa, int ix,int iy) : base(3,ix,iy) {
 			int modelID = sa.GetInt();
-			drawInfo_ = null;
+			drawInfo_ = new sbyte[INFO_MAX];
 			// Negative model id: the height and stair fields are still in the stream and must be
 			// read to stay in step, but they are dropped.
 			if (modelID < 0) {
+				modelID_ = -1;
 				sa.GetByte();
 				sa.GetInt();
 			}
 			else {
-				drawInfo_ = new sbyte[INFO_MAX];
 				modelID_ = modelID;
 				drawInfo_[HEIGHT] = sa.GetByte();
 				drawInfo_[STAIRRWAY_DIR] = (sbyte)sa.GetInt();
@@ -65,9 +65,8 @@ namespace game.map {
 		}
 
 		public WharfChipModel GetModel() {
-			// A tile read with a negative model id has no drawInfo_, and modelID_ is then never
-			// set, so drawInfo_ is the marker for "no own model".
-			int modelID = (drawInfo_ == null) ? -1 : modelID_;
+			// A tile read with a negative model id has modelID_ -1: no own model.
+			int modelID = modelID_;
 			if (buildID_ != -1) {
 				WharfArea area = GetArea();
 				int nx = (short)(buildID_&0xff);
