@@ -108,9 +108,8 @@ namespace java.io
         public float ReadFloat()
         {
             var local = new byte[4];
-            // Assumes all 4 bytes arrive and does not check the count. A short read leaves zeros
-            // in the buffer.
-            br_.Read(local, 0, local.Length);
+            // Keeps reading until all 4 bytes have arrived.
+            ReadExactly(local, 0, local.Length);
             if(BitConverter.IsLittleEndian)
             {
                 Reverse(local);
@@ -125,7 +124,7 @@ namespace java.io
         public double ReadDouble()
         {
             var local = new byte[8];
-            br_.Read(local, 0, local.Length);
+            ReadExactly(local, 0, local.Length);
             if (BitConverter.IsLittleEndian)
             {
                 Reverse(local);
@@ -143,7 +142,7 @@ namespace java.io
             // bytes.
             var len = ReadUnsignedShort();
             var buffer = new byte[len];
-            br_.Read(buffer, 0, buffer.Length);
+            ReadExactly(buffer, 0, buffer.Length);
             // When the config flag is set, the decoded text goes through translation before it is
             // returned.
             if (bririlin.common.cfg.Config.SAVEDATA_LOCALIZE) {
@@ -169,8 +168,8 @@ namespace java.io
         /// <param name="b">Buffer</param>
         public void ReadFully(byte[] b)
         {
-            // Calls a single Read and does not loop, so the buffer may be left partly filled.
-            Read(b);
+            // Keeps reading until the whole buffer is filled.
+            ReadExactly(b, 0, b.Length);
         }
 
         /// <summary>
@@ -182,7 +181,19 @@ namespace java.io
         /// <param name="len">bytes to read</param>
         public void ReadFully(byte[] b, int off, int len)
         {
-            Read(b, off, len);
+            ReadExactly(b, off, len);
+        }
+
+        private void ReadExactly(byte[] b, int off, int len)
+        {
+            while (len > 0)
+            {
+                int n = br_.Read(b, off, len);
+                if (n <= 0)
+                    throw new EndOfStreamException();
+                off += n;
+                len -= n;
+            }
         }
 
         /// <summary>
