@@ -62,7 +62,7 @@ namespace main
         public static void DrawKnowIcon(Graphics g, int type, int x, int y)
         {
             int[] sp = apdat_.resCom_.seb[62].GetSprite(0, 0);
-            g.DrawImage(apdat_.resCom_.img[sp[1]], (float)(x + sp[6]), (float)(y + sp[7]), sp[2], sp[2] + sp[5] * type, sp[4], sp[5]);
+            g.DrawImage(apdat_.resCom_.img[sp[1]], (float)(x + sp[6]), (float)(y + sp[7]), sp[2], sp[3] + sp[5] * type, sp[4], sp[5]);
         }
 
         public static void DrawKnowMater(Graphics g, int type, int ratio, int x, int y, bool isShort)
@@ -574,8 +574,11 @@ namespace main
                         }
                     }
 
-                    InitSystemSaveData();
-                    sysSave_.Load(data);
+                    if (data != null)
+                    {
+                        InitSystemSaveData();
+                        sysSave_.Load(data);
+                    }
                     sysSave_.lngs[8] = Singleton<Globals>.Instance.MGameDataManager.MActorData.PlayerID;
                     sysSave_.lngs[7] = ClockTime.GetTime();
                     sysSave_.lngs[9] = 1;
