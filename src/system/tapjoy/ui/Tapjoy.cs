@@ -36,6 +36,8 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
     private bool initialize_;
     private bool backupMute_;
     private int balance_;
+    private int pendingSpend_;
+    private bool spending_;
     private bool movieOnly_;
     private bool log_;
     private OfferState offerState_;
@@ -332,10 +334,14 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
       Print("[Tapjoy] HandleGetCurrencyBalanceResponse: " +
             "currencyName: " + currencyName +
             ", balance: " + balance);
-      // Moves the whole server balance into the local one, then spends that same amount on the
-      // server so it is not counted again. If the spend fails, the next balance pull adds the same
-      // currency a second time.
-      AddBalance(balance);
+      // Spends the whole server balance on the server and moves it into the local one only once
+      // the spend succeeds, so it is not counted twice. A pull that arrives while a spend is still
+      // pending is ignored.
+      if (spending_) {
+        return;
+      }
+      spending_ = true;
+      pendingSpend_ = balance;
       TapjoyUnity.Tapjoy.SpendCurrency(balance);
     }
 
@@ -348,10 +354,17 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
       Print("[Tapjoy] HandleSpendCurrencyResponse: " +
             "currencyName: " + currencyName +
             ", balance: " + balance);
+      if (spending_) {
+        spending_ = false;
+        AddBalance(pendingSpend_);
+        pendingSpend_ = 0;
+      }
     }
 
     protected virtual void HandleSpendCurrencyResponseFailure(string error) {
       Print("[Tapjoy] HandleSpendCurrencyResponseFailure: " + error);
+      spending_ = false;
+      pendingSpend_ = 0;
     }
 
     protected virtual void HandleEarnedCurrency(string currencyName, int amount) {
