@@ -7,7 +7,7 @@ namespace surface
 	/// <summary>
 	/// The surface that shows the game: forms draw in its game pixels and add their touch areas
 	/// here while they draw. In side mode the soft keys sit in columns beside the screen. Its touch
-	/// effects (the game's TouchEffect) are in GameView.2.cs.
+	/// effects (the game's TouchEffect) are in GameView_Effect.cs.
 	/// </summary>
 	public partial class GameView : SurfaceBase
 	{

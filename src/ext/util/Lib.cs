@@ -10,7 +10,7 @@ namespace ext.util
 	/// <summary>
 	/// The game's helpers: arrays on streams, random numbers and ratios, bits, math, time strings
 	/// and drawing (numbers, meters, bars, fills). The parts that need the game's data are in
-	/// Lib.2.cs. Colours are 0xRRGGBB ints; alphas 0 (clear) to 255; ratios percentages.
+	/// Lib_Setup.cs. Colours are 0xRRGGBB ints; alphas 0 (clear) to 255; ratios percentages.
 	/// </summary>
 	public static partial class Lib
 	{
