@@ -341,17 +341,17 @@ namespace form
 
             if (this.state_ == STATE_MAIN)
             {
-                if (this.canvas_.CheckKeyRepeat(131072))
+                if (this.canvas_.CheckKeyRepeat(game.Def.KY_UP))
                 {
                     select_ = ((this.select_ - 1) + this.commands_.Size()) % this.commands_.Size();
                 }
                 else
                 {
-                    if (this.canvas_.CheckKeyRepeat(524288))
+                    if (this.canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
                     {
                         select_ = ((this.select_ + 1) % this.commands_.Size());
                     }
-                    else if (this.canvas_.CheckKeyPulse(1048576))
+                    else if (this.canvas_.CheckKeyPulse(game.Def.KY_ACTION))
                     {
                         string[] strArr2 = (string[])this.commands_.ElementAt(this.select_);
                         if (strArr2.Length > 2)

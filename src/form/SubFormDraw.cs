@@ -209,7 +209,7 @@ namespace form
 
 			if (processStep_ == 0)
 			{
-				bool skip = canvas_.CheckKeyPulse(1048576);
+				bool skip = canvas_.CheckKeyPulse(Def.KY_ACTION);
 				int times = skip ? 4 : 1;
 				bool comp = true;
 				value1_++;
@@ -357,7 +357,7 @@ namespace form
 					return Push(Player.CreateLowCostDialog(2, (int)value3_));
 				}
 				frame_ = (frame_ + 1) % apdat_.resWindow_.seb[23].GetMaxFrame();
-				if (frame_ == 0 || canvas_.CheckKeyPulse(1048576) || canvas_.CheckKeyPulse(65536) || canvas_.CheckKeyPulse(262144))
+				if (frame_ == 0 || canvas_.CheckKeyPulse(Def.KY_ACTION) || canvas_.CheckKeyPulse(Def.KY_LEFT) || canvas_.CheckKeyPulse(Def.KY_RIGHT))
 				{
 					frame_ = apdat_.resWindow_.seb[23].GetMaxFrame() - 1;
 					processStep_ = 1;
@@ -365,15 +365,15 @@ namespace form
 			}
 			else if (processStep_ == 1)
 			{
-				if (canvas_.CheckKeyRepeat(65536))
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 				{
 					select_ = (select_ - 1 + ary1_.Size()) % ary1_.Size();
 				}
-				if (canvas_.CheckKeyRepeat(262144))
+				if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 				{
 					select_ = (select_ + 1 + ary1_.Size()) % ary1_.Size();
 				}
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					for (int ci = 0; ci < ary1_.Size(); ci++)
 					{
@@ -451,12 +451,12 @@ namespace form
 			}
 			else if (processStep_ == 4)
 			{
-				if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144))
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT) || canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 				{
 					focus_ = (focus_ + 1) % 2;
 				}
 				bool cancel = false;
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if (focus_ == 0)
 					{

@@ -265,7 +265,7 @@ namespace form
             if (processStep_==0){
                 ScrollControl(apdat_.campaignLog_.Count,11);
 
-                if (canvas_.CheckKeyPulse(1048576)){  // 開く
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION)){  // 開く
                     focus_=0;
                     processStep_=1;
                 } else if (apdat_.IsPushSoftLabel(3)){  // 戻る

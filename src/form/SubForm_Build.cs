@@ -40,13 +40,13 @@ public partial class SubForm : MyFormBase , JRunnable
 		{
 			// 選択待ち
 			SetSoftLabel(0, 3);
-			if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+			if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 			{
 				// value3_ flips between 0 (buy) and 1 (sell). Up and down both toggle because
 				// there are only two entries.
 				value3_ = ((XInt)(((int)value3_ + 1) % 2));
 			}
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				// 決定
 				Vector vecTarget = new Vector();
@@ -159,7 +159,7 @@ public partial class SubForm : MyFormBase , JRunnable
 					{
 						maxSelect++;
 					}
-					if (canvas_.CheckKeyRepeat(131072))
+					if (canvas_.CheckKeyRepeat(Def.KY_UP))
 					{
 						if (select_ - 2 >= 0)
 						{
@@ -177,7 +177,7 @@ public partial class SubForm : MyFormBase , JRunnable
 							}
 						}
 					}
-					if (canvas_.CheckKeyRepeat(524288))
+					if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						if (select_ + 2 <= maxSelect)
 						{
@@ -195,7 +195,7 @@ public partial class SubForm : MyFormBase , JRunnable
 							}
 						}
 					}
-					if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(Def.KY_LEFT) || canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 					{
 						// In reference mode there are no category tabs, so left and right only
 						// switch columns.
@@ -228,7 +228,7 @@ public partial class SubForm : MyFormBase , JRunnable
 						maxSelect++;
 					}
 					int arrowType = 0;
-					if (canvas_.CheckKeyRepeat(131072))
+					if (canvas_.CheckKeyRepeat(Def.KY_UP))
 					{
 						if (select_ - 2 >= 0)
 						{
@@ -244,7 +244,7 @@ public partial class SubForm : MyFormBase , JRunnable
 							}
 						}
 					}
-					if (canvas_.CheckKeyRepeat(524288))
+					if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						if (select_ + 2 <= maxSelect)
 						{
@@ -260,7 +260,7 @@ public partial class SubForm : MyFormBase , JRunnable
 							}
 						}
 					}
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 					{
 						// Left in the right column moves to the left column. Left in the left
 						// column instead moves to the previous category, handled through
@@ -274,7 +274,7 @@ public partial class SubForm : MyFormBase , JRunnable
 							arrowType = -1;
 						}
 					}
-					if (canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 					{
 						if (select_ % 2 == 0)
 						{
@@ -304,7 +304,7 @@ public partial class SubForm : MyFormBase , JRunnable
 					}
 					// スクロール制御
 					SlipScrollUpdate(select_, maxSelect, 6, TYPE_OPEN_QUEST, 2);
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						// The cursor can sit on padding cells beyond the list, and confirming
 						// there does nothing.
@@ -459,7 +459,7 @@ public partial class SubForm : MyFormBase , JRunnable
 				{
 					// 数選択
 					SetSoftLabel(0, 3);
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 					{
 						selectX_--;
 						// The quantity wraps around within 1..value2_.
@@ -470,7 +470,7 @@ public partial class SubForm : MyFormBase , JRunnable
 					}
 					else
 					{
-						if (canvas_.CheckKeyRepeat(262144))
+						if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 						{
 							selectX_++;
 							if ((int)value2_ < selectX_)
@@ -479,11 +479,11 @@ public partial class SubForm : MyFormBase , JRunnable
 							}
 						}
 					}
-					if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+					if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						selectY_ = (selectY_ + 1) % 2;
 					}
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						if (selectY_ == 0)
 						{

@@ -334,7 +334,7 @@ namespace form
 				if (house != null && (house.crew_ is game.Character))
 				{
 					SetSoftLabel(TYPE_ADD_SHIP_SIZE, 3);
-					if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT) || canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						focus_ = (focus_ + 1) % 2;
 					}
@@ -344,7 +344,7 @@ namespace form
 					SetSoftLabel(0, 3);
 				}
 				
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					// Confirming with focus on the first button, or on any non-Character occupant,
 					// moves the camera to the occupant and closes this form.
@@ -401,19 +401,19 @@ namespace form
 				// panels.
 				formMan_.DrawAllForms();
 				
-				if (canvas_.CheckKeyRepeat(131072))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP))
 				{
 					// Adding the list length before the modulo keeps the index in range when
 					// stepping back from 0. Example: with 5 jobs, 0 - 1 + 5 = 4.
 					value1_ = (XInt) (((System.Int32) value1_ - 1 + game.Human.CREW_WORK_LIST.Length) % game.Human.CREW_WORK_LIST.Length);
 				}
-				if (canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
 				{
 					value1_ = (XInt) (((System.Int32) value1_ + 1 + game.Human.CREW_WORK_LIST.Length) % game.Human.CREW_WORK_LIST.Length);
 				}
 				// The work entry is toggled only when value1_ is a valid index into
 				// CREW_WORK_LIST.
-				if (canvas_.CheckKeyPulse(1048576) && ext.util.Lib.CheckLength(game.Human.CREW_WORK_LIST, (System.Int32) value1_))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) && ext.util.Lib.CheckLength(game.Human.CREW_WORK_LIST, (System.Int32) value1_))
 				{
 					int work = ((java.lang.JInteger) game.Human.CREW_WORK_LIST[(System.Int32) value1_][1]).IntValue();
 					house.ChangeWorkFlag(work);

@@ -291,7 +291,7 @@ namespace form
 			if (this.processStep_ == 2)
 			{
 				// The prize menu opens only when select_ points at an existing campaign.
-				if (canvas_.CheckKeyPulse(1048576) && ext.util.Lib.CheckLength(campaigns, select_))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION) && ext.util.Lib.CheckLength(campaigns, select_))
 				{
 					this.value2_ = 0;
 					this.processStep_ = 3;
@@ -319,12 +319,12 @@ namespace form
 			}
 			else if (this.processStep_ == 3)
 			{
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					// There are two options, claim and back, and the key toggles between them.
 					this.value2_ = (this.value2_ + 1) % 2;
 				}
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if (!ext.util.Lib.CheckLength(campaigns, this.select_))
 					{
@@ -709,11 +709,11 @@ namespace form
 			// Page 0 is the player and pages 1..n are the cached friends. The +1 keeps the
 			// player's page even when the friend list is empty.
 			int pageCount = this.campaignFriend_.Size() + 1;
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 			{
 				this.focus_ = (this.focus_ - 1 + pageCount) % pageCount;
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 			{
 				this.focus_ = (this.focus_ + 1 + pageCount) % pageCount;
 			}

@@ -29,7 +29,7 @@ namespace form
 			{
 				SetSoftLabel(19, 0);
 				SlipScrollControl(ary1_.Size(), 5, 24);
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					// Starts the confirm step with "hire" (0) pre-selected.
 					value1_ = (XInt)0;
@@ -63,13 +63,13 @@ namespace form
 				}
 				SetSoftLabel(0, 3);
 				formMan_.DrawAllForms();
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					// Only two choices, so left and right both just flip 0 and 1; adding 2 keeps
 					// the value from going negative.
 					value1_ = (XInt)(((int)value1_ + 1 + 2) % 2);
 				}
-				else if (canvas_.CheckKeyPulse(1048576))
+				else if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					Character crew = (Character)ary1_.ElementAt(select_);
 					if ((int)value1_ == 0)
@@ -573,7 +573,7 @@ namespace form
 			{
 				SlipScrollControl(ary1_.Size(), 4, 40);
 				
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					// A challenge is refused while a quest, a survey or a pirate battle is
 					// running. These checks run in order, so only the first matching message is

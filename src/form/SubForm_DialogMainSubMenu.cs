@@ -697,11 +697,11 @@ namespace form
             {
                 SetSoftLabel(0, 3);
             }
-            if (canvas_.CheckKeyRepeat(262144))
+            if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
             {
                 select_ = (select_ + 1) % selectButtons_.Length;
             }
-            else if (canvas_.CheckKeyRepeat(65536))
+            else if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
             {
                 // Adding Length before the modulo keeps the result non-negative, since C# % keeps
                 // the sign of a negative left operand.

@@ -193,19 +193,19 @@ namespace form
 				}
 				if (0 < num2)
 				{
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT))
 					{
 						// Adding num2 before the modulo keeps the index non-negative when moving
 						// up from 0. With num2 = 4 and value1_ = 0, (0 - 1 + 4) % 4 = 3 wraps to
 						// the last slot.
 						this.value1_ = (XInt)(((int)this.value1_ - 1 + num2) % num2);
 					}
-					if (this.canvas_.CheckKeyRepeat(262144))
+					if (this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 					{
 						this.value1_ = (XInt)(((int)this.value1_ + 1 + num2) % num2);
 					}
 				}
-				if (this.canvas_.CheckKeyPulse(1048576))
+				if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					// An empty team with the cursor on slot 0 opens the member picker and switches
 					// to step 3, so the add-member loop continues there instead of in the team
@@ -349,7 +349,7 @@ namespace form
 					base.SetSoftLabel(0, 3);
 					global::java.util.Vector force2 = MyFormBase.apdat_.player_.GetForce();
 					base.SlipScrollControl(force2.Size(), 3, 40);
-					if (this.canvas_.CheckKeyPulse(1048576))
+					if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						global::java.util.Vector<int[]> searchForceIndex_ = MyFormBase.apdat_.player_.searchForceIndex_;
 						for (int j = 0; j < searchForceIndex_.Size(); j++)
@@ -439,16 +439,16 @@ namespace form
 						}
 						if (0 < num2)
 						{
-							if (this.canvas_.CheckKeyRepeat(65536))
+							if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT))
 							{
 								this.value1_ = (XInt)(((int)this.value1_ - 1 + num2) % num2);
 							}
-							if (this.canvas_.CheckKeyRepeat(262144))
+							if (this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 							{
 								this.value1_ = (XInt)(((int)this.value1_ + 1 + num2) % num2);
 							}
 						}
-						if (this.canvas_.CheckKeyPulse(1048576))
+						if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 						{
 							if (ext.util.Lib.CheckLength(vector6, (int)this.value1_))
 							{
@@ -507,13 +507,13 @@ namespace form
 							base.formMan_.DrawAllForms();
 							base.SetSoftLabel((!this.IsSurveyEdit()) ? 32 : 0, 3);
 							global::java.util.Vector vector8 = (global::java.util.Vector)MyFormBase.apdat_.player_.GetForce().ElementAt(this.select_);
-							if (this.canvas_.CheckKeyRepeat(131072))
+							if (this.canvas_.CheckKeyRepeat(Def.KY_UP))
 							{
 								// Left/right steps through the command list, with the same
 								// wrap-around rule as the slot cursor.
 								this.value3_ = (XInt)(((int)this.value3_ - 1 + this.ary1_.Size()) % this.ary1_.Size());
 							}
-							else if (this.canvas_.CheckKeyRepeat(524288))
+							else if (this.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 							{
 								this.value3_ = (XInt)(((int)this.value3_ + 1 + this.ary1_.Size()) % this.ary1_.Size());
 							}
@@ -525,25 +525,25 @@ namespace form
 							// cursor.
 							if (num6 == 8)
 							{
-								if (this.canvas_.CheckKeyRepeat(65536) || this.canvas_.CheckKeyRepeat(262144))
+								if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT) || this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 								{
 									this.value5_ = (XInt)(((int)this.value5_ + 1) % 2);
 								}
 							}
 							else
 							{
-								if (this.canvas_.CheckKeyRepeat(65536))
+								if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT))
 								{
 									// Here the modulo uses the member count with no spare slot,
 									// because commands apply only to existing members.
 									this.value1_ = (XInt)(((int)this.value1_ - 1 + vector8.Size()) % vector8.Size());
 								}
-								if (this.canvas_.CheckKeyRepeat(262144))
+								if (this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 								{
 									this.value1_ = (XInt)(((int)this.value1_ + 1 + vector8.Size()) % vector8.Size());
 								}
 							}
-							if (this.canvas_.CheckKeyPulse(1048576))
+							if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 							{
 								SubForm subForm = null;
 								global::java.util.Vector vector9 = (global::java.util.Vector)MyFormBase.apdat_.player_.GetForce().ElementAt(this.select_);

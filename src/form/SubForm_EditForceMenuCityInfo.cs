@@ -524,16 +524,16 @@ namespace form
 			if (this.processStep_ == 0)
 			{
 				int num = this.ary1_.Size();
-				if (this.canvas_.CheckKeyRepeat(65536))
+				if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT))
 				{
 					this.page_ = (this.page_ - 1 + num) % num;
 				}
-				if (this.canvas_.CheckKeyRepeat(262144))
+				if (this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 				{
 					this.page_ = (this.page_ + 1 + num) % num;
 				}
 				this.ScrollControl(3, 1);
-				if (this.canvas_.CheckKeyPulse(1048576))
+				if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if (MyFormBase.apdat_.player_.currentShip_.GetLandArea() != null)
 					{
@@ -564,7 +564,7 @@ namespace form
 			else if (this.processStep_ == 1)
 			{
 				this.formMan_.DrawAllForms();
-				if (this.canvas_.CheckKeyPulse(1048576))
+				if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					data.City city = (data.City)this.ary1_.ElementAt(this.page_);
 					int useStamina = city.GetUseStamina();

@@ -325,15 +325,15 @@ namespace form
 			if (this.processStep_ == 0)
 			{
 				int num3 = this.ary1_.Size();
-				if (this.canvas_.CheckKeyRepeat(131072))
+				if (this.canvas_.CheckKeyRepeat(Def.KY_UP))
 				{
 					this.value1_ = (XInt)(((int)this.value1_ - 1 + num3) % num3);
 				}
-				if (this.canvas_.CheckKeyRepeat(524288))
+				if (this.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					this.value1_ = (XInt)(((int)this.value1_ + 1 + num3) % num3);
 				}
-				if (this.canvas_.CheckKeyPulse(1048576))
+				if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					MyFormBase.apdat_.RemoveAllPopup();
 					int num4 = ((int[])((object[])this.ary1_.ElementAt((int)this.value1_))[1])[0];

@@ -309,7 +309,7 @@ namespace form {
 			if ((int) value1_ != 0) {
 				value1_++;
 			}
-			bool key = canvas_.CheckKeyPulse(1048576);
+			bool key = canvas_.CheckKeyPulse(game.Def.KY_ACTION);
 			if (processStep_ == 0) {
 				frame_++;
 				if (StringEx.Length(text_) - 1 + 4 < frame_ / 2 || key) {
@@ -369,7 +369,7 @@ namespace form {
 					processStep_ = 4;
 				}
 			} else if (processStep_ == 4) {
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP) || canvas_.CheckKeyRepeat(game.Def.KY_DOWN)) {
 					// With two choices, both direction keys simply toggle between 0 and 1.
 					select_ = (select_ + 1 + 2) % 2;
 				}
@@ -613,7 +613,7 @@ namespace form {
 			System.Collections.Generic.List<Mail> mails = Singleton<Globals>.Instance.MMailManager.InBoxMailList;
 			SlipScrollControl(mails.Count, 4, TYPE_BUILD_WHARF_BLOCK);
 			if (processStep_ == 1) {
-				if (canvas_.CheckKeyPulse(1048576) && mails.Count > select_) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) && mails.Count > select_) {
 					value2_ = (bririlin.unity.secure.XInt) 0;
 					processStep_ = 2;
 					return true;
@@ -622,10 +622,10 @@ namespace form {
 					return Pop();
 				}
 			} else if (processStep_ == 2) {
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP) || canvas_.CheckKeyRepeat(game.Def.KY_DOWN)) {
 					value2_ = (bririlin.unity.secure.XInt) (((int) value2_ + 1) % 2);
 				}
-				if (canvas_.CheckKeyPulse(1048576) && mails.Count > select_) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) && mails.Count > select_) {
 					Mail mail = mails[select_];
 					if ((int) value2_ == 0) {
 						if (mail.IsHaveItem) {

@@ -498,7 +498,7 @@ namespace form
             {
                 SetSoftLabel(19, 3);
                 SlipScrollControl(ary1_.Size(), 4, TYPE_BUILD_INFO);
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     focus_ = 0;
                     if (mode_ == 0)
@@ -525,11 +525,11 @@ namespace form
             else if (processStep_ == 1)
             {
                 SetSoftLabel(0, 3);
-                if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+                if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
                 {
                     focus_ = (focus_ + 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     if (focus_ == 0)
                     {
@@ -574,11 +574,11 @@ namespace form
             else if (processStep_ == 2)
             {
                 SetSoftLabel(0, 3);
-                if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+                if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
                 {
                     focus_ = (focus_ + 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     if (focus_ == 0)
                     {

@@ -243,9 +243,9 @@ namespace form
 				}
 				// Adding Size() before the modulo keeps the index non-negative when moving left
 				// from 0. These lines divide by ary1_.Size().
-				if (canvas_.CheckKeyRepeat(65536)) select_ = (select_ - 1 + ary1_.Size()) % ary1_.Size();
-				if (canvas_.CheckKeyRepeat(262144)) select_ = (select_ + 1 + ary1_.Size()) % ary1_.Size();
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) select_ = (select_ - 1 + ary1_.Size()) % ary1_.Size();
+				if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) select_ = (select_ + 1 + ary1_.Size()) % ary1_.Size();
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					dialog_ = CreateFinalEvoList(evoMonster_, (object[])ary1_.ElementAt(select_));
 					return Push(dialog_);
 				} else if (canvas_.CheckKeyPulse(2)) {
@@ -346,7 +346,7 @@ namespace form
 			} else if (processStep_ == 5) {
 				frame_++;
 				blink_ = 20 < frame_;
-				if (blink_ && canvas_.CheckKeyPulse(1048576)) {
+				if (blink_ && canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					// Clearing finalEvoFlag_ means this creature can no longer be used as merge
 					// material.
 					evoMonster_.finalEvoFlag_ = 0;
@@ -547,7 +547,7 @@ namespace form
 			}
 			// スクロール処理
 			SlipScrollControl(ary1_.Size(), 4, TYPE_BUILD_INFO);
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 				object[] entry = (object[])ary1_.ElementAt(select_);
 				game.Monster mo = (game.Monster)entry[1];
 				// A crew-held creature is never added to the list by InitFinalEvoList, so this
@@ -659,14 +659,14 @@ namespace form
 			if (processStep_ == 0) {
 				SetSoftLabel(19, 3);
 				int sort = (int)value7_;
-				if (canvas_.CheckKeyRepeat(65536)) value7_ = ((int)value7_ - 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length;
-				else if (canvas_.CheckKeyRepeat(262144)) value7_ = ((int)value7_ + 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length;
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) value7_ = ((int)value7_ - 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length;
+				else if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) value7_ = ((int)value7_ + 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length;
 				// Sorts again only when the sort key has changed, not every frame.
 				if (sort != (int)value7_) {
 					SortCrewList2(MyFormBase.apdat_.player_.takeCrews_, (int)value7_);
 				}
 				SlipScrollControl(MyFormBase.apdat_.player_.takeCrews_.Size(), 4, TYPE_BUILD_INFO);
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					value1_ = 0;
 					processStep_ = 1;
 				} else if (MyFormBase.apdat_.IsPushSoftLabel(3)) {
@@ -676,11 +676,11 @@ namespace form
 				}
 			} else if (processStep_ == 1) {
 				SetSoftLabel(0, 3);
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN)) {
 					// With two choices, going up or down both just flip between them.
 					value1_ = ((int)value1_ + 1) % 2;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					if ((int)value1_ == 0) {
 						game.Character crew = MyFormBase.apdat_.player_.takeCrews_.ElementAt(select_);
 						int cost = crew.GetOldCrewCost();

@@ -40,19 +40,19 @@ namespace form
 
             // One key moves focus by a whole column (num slots), another by one slot. Movement is
             // by flat index, so a column step can run past either end.
-            if (canvas_.CheckKeyRepeat(65536))
+            if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
             {
                 focus_ += num;
             }
-            else if (canvas_.CheckKeyRepeat(262144))
+            else if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
             {
                 focus_ -= num;
             }
-            else if (canvas_.CheckKeyRepeat(131072))
+            else if (canvas_.CheckKeyRepeat(Def.KY_UP))
             {
                 focus_++;
             }
-            else if (canvas_.CheckKeyRepeat(524288))
+            else if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
             {
                 focus_--;
             }
@@ -99,7 +99,7 @@ namespace form
                     }
                 }
                 SetSoftLabel(52, 3);
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     // The guard keeps a stale focus from starting a swap. The slot chosen here
                     // becomes select_, the fixed end of the swap in step 1.
@@ -160,7 +160,7 @@ namespace form
             else if (processStep_ == 1)
             {
                 SetSoftLabel(0, 3);
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     // The swap exchanges only the two index entries in force, so the fighter list
                     // itself is never reordered. Swapping a slot with itself leaves the force
@@ -464,7 +464,7 @@ namespace form
         {
             SlipScrollControl(ary1_.Size(), 7, 24);
             result_ = -1;
-            if (canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(ary1_, select_))
+            if (canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(ary1_, select_))
             {
                 ItemData item = (ItemData)ary1_.ElementAt(select_);
                 // A zero-count item can be selected but does nothing, and the list stays open.
@@ -732,7 +732,7 @@ namespace form
                     }
                 }
                 SlipScrollControl(ary1_.Size(), 3, TYPE_BUILD_INFO);
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     Monster monster = (Monster)((object[])ary1_.ElementAt(select_))[1];
                     // A monster assigned to a human (one that is out of the farm) must be returned

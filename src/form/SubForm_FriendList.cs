@@ -233,14 +233,14 @@ namespace form
 					|| mode_ == 3)
 				{
 					int pageOld = page_;
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
 					{
 						// Adding the list length before taking the modulo stops the wrap-around
 						// from going negative. For example, page 0 minus 1 with 3 pages gives (0 -
 						// 1 + 3) % 3 = 2.
 						page_ = (int)((page_ - 1 + friendList_.Length) % friendList_.Length);
 					}
-					if (canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						page_ = (int)((page_ + 1 + friendList_.Length) % friendList_.Length);
 					}
@@ -257,11 +257,11 @@ namespace form
 					// In mode 1, left and right cycle through CREW_SORT_LIST instead of pages, and
 					// the crew list is sorted again only when the sort type actually changes.
 					int sortTypeOld = (int)value7_;
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
 					{
 						value7_ = (bririlin.unity.secure.XInt)(((int)value7_ - 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length);
 					}
-					else if (canvas_.CheckKeyRepeat(262144))
+					else if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						value7_ = (bririlin.unity.secure.XInt)(((int)value7_ + 1 + CREW_SORT_LIST.Length) % CREW_SORT_LIST.Length);
 					}
@@ -273,7 +273,7 @@ namespace form
 
 				SlipScrollControl(friendList_[page_].Size(), 4, TYPE_BUILD_INFO);
 				
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					if (ext.util.Lib.CheckLength(friendList_[page_], select_))
 					{
@@ -443,14 +443,14 @@ namespace form
 					SetSoftLabel(32, 3);
 				}
 				
-				if (canvas_.CheckKeyRepeat(131072))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP))
 				{
 					// value1_ wraps within the sub-command list. ary2_ always has at least three
 					// entries here, so the modulo never divides by zero.
 					value1_ = (bririlin.unity.secure.XInt)(((int)value1_ - 1 + this.ary2_.Size()) % this.ary2_.Size());
 				}
 				
-				if (canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
 				{
 					value1_ = (bririlin.unity.secure.XInt)(((int)value1_ + 1 + this.ary2_.Size()) % this.ary2_.Size());
 				}
@@ -463,7 +463,7 @@ namespace form
 				// member cursor does not move.
 				if (command == 8 && 1 < friendList_[page_].Size()) 
 				{
-					if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT) || canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						this.value5_ = (bririlin.unity.secure.XInt)(((int)value5_ + 1) % 2);
 					}
@@ -472,7 +472,7 @@ namespace form
 				{
 					int num = friendList_[page_].Size();
 					
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
 					{
 						// Moves the cursor to the next non-null member and skips monster pad
 						// slots. The loop stops after num steps, so a list of nulls only cannot
@@ -487,7 +487,7 @@ namespace form
 						}
 					}
 					
-					if (canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						for (int i = 0; i <	num; i ++)
 						{
@@ -502,7 +502,7 @@ namespace form
 					SlipScrollUpdate(friendList_[page_].Size(), 4, TYPE_BUILD_INFO);
 				}
 				
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					if (!ext.util.Lib.CheckLength(friendList_[page_], select_))
 					{
@@ -715,7 +715,7 @@ namespace form
 				// for the member that was selected.
 				game.Human human = (game.Human)friendList_[page_].ElementAt(select_);
 				
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					Pop();
 					return Push(CreateGoodBye(human));
@@ -730,28 +730,28 @@ namespace form
 			{
 				SetSoftLabel(0, 3);
 				
-				if (canvas_.CheckKeyRepeat(131072))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP))
 				{
 					value6_ = (bririlin.unity.secure.XInt)(((int)value6_ - 1 + game.Human.CREW_WORK_LIST.Length) % game.Human.CREW_WORK_LIST.Length);
 				}
-				if (canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
 				{
 					value6_ = (bririlin.unity.secure.XInt)(((int)value6_ + 1 + game.Human.CREW_WORK_LIST.Length) % game.Human.CREW_WORK_LIST.Length);
 				}
-				if (canvas_.CheckKeyRepeat(65536))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
 				{
 					// Unlike step 1, this cursor does not skip null entries. It is reached only
 					// through command 11, which is given only to characters in mode 0.
 					select_ = (int)((select_ - 1 + friendList_[page_].Size()) % friendList_[page_].Size());
 				}
-				else if (canvas_.CheckKeyRepeat(262144))
+				else if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 				{
 					select_ = (int)((select_ + 1 + friendList_[page_].Size()) % friendList_[page_].Size());
 				}
 			
 				// The confirm key sets or clears the work flag for the CREW_WORK_LIST entry at
 				// value6_. That entry's column 1 holds the flag as a JInteger.
-				if (canvas_.CheckKeyPulse(1048576) && ext.util.Lib.CheckLength(game.Human.CREW_WORK_LIST, (int)value6_))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) && ext.util.Lib.CheckLength(game.Human.CREW_WORK_LIST, (int)value6_))
 				{
 					game.Human crew = (game.Human)friendList_[page_].ElementAt(select_);
 					int work = ((java.lang.JInteger)game.Human.CREW_WORK_LIST[(int)value6_][1]).IntValue();

@@ -56,7 +56,7 @@ namespace form {
 				SetSoftLabel((c.type_ == 0) ? 19/*登用所*/: 0/*装備変更*/, 3/*エリア*/);
 				// When no human character is fixed, confirm closes this form and, for the first
 				// column, opens the message history.
-				if(humanCharaIndex_ == -1 && canvas_.CheckKeyPulse(1048576)) {
+				if(humanCharaIndex_ == -1 && canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					Pop();
 					if(selectX_ == 0) Push(new SubForm(17/*エリア.メッセージ履歴*/));
 					return true;
@@ -113,7 +113,7 @@ namespace form {
 					}
 					// step records how far the list build got so the log line shows the failing
 					// point before the exception is thrown again.
-					if(canvas_.CheckKeyPulse(1048576) && crew is Character) {
+					if(canvas_.CheckKeyPulse(Def.KY_ACTION) && crew is Character) {
 						int step = 0;
 						try {
 							int classIndex = (int)value2_;
@@ -236,7 +236,7 @@ namespace form {
 					}
 					SlipScrollControl(ary2_.Size(), 7, 20/*スクロールバーあり文字位置*/);
 					
-					if(canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(ary2_, select_)) {
+					if(canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(ary2_, select_)) {
 						data.EquipData equip = (data.EquipData)ary2_.ElementAt(select_);
 
 						if(crew.type_ != 0) return true;
@@ -265,7 +265,7 @@ namespace form {
 					}
 				}
 			} else if(mode_ == 2) {
-				bool push = canvas_.CheckKeyPulse(1048576);
+				bool push = canvas_.CheckKeyPulse(Def.KY_ACTION);
 				if(processStep_ == 0) {
 					int step = 0;
 					try {
@@ -536,7 +536,7 @@ namespace form {
 						SetSoftLabel(0/*装備変更*/, 3/*3:戻る*/);
 					}
 					ScrollControl(2, 1);
-					if(canvas_.CheckKeyPulse(1048576)) {
+					if(canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 						processStep_ = 1;
 						return true;
 					} else if(apdat_.IsPushSoftLabel(19/*登用所*/)) {
@@ -555,7 +555,7 @@ namespace form {
 					if(canvas_.CheckKeyRepeat(canvas_.KEY_DOWN)) {
 						focus_ = (focus_ + 1 + ary2_.Size()) % ary2_.Size();
 					}
-					if(canvas_.CheckKeyPulse(1048576)) {
+					if(canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 						object[] objAry = (object[])ary2_.ElementAt(focus_);
 						string key = (string)objAry[0];
 						int  mode = ((int[])objAry[1])[0];
@@ -652,7 +652,7 @@ namespace form {
 					if(canvas_.CheckKeyRepeat(canvas_.KEY_DOWN)) {
 						value8_ = ((int)value8_ + 1 + game.Human.CREW_WORK_LIST.Length) % game.Human.CREW_WORK_LIST.Length;
 					}
-					if(canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(game.Human.CREW_WORK_LIST, (int)value8_)) {
+					if(canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(game.Human.CREW_WORK_LIST, (int)value8_)) {
 						// CREW_WORK_LIST entries hold the work flag as a JInteger in slot 1.
 						int work = ((java.lang.JInteger)game.Human.CREW_WORK_LIST[value8_][1]).IntValue();
 						h.ChangeWorkFlag(work);

@@ -119,7 +119,7 @@ namespace form
 			// Input is ignored for the first 18 frames so a held press from the previous screen
 			// does not dismiss the pop-up at once.
 			if (17 < frame_) {
-				if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || apdat_.IsPushSoftLabel(3)) {
 					// Mode 1 comes from CreateSubscriptionBonus: the message is only shown.
 					// Nothing is granted and nothing is saved.
 					if (mode_ == 1) {
@@ -275,16 +275,16 @@ namespace form
 		private bool ProStartGame() {
 			apdat_.frmTitle_.PlayBGM();
 			if (processStep_ == 0) {
-				if (canvas_.CheckKeyRepeat(131072)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP)) {
 					// There are five rows: name, sex, leader, job and the start button. The +5
 					// wraps row 0 up to row 4.
 					focus_ = (focus_ - 1 + 5) % 5;
 				}
-				if (canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN)) {
 					focus_ = (focus_ + 1 + 5) % 5;
 				}
 				if (focus_ == 0 || focus_ == 2) {
-					if (canvas_.CheckKeyPulse(1048576)) {
+					if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 						int index = 0;
 						int zenkaku = 6;
 						if (!Jp()) {
@@ -316,7 +316,7 @@ namespace form
 					}
 				}
 				else if (focus_ == 1) {
-					if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144)) {
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT) || canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 						// Sex toggles between 0 and 1. The leader name is reset to the default for
 						// that sex, which overwrites any name typed earlier.
 						value1_ = (XInt)(((int)value1_ + 1) % 2);
@@ -325,16 +325,16 @@ namespace form
 				}
 				else if (focus_ == 3) {
 					// job
-					if (canvas_.CheckKeyRepeat(65536)) {
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT)) {
 						// Adding ary1_.Size() before the modulo keeps the index non-negative when
 						// stepping left from 0. Example: size 4, index 0 gives (0-1+4)%4 = 3.
 						value2_ = (XInt)(((int)value2_ - 1 + ary1_.Size()) % ary1_.Size());
 					}
-					if (canvas_.CheckKeyRepeat(262144)) {
+					if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 						value2_ = (XInt)(((int)value2_ + 1 + ary1_.Size()) % ary1_.Size());
 					}
 				}
-				else if (focus_ == 4 && canvas_.CheckKeyPulse(1048576)) {
+				else if (focus_ == 4 && canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 					startMode_ = 0;
 					if (takeData_) {
 						value3_ = (XInt)0;
@@ -353,13 +353,13 @@ namespace form
 				}
 			}
 			else if (processStep_ == 1) {
-				if (canvas_.CheckKeyRepeat(131072)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP)) {
 					value3_ = (XInt)(((int)value3_ - 1 + textAry2_.Length) % textAry2_.Length);
 				}
-				if (canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN)) {
 					value3_ = (XInt)(((int)value3_ + 1 + textAry2_.Length) % textAry2_.Length);
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 					// Index 2 of the mode list is not started at once. It first opens a yes/no
 					// confirmation at processStep_ 2, and only "yes" (select_ 0) starts the game
 					// in that mode.
@@ -380,10 +380,10 @@ namespace form
 				}
 			}
 			else if (processStep_ == 2) {
-				if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT) || canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 					select_ = (select_ + 1) % 2;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 					if (select_ == 0) {
 						Job job = (Job)ary1_.ElementAt((int)value2_);
 						value2_ = (XInt)job.id_;
@@ -534,7 +534,7 @@ namespace form
 			formMan_.DrawAllForms();
 			frame_++;
 			if (17 < frame_) {
-				if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || apdat_.IsPushSoftLabel(3)) {
 					// This form pops first, then pushes the follow-up forms and runs the size-up
 					// event.
 					Pop();
@@ -625,7 +625,7 @@ namespace form
 			else {
 				value2_++;
 				// The screen closes itself after about 400 frames in step 4 if no key is pressed.
-				if (canvas_.CheckKeyPulse(1048576) || 
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || 
 					apdat_.IsPushSoftLabel(3) || 400 < (int)value2_) {
 					// Using a negative amount of stamina equal to the maximum refills stamina to
 					// full.

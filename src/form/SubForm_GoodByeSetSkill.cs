@@ -234,7 +234,7 @@ namespace form
 				// 17 frames matches the clip reveal in DrawGoodBye (GetRatio(frame_, 17)), so
 				// input is accepted only after the box is fully open.
 				if (17 <= frame_) {
-					if (canvas_.CheckKeyPulse(1048576)
+					if (canvas_.CheckKeyPulse(Def.KY_ACTION)
 					    || apdat_.IsPushSoftLabel(3)) {
 						page_++;
 						// While pages remain, frame_ is reset so the next page opens with the same
@@ -330,12 +330,12 @@ namespace form
 			if (processStep_ == 0) {
 				SetSoftLabel(15, 3);
 				int temp = page_;
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) {
 					// Both moves wrap around the list. This needs ary1_ to be non-empty, because
 					// Size() is the modulus.
 					page_ = (page_ - 1 + ary1_.Size()) % ary1_.Size();
 				}
-				if (canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) {
 					page_ = (page_ + 1 + ary1_.Size()) % ary1_.Size();
 				}
 				if (temp != page_) {
@@ -354,14 +354,14 @@ namespace form
 						MAX += (0 < chara.GetSkillEmptySlot()) ? 1 : 0;
 					}
 					if (0 < MAX) {
-						if (canvas_.CheckKeyRepeat(131072)) {
+						if (canvas_.CheckKeyRepeat(Def.KY_UP)) {
 							focus_ = (focus_ - 1 + MAX) % MAX;
 						}
-						if (canvas_.CheckKeyRepeat(524288)) {
+						if (canvas_.CheckKeyRepeat(Def.KY_DOWN)) {
 							focus_ = (focus_ + 1 + MAX) % MAX;
 						}
 					}
-					if (mode_ == 0 && canvas_.CheckKeyPulse(1048576)) {
+					if (mode_ == 0 && canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 						if (0 < chara.learnSkill_.Size()) {
 							select_ = 0;
 							// The learned list opens on the focused skill if it is found there. On
@@ -444,7 +444,7 @@ namespace form
 				// Step 1 is reached only from the Character branch of step 0, so this cast holds.
 				Character chara = (Character)c;
 				SlipScrollControl(chara.learnSkill_.Size(), 7, 18);
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					int id = ((int[])chara.learnSkill_.ElementAt(select_))[0];
 					Skill s = apdat_.skillList_[id];
 					int ret = chara.CheckSkill(s, focus_);

@@ -159,7 +159,7 @@ namespace form {
         private bool ProLandSearchArea()
         {
             formMan_.DrawAllForms();
-            if (canvas_.CheckKeyPulse(1048576))
+            if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
             {
                 data.LandArea area = landChip_.GetArea();
                 SubForm subForm = MyFormBase.apdat_.player_.CheckChangeEventArea();
@@ -600,11 +600,11 @@ namespace form {
                     int num2 = tab_;
                     if (mode_ == 0)
                     {
-                        if (canvas_.CheckKeyRepeat(65536))
+                        if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
                         {
                             tab_ = (tab_ - 1 + itemListTab_.Length) % itemListTab_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144))
+                        if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
                         {
                             tab_ = (tab_ + 1 + itemListTab_.Length) % itemListTab_.Length;
                         }
@@ -620,7 +620,7 @@ namespace form {
                     else if (mode_ == 2)
                     {
                         int num3 = MyFormBase.apdat_.player_.GetItemMaxNum() / ary2_.Size();
-                        if (canvas_.CheckKeyRepeat(65536))
+                        if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
                         {
                             value1_--;
                             if ((int)value1_ < 1)
@@ -628,7 +628,7 @@ namespace form {
                                 value1_ = (bririlin.unity.secure.XInt)num3;
                             }
                         }
-                        else if (canvas_.CheckKeyRepeat(262144))
+                        else if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
                         {
                             value1_++;
                             if (num3 < (int)value1_)
@@ -650,7 +650,7 @@ namespace form {
                     {
                         SlipScrollControl(ary1_.Size(), 7, 24);
                     }
-                    if (canvas_.CheckKeyPulse(1048576) && select_ < ary1_.Size())
+                    if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) && select_ < ary1_.Size())
                     {
                         errLine_ = 7;
                         object[] array = (object[])ary1_.ElementAt(select_);
@@ -826,7 +826,7 @@ namespace form {
                 return Push(MakeDialog(bririlin.unity.util.Language.TranslateText("特殊なアイテムが必要です", true)));
             }
             SlipScrollControl(ary1_.Size(), 7, 24);
-            if (canvas_.CheckKeyPulse(1048576))
+            if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
             {
                 object[] array = (object[])ary1_.ElementAt(select_);
                 int intValue = ((java.lang.JInteger)array[0]).IntValue();

@@ -273,7 +273,7 @@ namespace form
             formMan_.DrawAllForms();
             if ((this.processStep_ == 0))
             {
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
                 {
                     this.selectY_ = 0;
                     this.selectX_ = 1;
@@ -303,7 +303,7 @@ namespace form
                         // In step 3 a confirm press skips the rest of the eased stat gain. The
                         // remaining frames are then applied in one tick, so the totals match an
                         // unskipped run.
-                        bool skip = this.canvas_.CheckKeyPulse(1048576);
+                        bool skip = this.canvas_.CheckKeyPulse(Def.KY_ACTION);
                         if ((this.frame_ <= 20))
                         {
                             // roop is 1 on a normal tick. On a skip it covers every frame left up
@@ -400,7 +400,7 @@ namespace form
                         {
                             if ((this.processStep_ == 5))
                             {
-                                if ((this.canvas_.CheckKeyPulse(1048576) 
+                                if ((this.canvas_.CheckKeyPulse(Def.KY_ACTION) 
                                             || apdat_.IsPushSoftLabel(3)))
                                 {
                                     // This is where the fed items are actually consumed and
@@ -452,8 +452,8 @@ namespace form
                                 if ((this.processStep_ == 6))
                                 {
                                     this.SetSoftLabel(0, 0);
-                                    if ((this.canvas_.CheckKeyRepeat(131072) 
-                                                || this.canvas_.CheckKeyRepeat(524288)))
+                                    if ((this.canvas_.CheckKeyRepeat(Def.KY_UP) 
+                                                || this.canvas_.CheckKeyRepeat(Def.KY_DOWN)))
                                     {
                                         // value3_ toggles between the two menu rows, 0 and 1, on
                                         // either repeat key.
@@ -465,7 +465,7 @@ namespace form
                                     if ((0 < apdat_.itemList_[61].GetNum()))
                                     {
                                         int maxNum = apdat_.itemList_[61].GetNum();
-                                        if (this.canvas_.CheckKeyRepeat(65536))
+                                        if (this.canvas_.CheckKeyRepeat(Def.KY_LEFT))
                                         {
                                             this.selectX_--;
                                             if ((1 > this.selectX_))
@@ -475,7 +475,7 @@ namespace form
                                         }
                                         else
                                         {
-                                            if (this.canvas_.CheckKeyRepeat(262144))
+                                            if (this.canvas_.CheckKeyRepeat(Def.KY_RIGHT))
                                             {
                                                 this.selectX_++;
                                                 if ((this.selectX_ > maxNum))
@@ -485,7 +485,7 @@ namespace form
                                             }
                                         }
                                     }
-                                    if (this.canvas_.CheckKeyPulse(1048576))
+                                    if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
                                     {
                                         if ((((int)(this.value3_)) == 0))
                                         {
@@ -546,7 +546,7 @@ namespace form
                                         if ((this.processStep_ == 9))
                                         {
                                             this.SetSoftLabel(0, 3);
-                                            if ((this.canvas_.CheckKeyPulse(1048576) 
+                                            if ((this.canvas_.CheckKeyPulse(Def.KY_ACTION) 
                                                         || apdat_.IsPushSoftLabel(3)))
                                             {
                                                 // Item 61 is consumed only after the animation

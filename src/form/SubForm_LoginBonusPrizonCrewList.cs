@@ -29,7 +29,7 @@ namespace form
 				// Key 2 only counts when the player is not subscribed. It still grants the bonus,
 				// then opens the subscription page afterwards.
 				bool flag = this.canvas_.CheckKeyPulse(2) && !MyFormBase.apdat_.IsSubscriptionBonus();
-				if (this.canvas_.CheckKeyPulse(1048576) || MyFormBase.apdat_.IsPushSoftLabel(3) || flag)
+				if (this.canvas_.CheckKeyPulse(game.Def.KY_ACTION) || MyFormBase.apdat_.IsPushSoftLabel(3) || flag)
 				{
 					if (MyFormBase.apdat_.IsSubscriptionBonus())
 					{
@@ -359,7 +359,7 @@ namespace form
 					{
 						array = (object[])this.ary1_.ElementAt(this.select_);
 					}
-					if (array != null && (this.canvas_.CheckKeyRepeat(65536) || this.canvas_.CheckKeyRepeat(262144)))
+					if (array != null && (this.canvas_.CheckKeyRepeat(game.Def.KY_LEFT) || this.canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)))
 					{
 						sbyte[] array3 = (sbyte[])array[2];
 						// The flag toggles between 0 and 1. Rows set to 1 are excluded from the
@@ -368,7 +368,7 @@ namespace form
 					}
 				}
 				string text = global::bririlin.unity.util.Language.TranslateText("まとめて船へ移します<br><co=128,128,128>※拠点に連れていきましょう※</co>", true);
-				if (this.canvas_.CheckKeyPulse(1048576) || flag3)
+				if (this.canvas_.CheckKeyPulse(game.Def.KY_ACTION) || flag3)
 				{
 					object[] array4 = (object[])this.ary1_.ElementAt(this.select_);
 					// Soft label 29 takes the bulk path whatever row is selected.
@@ -497,14 +497,14 @@ namespace form
 				}
 				base.SetSoftLabel(0, 3);
 				this.formMan_.DrawAllForms();
-				if (this.canvas_.CheckKeyRepeat(131072) || this.canvas_.CheckKeyRepeat(524288))
+				if (this.canvas_.CheckKeyRepeat(game.Def.KY_UP) || this.canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
 				{
 					// Adding 1 + 2 and taking % 2 flips the choice between recruit (0) and release
 					// (1), so 0 becomes 1 and 1 becomes 0. The extra 2 keeps the sum from going
 					// negative.
 					this.value1_ = (global::bririlin.unity.secure.XInt)(((int)this.value1_ + 1 + 2) % 2);
 				}
-				else if (this.canvas_.CheckKeyPulse(1048576))
+				else if (this.canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					if ((int)this.value1_ == 0)
 					{

@@ -428,11 +428,11 @@ namespace form
 				}
 			}
 			this.formMan_.DrawAllForms();
-			if (this.canvas_.CheckKeyRepeat(131072) || this.canvas_.CheckKeyRepeat(524288))
+			if (this.canvas_.CheckKeyRepeat(Def.KY_UP) || this.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 			{
 				this.select_ = (this.select_ + 1) % 2;
 			}
-			if (this.canvas_.CheckKeyPulse(1048576))
+			if (this.canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				// result_ is set to 1 first, so leaving through the low-funds dialog or the
 				// retreat dialog counts as no retry. Only a paid retry sets it to 0.

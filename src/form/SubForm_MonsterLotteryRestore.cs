@@ -96,7 +96,7 @@ namespace form
 					select_ = (select_ -1 + max_item_num ) % max_item_num ;
 				}
 
-				if( canvas_.CheckKeyRepeat(262144) )
+				if( canvas_.CheckKeyRepeat(Def.KY_RIGHT) )
 				{
 					select_ = (select_ +1 + max_item_num ) % max_item_num  ;
 				}
@@ -137,7 +137,7 @@ namespace form
 			}
 			else if(processStep_ == 7 )
 			{
-				if( canvas_.CheckKeyPulse(131072) || canvas_.CheckKeyRepeat(524288) )
+				if( canvas_.CheckKeyPulse(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN) )
 				{
 					value3_ = (value3_+1) % 2 ;
 				}
@@ -345,7 +345,7 @@ namespace form
 			if( canvas_.CheckKeyRepeat(MyCanvas.UP))
 			{
 				page_ = (page_ -1 + 2 ) % 2;
-			}else if(canvas_.CheckKeyRepeat(262144)){
+			}else if(canvas_.CheckKeyRepeat(Def.KY_RIGHT)){
 				page_ = (page_ +1 + 2 ) % 2;
 			}
 			if(pbk!=page_){
@@ -663,11 +663,11 @@ namespace form
 					}
 				}
 
-				if( canvas_.CheckKeyRepeat( 131072 ) )
+				if( canvas_.CheckKeyRepeat( Def.KY_UP ) )
 				{
 					select_ = ( select_ - 1 +2 )%2;
 				}
-				if( canvas_.CheckKeyRepeat( 524288 ) )
+				if( canvas_.CheckKeyRepeat( Def.KY_DOWN ) )
 				{
 					select_ = ( select_ + 1 +2 )%2;
 				}

@@ -332,11 +332,11 @@ namespace form
 				}
 				if (flag)
 				{
-					if (base.canvas_.CheckKeyPulse(131072) || base.canvas_.CheckKeyRepeat(524288))
+					if (base.canvas_.CheckKeyPulse(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						this.value1_ = (this.value1_ + 1) % 2;
 					}
-					if (base.canvas_.CheckKeyPulse(1048576))
+					if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						SubForm subForm = MyFormBase.apdat_.player_.CheckChangeEventArea();
 						if (subForm != null)
@@ -365,7 +365,7 @@ namespace form
 						}
 					}
 				}
-				else if (base.canvas_.CheckKeyPulse(1048576))
+				else if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					this.dialog_ = CreateNetBattleData(2);
 					this.Push(this.dialog_);
@@ -377,11 +377,11 @@ namespace form
 			}
 			else if (this.mode_ == 1)
 			{
-				if (base.canvas_.CheckKeyPulse(131072) || base.canvas_.CheckKeyRepeat(524288))
+				if (base.canvas_.CheckKeyPulse(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					this.value1_ = (this.value1_ + 1) % 2;
 				}
-				if (base.canvas_.CheckKeyPulse(1048576))
+				if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if (this.value1_ != 0)
 					{
@@ -472,11 +472,11 @@ namespace form
 							return true;
 						}
 					}
-					if (base.canvas_.CheckKeyPulse(131072) || base.canvas_.CheckKeyRepeat(524288))
+					if (base.canvas_.CheckKeyPulse(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						this.value1_ = (this.value1_ + 1) % 2;
 					}
-					if (base.canvas_.CheckKeyPulse(1048576))
+					if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						if (this.value1_ == 0)
 						{
@@ -760,11 +760,11 @@ namespace form
 							return true;
 						}
 					}
-					if (base.canvas_.CheckKeyRepeat(131072) || base.canvas_.CheckKeyRepeat(524288))
+					if (base.canvas_.CheckKeyRepeat(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
 					{
 						this.value1_ = (this.value1_ + 1) % 2;
 					}
-					if (base.canvas_.CheckKeyPulse(1048576))
+					if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						if (this.value1_ == 0)
 						{
@@ -792,7 +792,7 @@ namespace form
 				if (this.processStep_ == 0)
 				{
 					this.SetSoftLabel(0, 3);
-					if (MyFormBase.apdat_.IsPushSoftLabel(3) || (40 < this.loopCounter_ && base.canvas_.CheckKeyPulse(1048576)))
+					if (MyFormBase.apdat_.IsPushSoftLabel(3) || (40 < this.loopCounter_ && base.canvas_.CheckKeyPulse(Def.KY_ACTION)))
 					{
 						this.netBattleWinFriend_ = null;
 						this.th_ = new java.lang.JThread(this);

@@ -424,13 +424,13 @@ namespace form
 			else
 			{
 				/// カーソル変更
-				if ( canvas_.CheckKeyRepeat( 131072 ) || canvas_.CheckKeyRepeat( 524288 ) )
+				if ( canvas_.CheckKeyRepeat( game.Def.KY_UP ) || canvas_.CheckKeyRepeat( game.Def.KY_DOWN ) )
 				{
 					select_ = ( select_ + 1 ) % 2;
 				}
 			}
 			
-			if ( canvas_.CheckKeyPulse( 1048576 ) )
+			if ( canvas_.CheckKeyPulse( game.Def.KY_ACTION ) )
 			{
 				if ( object_ != null )
 				{
@@ -505,12 +505,12 @@ namespace form
 		{
 			formMan_.DrawAllForms();
 			/// カーソル変更
-			if ( canvas_.CheckKeyRepeat( 131072 ) || canvas_.CheckKeyRepeat( 524288 ) )
+			if ( canvas_.CheckKeyRepeat( game.Def.KY_UP ) || canvas_.CheckKeyRepeat( game.Def.KY_DOWN ) )
 			{
 				select_ = ( select_ + 1 ) % 2;
 			}
 			
-			if ( canvas_.CheckKeyPulse( 1048576 ) )
+			if ( canvas_.CheckKeyPulse( game.Def.KY_ACTION ) )
 			{
 				if ( select_ == 0 )
 				{
@@ -609,7 +609,7 @@ namespace form
 			++frame_;
 			if ( 16 < frame_ )
 			{
-				if ( canvas_.CheckKeyPulse( 1048576 ) || apdat_.IsPushSoftLabel( 3 ) )
+				if ( canvas_.CheckKeyPulse( game.Def.KY_ACTION ) || apdat_.IsPushSoftLabel( 3 ) )
 				{
 					/// ﾗﾝｸUP
 					apdat_.player_.netManager_.netBattleExp_ = 0;

@@ -372,7 +372,7 @@ namespace form
 			}
 			else if (processStep_ == 3)
 			{
-				if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || apdat_.IsPushSoftLabel(3))
 				{
 					processStep_ = 4;
 				}
@@ -383,17 +383,17 @@ namespace form
 				if (mode_ == 0)
 				{
 					SetSoftLabel(0, 3);
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT))
 					{
 						// Adding pagesNum_ before the modulo keeps the result non-negative, so
 						// page 0 wraps to the last page.
 						page_ = (page_ - 1 + pagesNum_) % pagesNum_;
 					}
-					if (canvas_.CheckKeyRepeat(262144))
+					if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT))
 					{
 						page_ = (page_ + 1 + pagesNum_) % pagesNum_;
 					}
-					if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_USE_DRUG_ITEM)))
+					if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || (Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_USE_DRUG_ITEM)))
 					{
 						// Confirm moves to the next page and closes the form after the last one,
 						// unlike the arrow keys, which wrap around.
@@ -412,7 +412,7 @@ namespace form
 				{
 					SetSoftLabel(0, 3);
 					SlipScrollControl(ary1_.Size(), 7, 16);
-					if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3))
+					if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || apdat_.IsPushSoftLabel(3))
 					{
 						return Pop();
 					}
@@ -675,7 +675,7 @@ namespace form
 				return Pop();
 			}
 			textLay_.Frame();
-			if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_USE_DRUG_ITEM)))
+			if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || (Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_USE_DRUG_ITEM)))
 			{
 				// The first confirm press finishes the current page's text at once, and the second
 				// press moves on. The form closes after the last page.

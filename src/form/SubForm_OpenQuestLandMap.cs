@@ -532,7 +532,7 @@ namespace form
                 }
             }else if( processStep_ == 1 ){
                 // Closing is accepted only after every row has revealed itself.
-                if( canvas_.CheckKeyPulse(1048576)
+                if( canvas_.CheckKeyPulse(Def.KY_ACTION)
                     || apdat_.IsPushSoftLabel(3) ){
                     return Pop();
                 }

@@ -16,7 +16,7 @@ namespace form
 		formMan_.DrawAllForms();
 		if (mode_ == 0)
 		{
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				data.ShipData shipData = landChip_.GetEnemyPirate();
 				SubForm alert = apdat_.player_.CheckChangeEventArea();
@@ -57,7 +57,7 @@ namespace form
 				// The win screen ignores the confirm key for the first frames, so a press held
 				// over from battle does not dismiss it at once.
 				if (apdat_.IsPushSoftLabel(3) || TYPE_BUILD_INFO < 
-					loopCounter_ && canvas_.CheckKeyPulse(1048576))
+					loopCounter_ && canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					// The form is popped before the log call. Any exception from logging is
 					// swallowed so that it cannot block the clear screen.
@@ -107,12 +107,12 @@ namespace form
 						{
 							if (processStep_ == 2)
 							{
-								if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+								if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 								{
 									// Two choices, so both up and down toggle between 0 and 1.
 									value1_ = (value1_ + 1) % 2;
 								}
-								if (canvas_.CheckKeyPulse(1048576))
+								if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 								{
 									if (value1_ == 0)
 									{
@@ -555,7 +555,7 @@ namespace form
 				}
 			}
 		}
-		bool next = canvas_.CheckKeyPulse(1048576);
+		bool next = canvas_.CheckKeyPulse(Def.KY_ACTION);
 		if (processStep_ == 0)
 		{
 			bool mv = true;
@@ -923,19 +923,19 @@ namespace form
 			SetSoftLabel(19, 3);
 			if (1 < qary1_.Length)
 			{
-				if (canvas_.CheckKeyRepeat(65536))
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 				{
 					// Adding Length before the modulo keeps the page index non-negative when
 					// stepping back from page 0.
 					page_ = (page_ - 1 + qary1_.Length) % qary1_.Length;
 				}
-				if (canvas_.CheckKeyRepeat(262144))
+				if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 				{
 					page_ = (page_ + 1 + qary1_.Length) % qary1_.Length;
 				}
 			}
 			SlipScrollControl(qary1_[page_].Size(), 7, 20);
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				if (!ext.util.Lib.CheckLength(qary1_[page_], select_))
 				{
@@ -973,13 +973,13 @@ namespace form
 			{
 				SetSoftLabel(0, 3);
 				data.ItemData item = (data.ItemData)object_;
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					selectY_ = (selectY_ + 1) % 2;
 				}
 				if (selectY_ == 0)
 				{
-					if (canvas_.CheckKeyRepeat(65536))
+					if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 					{
 						selectX_--;
 						// The count selector wraps between 1 and the number of items owned, so at
@@ -991,7 +991,7 @@ namespace form
 					}
 					else
 					{
-						if (canvas_.CheckKeyRepeat(262144))
+						if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 						{
 							selectX_++;
 							if (item.GetNum() < selectX_)
@@ -1001,7 +1001,7 @@ namespace form
 						}
 					}
 				}
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					// Items are taken before the level-up. Params are snapshotted first so that
 					// list1_ can hold the gain of each stat.
@@ -1034,7 +1034,7 @@ namespace form
 				if (processStep_ == 2)
 				{
 					frame_++;
-					if (6 < frame_ || canvas_.CheckKeyPulse(1048576))
+					if (6 < frame_ || canvas_.CheckKeyPulse(Def.KY_ACTION))
 					{
 						apdat_.PlaySe(25);
 						frame_ = 0;
@@ -1048,7 +1048,7 @@ namespace form
 					{
 						frame_++;
 						blink_ = 20 < frame_;
-						if (20 < frame_ && canvas_.CheckKeyPulse(1048576))
+						if (20 < frame_ && canvas_.CheckKeyPulse(Def.KY_ACTION))
 						{
 							data.ItemData item = (data.ItemData)object_;
 							// The form closes when the smithing item is used up. Otherwise it goes

@@ -32,10 +32,10 @@ namespace form {
             // Adding list2_.Length before the modulo keeps the index non-negative, so moving left
             // from index 0 wraps to the last entry. For example, with a length of 3: (0 - 1 + 3) %
             // 3 = 2.
-            if (canvas_.CheckKeyRepeat(65536)) {
+            if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) {
                 value3_ = (XInt)(((int)value3_ - 1 + list2_.Length) % list2_.Length);
             }
-            if (canvas_.CheckKeyRepeat(262144)) {
+            if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) {
                 value3_ = (XInt)(((int)value3_ + 1 + list2_.Length) % list2_.Length);
             }
             // value3_ is an index into list2_, not a tab number. tab_ is always re-derived from
@@ -57,7 +57,7 @@ namespace form {
             }
             // The select_ < Size() guard stops an empty list, or a stale cursor, from indexing
             // past the end.
-            if (canvas_.CheckKeyPulse(1048576) && select_ < ary1_.Size()) {
+            if (canvas_.CheckKeyPulse(Def.KY_ACTION) && select_ < ary1_.Size()) {
                 object[] good = (object[])ary1_.ElementAt(select_);
                 int type = ((JInteger)good[0]).IntValue();
                 BaseData base_ = (BaseData)good[1];

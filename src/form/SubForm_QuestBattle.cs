@@ -189,7 +189,7 @@ namespace form
 
                     // Each press of key 1048576 uses one stored cannon shot. This is only allowed
                     // during the battle state and while the stock is above zero.
-                    if (0 < searchBattle_.cannonStock_ && canvas_.CheckKeyPulse(1048576))
+                    if (0 < searchBattle_.cannonStock_ && canvas_.CheckKeyPulse(Def.KY_ACTION))
                     {
                         searchBattle_.cannonStock_--;
                         searchBattle_.AddCommandCannonDamage();

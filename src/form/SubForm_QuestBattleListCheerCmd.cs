@@ -206,7 +206,7 @@ namespace form
 			// Holds the announcement open until frame 17, the same count that fully reveals the
 			// event text in DrawCheerCmdLvUp; after that a pulse of key 1048576 closes it. Until
 			// then the expression short-circuits to true and Pop is never reached.
-			return 17 >= this.frame_ || !canvas_.CheckKeyPulse(1048576) || Pop();
+			return 17 >= this.frame_ || !canvas_.CheckKeyPulse(Def.KY_ACTION) || Pop();
 		}
 
 		private void DrawCheerCmdLvUp(Graphics g)
@@ -291,20 +291,20 @@ namespace form
 			this.SlipScrollControl(MyFormBase.apdat_.cheerList_.Length, 5, 22);
 			int commandCount = MyFormBase.apdat_.player_.GetCheerCommand().Size();
 			Vector<Cheer> cheerCommand = MyFormBase.apdat_.player_.GetCheerCommand();
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 			{
 				// Adding commandCount before the modulo keeps the index non-negative when stepping
 				// left from slot 0: with 4 slots, (0 - 1 + 4) % 4 = 3. With zero commands the
 				// modulo would divide by zero.
 				this.value1_.Set((int)((this.value1_.Get() - 1 + commandCount) % commandCount));
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 			{
 				this.value1_.Set((int)((this.value1_.Get() + 1 + commandCount) % commandCount));
 			}
 			// Both indices are checked before anything is written, so a stale select_ or value1_
 			// never writes outside the command vector or the cheer list.
-			if (canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(cheerCommand, (int)this.value1_.Get()) && Lib.CheckLength(MyFormBase.apdat_.cheerList_, this.select_))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(cheerCommand, (int)this.value1_.Get()) && Lib.CheckLength(MyFormBase.apdat_.cheerList_, this.select_))
 			{
 				// If the chosen cheer already sits in another slot, the two slots trade places, so
 				// one cheer never fills two slots. Otherwise it simply overwrites the target slot.
@@ -523,18 +523,18 @@ namespace form
 
 		private bool ProBattleOption()
 		{
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(Def.KY_UP))
 			{
 				// Wraps the cursor around the option list in both directions. GetBattleOption
 				// builds an empty list when neither free edit nor cheer battles are enabled, and
 				// then Size() is zero and the modulo divides by zero.
 				this.select_ = (this.select_ - 1 + this.battleOption_.Size()) % this.battleOption_.Size();
 			}
-			if (canvas_.CheckKeyRepeat(524288))
+			if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
 			{
 				this.select_ = (this.select_ + 1 + this.battleOption_.Size()) % this.battleOption_.Size();
 			}
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				// Each entry's first int is an option code: 0 toggles the cheer setting, 1 opens
 				// force editing, 2 opens cheer command change (form 119), 3 opens form 85.
@@ -614,7 +614,7 @@ namespace form
 		private bool ProUpdateInfo()
 		{
 			this.SlipScrollControl(MyFormBase.apdat_.updateInfo_.Length, 8, 16);
-			if (canvas_.CheckKeyPulse(1048576) || MyFormBase.apdat_.IsPushSoftLabel(3))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION) || MyFormBase.apdat_.IsPushSoftLabel(3))
 			{
 				// Setting system save slot 20 records that the update notes were closed, whether
 				// by the confirm key or by the back label.

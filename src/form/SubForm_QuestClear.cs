@@ -472,7 +472,7 @@ namespace form
                     else if ((int)this.value5_ == 1)
                     {
                         this.frame_++;
-                        if (10 < this.frame_ && canvas_.CheckKeyPulse(1048576))
+                        if (10 < this.frame_ && canvas_.CheckKeyPulse(Def.KY_ACTION))
                         {
                             this.value5_ = (XInt)2;
                             this.frame_ = 0;
@@ -504,7 +504,7 @@ namespace form
                 else if (this.processStep_ == 11 && i == 0)
                 {
                     this.value5_++;
-                    if (40 < (int)this.value5_ && canvas_.CheckKeyPulse(1048576))
+                    if (40 < (int)this.value5_ && canvas_.CheckKeyPulse(Def.KY_ACTION))
                     {
                         if (this.mode_ == 0)
                         {
@@ -578,7 +578,7 @@ namespace form
                                 this.list1_[3] = 3;
                             }
                         }
-                        else if (this.list1_[3] == 3 && i == 0 && canvas_.CheckKeyPulse(1048576))
+                        else if (this.list1_[3] == 3 && i == 0 && canvas_.CheckKeyPulse(Def.KY_ACTION))
                         {
                             apdat_.player_.netManager_.AddBonus(this.netBattleBonus_);
                             this.processStep_ = 98;

@@ -50,14 +50,14 @@ namespace form
 				}
 
 				int lastTab = tab_;
-				if(canvas_.CheckKeyRepeat(65536))
+				if(canvas_.CheckKeyRepeat(Def.KY_LEFT))
 				{
 					// Adding Length-1 rather than subtracting 1 keeps the dividend non-negative,
 					// so going left from tab 0 wraps to the last tab and does not give a negative
 					// index.
 					tab_ = (tab_ + (itemListTab_.Length - 1)) % itemListTab_.Length;
 				}
-				if(canvas_.CheckKeyRepeat(262144))
+				if(canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 				{
 					tab_ = (tab_ + (itemListTab_.Length + 1)) % itemListTab_.Length;
 				}
@@ -75,7 +75,7 @@ namespace form
 				SlipScrollControl(ary1_.Size(), DISP_NUM, 24);
 
 				// 決定
-				if(canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(ary1_, select_))
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(ary1_, select_))
 				{
 					// GetHatchingNeedNum
 					int hatchingNeedNum = egg.GetHatchingNeedNum(ary2_);
@@ -335,11 +335,11 @@ namespace form
 			}
 			else if(processStep_ == 4)
 			{
-				if(canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+				if(canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					selectY_ = (selectY_ + 1) % 2;
 				}
-				if(canvas_.CheckKeyPulse(1048576))
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if(selectY_ == 0)
 					{
@@ -725,7 +725,7 @@ namespace form
 					processStep_++;
 				}
 			}
-			else if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3))
+			else if(canvas_.CheckKeyPulse(Def.KY_ACTION) || apdat_.IsPushSoftLabel(3))
 			{
 				this.Pop();
 			}

@@ -636,18 +636,18 @@ using Balloon = data.Balloon;
 						// then sets the flag and closes the form instead of opening the menu.
 						if(apdat_.player_.CheckEventFlag(8))
 						{
-							if(canvas_.CheckKeyRepeat(131072))
+							if(canvas_.CheckKeyRepeat(Def.KY_UP))
 							{
 								focus_ = (focus_ + (-1) + len) % len;
 							}
-							if(canvas_.CheckKeyRepeat(524288))
+							if(canvas_.CheckKeyRepeat(Def.KY_DOWN))
 							{
 								focus_ = (focus_ + (+1) + len) % len;
 							}
 						}
 						else
 						{
-							if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3))
+							if(canvas_.CheckKeyPulse(Def.KY_ACTION) || apdat_.IsPushSoftLabel(3))
 							{
 								apdat_.player_.EventFlagOn(8);
 								MonkeyGameLog.SendPlayerPlayData("listen");
@@ -658,7 +658,7 @@ using Balloon = data.Balloon;
 						}
 						
 						// 入力定義
-						if(canvas_.CheckKeyPulse(1048576))
+						if(canvas_.CheckKeyPulse(Def.KY_ACTION))
 						{
 							if(focus_ == 0)
 							{
@@ -773,7 +773,7 @@ using Balloon = data.Balloon;
 							
 							object[] tmp = (object[])ary2_.ElementAt(0);
 							int tmp1 = ((JInteger)tmp[0]).IntValue();
-							bool ispush = canvas_.CheckKeyPulse(1048576);
+							bool ispush = canvas_.CheckKeyPulse(Def.KY_ACTION);
 							
 							if(tmp1 == 1)
 							{
@@ -882,11 +882,11 @@ using Balloon = data.Balloon;
 						// forward, left and up go back.
 						int maxchips = ary5_.Size();
 						int backval = (int)value3_;
-						if(canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(524288))
+						if(canvas_.CheckKeyRepeat(Def.KY_LEFT) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 						{
 							value3_ = (XInt)(((int)value3_ + 1 + maxchips) % maxchips);
 						}
-						if(canvas_.CheckKeyRepeat(262144) || canvas_.CheckKeyRepeat(131072))
+						if(canvas_.CheckKeyRepeat(Def.KY_RIGHT) || canvas_.CheckKeyRepeat(Def.KY_UP))
 						{
 							value3_ = (XInt)(((int)value3_ - 1 + maxchips) % maxchips);
 						}
@@ -927,7 +927,7 @@ using Balloon = data.Balloon;
 						
 						SlipHorizontallScrollUpdate(backtemp, temp, 34, 7, 1);
 						
-						if(canvas_.CheckKeyPulse(1048576))
+						if(canvas_.CheckKeyPulse(Def.KY_ACTION))
 						{
 							// 移転
 							if(!Lib.CheckLength(ary5_, (int)value3_))
@@ -969,17 +969,17 @@ using Balloon = data.Balloon;
 						
 						// Yes/no choice for submitting the score. 0 saves the high score and opens
 						// the ranking.
-						if(canvas_.CheckKeyRepeat(131072))
+						if(canvas_.CheckKeyRepeat(Def.KY_UP))
 						{
 							value4_ = (XInt)(((int)value4_ + (-1) + len) % len);
 						}
-						if(canvas_.CheckKeyRepeat(524288))
+						if(canvas_.CheckKeyRepeat(Def.KY_DOWN))
 						{
 							value4_ = (XInt)(((int)value4_ + (+1) + len) % len);
 						}
 						
 						// 入力定義
-						if(canvas_.CheckKeyPulse(1048576))
+						if(canvas_.CheckKeyPulse(Def.KY_ACTION))
 						{
 							if((int)value4_ == 0)
 							{

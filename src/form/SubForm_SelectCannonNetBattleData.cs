@@ -174,7 +174,7 @@ namespace form
 			if(processStep_ == 0){
 				SetSoftLabel(19,3);
 				SlipScrollControl(apdat_.cannonList_.Length,3,54);
-				if(canvas_.CheckKeyPulse(1048576)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					if(!Lib.CheckLength(apdat_.cannonList_,select_)){
 						return true;
 					}
@@ -203,10 +203,10 @@ namespace form
 			}
 			else if(processStep_ == 1){
 				SetSoftLabel(0,3);
-				if(canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)){
+				if(canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN)){
 					value3_ = (XInt)(((int)value3_+1)%2);
 				}
-				if(canvas_.CheckKeyPulse(1048576)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					if((int)value3_ == 0){
 						Cannon buyc = apdat_.cannonList_[select_];
 						// The price is checked before money is taken, so money cannot go negative
@@ -249,15 +249,15 @@ namespace form
 					}
 				}
 				int size = textAry_.Length;
-				if(canvas_.CheckKeyRepeat(131072)){
+				if(canvas_.CheckKeyRepeat(Def.KY_UP)){
 					// Adding size before the modulo keeps the index non-negative when stepping up
 					// from 0. For example, with size 4 (0-1+4)%4 = 3.
 					value3_ = (XInt)(((int)value3_-1+size)%size);
 				}
-				if(canvas_.CheckKeyRepeat(524288)){
+				if(canvas_.CheckKeyRepeat(Def.KY_DOWN)){
 					value3_ = (XInt)(((int)value3_+1+size)%size);
 				}
-				if(canvas_.CheckKeyPulse(1048576)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					Cannon c = apdat_.cannonList_[select_];
 					if((int)value3_ == 0){
 						Ship s = apdat_.player_.currentShip_.GetShip();
@@ -404,10 +404,10 @@ namespace form
 			formMan_.DrawAllForms();
 
 			if(processStep_ == 0){
-				if(canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)){
+				if(canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN)){
 					value3_ = (XInt)(((int)value3_+1)%2);
 				}
-				if(canvas_.CheckKeyPulse(1048576)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					if((int)value3_ == 0){
 						value2_ = (XInt)apdat_.player_.allWorkFlag_;
 						processStep_ = 1;
@@ -437,13 +437,13 @@ namespace form
 				// The extra last row, one past the work list, is the confirm entry. Rows above it
 				// toggle one work bit in value2_, and nothing is saved until that row is chosen.
 				int size = Human.CREW_WORK_LIST.Length+1;
-				if(canvas_.CheckKeyRepeat(131072)){
+				if(canvas_.CheckKeyRepeat(Def.KY_UP)){
 					value1_ = (XInt)(((int)value1_-1+size)%size);
 				}
-				if(canvas_.CheckKeyRepeat(524288)){
+				if(canvas_.CheckKeyRepeat(Def.KY_DOWN)){
 					value1_ = (XInt)(((int)value1_+1+size)%size);
 				}
-				if(canvas_.CheckKeyPulse(1048576)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					if(Lib.CheckLength(Human.CREW_WORK_LIST,(int)value1_)){
 						int type = ((JInteger)Human.CREW_WORK_LIST[(int)value1_][1]).IntValue();
 						if(ext.util.Lib.BitCheck((int)value2_,type)){

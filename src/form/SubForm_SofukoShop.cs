@@ -325,17 +325,17 @@ public partial class SubForm : MyFormBase, JRunnable
 		}
 		if (processStep_ == 0)
 		{
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(Def.KY_UP))
 			{
 				// Adding the mode count before the modulo keeps the result at or above zero when
 				// stepping left from mode 0.
 				mode_ = (mode_ - 1 + SOFUKO_SHOP_MODE.Length) % SOFUKO_SHOP_MODE.Length;
 			}
-			if (canvas_.CheckKeyRepeat(524288))
+			if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
 			{
 				mode_ = (mode_ + 1 + SOFUKO_SHOP_MODE.Length) % SOFUKO_SHOP_MODE.Length;
 			}
-			if (canvas_.CheckKeyRepeat(1048576))
+			if (canvas_.CheckKeyRepeat(Def.KY_ACTION))
 			{
 				select_ = 0;
 				scrollValue_ = 0;
@@ -361,7 +361,7 @@ public partial class SubForm : MyFormBase, JRunnable
 		else if (processStep_ == 1)
 		{
 			SlipScrollControl(ary1_.Size(), 5, 22);
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				if (!Lib.CheckLength(ary1_, select_))
 				{
@@ -425,7 +425,7 @@ public partial class SubForm : MyFormBase, JRunnable
 		}
 		else if (processStep_ == 2)
 		{
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(Def.KY_LEFT))
 			{
 				// Quantity wraps within 1..value2_: below 1 it jumps to the maximum, above the
 				// maximum it returns to 1.
@@ -435,7 +435,7 @@ public partial class SubForm : MyFormBase, JRunnable
 					selectX_ = (int)value2_;
 				}
 			}
-			else if (canvas_.CheckKeyRepeat(262144))
+			else if (canvas_.CheckKeyRepeat(Def.KY_RIGHT))
 			{
 				selectX_++;
 				if ((int)value2_ < selectX_)
@@ -443,11 +443,11 @@ public partial class SubForm : MyFormBase, JRunnable
 					selectX_ = 1;
 				}
 			}
-			if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288))
+			if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN))
 			{
 				selectY_ = (selectY_ + 1) % 2;
 			}
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 			{
 				// The first confirm on the quantity row only moves focus to the decide button; a
 				// second confirm makes the exchange.
@@ -491,7 +491,7 @@ public partial class SubForm : MyFormBase, JRunnable
 		else if (processStep_ == 3)
 		{
 			SlipScrollControl(apdat_.cheerList_.Length, 5, 22);
-			if (canvas_.CheckKeyPulse(1048576) && Lib.CheckLength(apdat_.cheerList_, select_))
+			if (canvas_.CheckKeyPulse(Def.KY_ACTION) && Lib.CheckLength(apdat_.cheerList_, select_))
 			{
 				value3_ = (XInt)0;
 				processStep_ = 4;
@@ -537,17 +537,17 @@ public partial class SubForm : MyFormBase, JRunnable
 			}
 			else
 			{
-				if (canvas_.CheckKeyRepeat(131072))
+				if (canvas_.CheckKeyRepeat(Def.KY_UP))
 				{
 					// Adding 3 before the modulo keeps the index at or above zero when value3_ is
 					// 0, cycling through the three level-up kinds.
 					value3_ = (XInt)(((int)value3_ - 1 + 3) % 3);
 				}
-				if (canvas_.CheckKeyRepeat(524288))
+				if (canvas_.CheckKeyRepeat(Def.KY_DOWN))
 				{
 					value3_ = (XInt)(((int)value3_ + 1 + 3) % 3);
 				}
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					Cheer cheer = apdat_.cheerList_[select_];
 					// Max level and missing materials are handled with dialogs that have no stored

@@ -284,7 +284,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
             a[6] = (a[6] + 1) % max;
         }
 
-        bool pushbtn = canvas_.CheckKeyPulse(1048576)
+        bool pushbtn = canvas_.CheckKeyPulse(game.Def.KY_ACTION)
             || apdat_.IsPushSoftLabel(3);
         if (processStep_ == 0)
         {
@@ -800,7 +800,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 
         if (processStep_ == 0)
         {
-            if (canvas_.CheckKeyPulse(1048576)
+            if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)
                || apdat_.IsPushSoftLabel(3))
             {
                 processStep_ = 1;
@@ -811,7 +811,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
             frame_++;
             if (20 < frame_)
             {
-                if (canvas_.CheckKeyPulse(1048576)
+                if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)
                           || apdat_.IsPushSoftLabel(3))
                 {
                     // The event runs before the master bonus is added, and the all-jobs check then

@@ -198,7 +198,7 @@ namespace form {
 				if (maxHorizontallement % 2 == 1){ maxHorizontallement++; }
 				SlipHorizontallScrollControl(maxHorizontallement, 8, TYPE_CITY_SIZE_UP, 2);
 				
-				if (canvas_.CheckKeyPulse(1048576)){
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					int index = select_;
 					// select_ can point at an empty padding slot; a decide press there is ignored.
 					if (!ext.util.Lib.CheckLength(ary1_, index)){ return true; }
@@ -223,8 +223,8 @@ namespace form {
 				
 				bool decr = false;
 				bool incr = false;
-				if (canvas_.CheckKeyRepeat(65536)){ decr = true; }
-				else if (canvas_.CheckKeyRepeat(262144)){ incr = true; }
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)){ decr = true; }
+				else if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)){ incr = true; }
 				else { value2_ = (XInt)0; }
 				
 				// nowNum is what the player holds in the cost currency: 0 = money, 1 and 2 =
@@ -271,7 +271,7 @@ namespace form {
 				}
 				// Deduction, logging, subCost_ and the state change all happen on one confirm
 				// press. A value of 0 still reaches StartLvUp, but shows no spend message.
-				if (canvas_.CheckKeyPulse(1048576)){
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)){
 					string mes = string.Empty;
 					if (costInfo[0] == 0) {
 						mes = LT("お金\t")+ AppData.CommaSeparate((int)value1_) + (! Jp() ? string.Empty : "G");
@@ -303,7 +303,7 @@ namespace form {
 				}
 			} else if (processStep_ == 2){
 				SetSoftLabel(0, 3);
-				if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION) || apdat_.IsPushSoftLabel(3)){
 					processStep_ = 0;
 					return true;
 				}
@@ -538,7 +538,7 @@ namespace form {
 					processStep_ = 1;
 				}
 			} else {
-				if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION) || apdat_.IsPushSoftLabel(3)){
 					// This clears the running-upgrade state and the invested cost before raising
 					// the level.
 					treasure_.lvupStart_ = 1;

@@ -606,10 +606,10 @@ namespace form {
 			if (processStep_ == 0) {
 				value1_ = (XInt) 0;
 				// A left or right input moves into step 1, which scrolls the selection.
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT)) {
 					value1_ = (XInt) (-1);
 				}
-				if (canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 					value1_ = (XInt) 1;
 				}
 				if ((int) value1_ != 0) {
@@ -619,7 +619,7 @@ namespace form {
 					processStep_ = 1;
 					return true;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 					data.WharfBlock block = (data.WharfBlock) ary1_.ElementAt(select_);
 					if (apdat_.player_.GetMoney() < block.GetBuildCost()) {
 						value3_ = (XInt) 28;
@@ -649,10 +649,10 @@ namespace form {
 					select_ = ((select_ + (int) value1_) + ary1_.Size()) % ary1_.Size();
 					frame_ = 0;
 					value1_ = (XInt) 0;
-					if (canvas_.CheckKeyRepeat(65536)) {
+					if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT)) {
 						value1_ = (XInt) (-1);
 					}
-					if (canvas_.CheckKeyRepeat(262144)) {
+					if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 						value1_ = (XInt) 1;
 					}
 					if ((int) value1_ == 0) {
@@ -662,17 +662,17 @@ namespace form {
 			} else if (processStep_ == 2) {
 				formMan_.DrawAllForms();
 				data.WharfBlock block = (data.WharfBlock) ary1_.ElementAt(select_);
-				if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)) {
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP) || canvas_.CheckKeyRepeat(game.Def.KY_DOWN)) {
 					value4_ = (XInt) (((int) value4_ + 1) % 2);
 				}
 				if ((int) value4_ == 0) {
 					if (0 < ary3_.Size()) {
-						if (canvas_.CheckKeyRepeat(65536)) {
+						if (canvas_.CheckKeyRepeat(game.Def.KY_LEFT)) {
 							value5_--;
 							if ((int) value5_ < 0) {
 								value5_ = (XInt) 0;
 							}
-						} else if (canvas_.CheckKeyRepeat(262144)) {
+						} else if (canvas_.CheckKeyRepeat(game.Def.KY_RIGHT)) {
 							int item = ((int) value5_ + 1);
 							bool b1 = false;
 							// One more carpenter is allowed only if the total cost is affordable,
@@ -691,7 +691,7 @@ namespace form {
 				}
 				// In the carpenter row, confirm first moves the focus to the confirm row. Paying
 				// happens only on a second confirm.
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION)) {
 					if ((int) value4_ == 0) {
 						value4_ = (XInt) 1;
 					} else {

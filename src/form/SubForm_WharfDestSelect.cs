@@ -248,7 +248,7 @@ namespace form
 					num2++;
 				}
 				SlipScrollControl(num2, 4, 80, 2);
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					int index = select_;
 					// select_ can point at a padding cell past the end of ary1_. In that case the

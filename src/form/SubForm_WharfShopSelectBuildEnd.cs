@@ -296,16 +296,16 @@ namespace form
 				return true;
 			}
 			
-			if(canvas_.CheckKeyRepeat(131072)){
+			if(canvas_.CheckKeyRepeat(Def.KY_UP)){
 				// Adding Length before the modulo keeps the index from going negative when moving
 				// up from entry 0.
 				select_ = (select_ + list1_.Length - 1) % list1_.Length;
 			}
-			if(canvas_.CheckKeyRepeat(524288)){
+			if(canvas_.CheckKeyRepeat(Def.KY_DOWN)){
 				select_ = (select_ + list1_.Length + 1) % list1_.Length;
 			}
 			
-			if(canvas_.CheckKeyPulse(1048576)){
+			if(canvas_.CheckKeyPulse(Def.KY_ACTION)){
 				if(list1_[select_] == 0){
 					// The shop type is read before Pop because the next screen is chosen from it
 					// after this form has been removed.
@@ -578,7 +578,7 @@ namespace form
 					processStep_ = 1;
 				}
 			}else if(processStep_ == 1){
-				if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)){
+				if(canvas_.CheckKeyPulse(Def.KY_ACTION) || apdat_.IsPushSoftLabel(3)){
 					// The notice is popped first; modes 2, 3 and 4 then open a follow-up screen,
 					// while the others just close.
 					Pop();

@@ -462,14 +462,14 @@ namespace form
 
 				// 拡張してなければ左で固定
 				if (apdat_.player_.IsExtSmith()) {
-					if (canvas_.CheckKeyRepeat(131072) || canvas_.CheckKeyRepeat(524288)) {
+					if (canvas_.CheckKeyRepeat(Def.KY_UP) || canvas_.CheckKeyRepeat(Def.KY_DOWN)) {
 						value4_ = (XInt)(((int)value4_ + 1) % 2);
 					}
 				} else {
 					value4_ = (XInt)0;
 				}
 				
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					
 					if ((int)value4_ == 0) {
 						
@@ -497,7 +497,7 @@ namespace form
 			} else if (processStep_ == 1) {
 				
 				
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) {
 					for (int i = 0; i < 10; ++i) {
 						// Searches at most 10 tabs for a non-empty one, so this loop always stops
 						// even if every tab is empty.
@@ -509,7 +509,7 @@ namespace form
 						}
 					}
 				}
-				if (canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) {
 					for (int i = 0; i < 10; ++i) {
 						SmithMainEquip((page_ + 1 + 10)
 						                                  % 10);
@@ -522,7 +522,7 @@ namespace form
 
 				SlipScrollControl(ary1_.Size(), 6, 24);
 				
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					
 					EquipData smithTargetEquip = (EquipData) ary1_.ElementAt(select_);
 					
@@ -652,11 +652,11 @@ namespace form
 				// Left and right skip empty tabs. Step 1 sent at least one material here, so some
 				// tab has entries.
 				int n = tab_;
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(Def.KY_LEFT)) {
 					do {
 						tab_ = (tab_ - 1 + qary1_.Length) % qary1_.Length;
 					} while(qary1_[tab_].Size() <= 0);
-				} else if (canvas_.CheckKeyRepeat(262144)) {
+				} else if (canvas_.CheckKeyRepeat(Def.KY_RIGHT)) {
 					do {
 						tab_ = (tab_ + 1 + qary1_.Length) % qary1_.Length;
 					} while(qary1_[tab_].Size() <= 0);
@@ -678,7 +678,7 @@ namespace form
 					focus_ = 0;
 				}
 				
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(Def.KY_ACTION)) {
 					object[] o = (object[])qary1_[tab_].ElementAt(focus_);
 					
 					EquipData equipData = (EquipData) o[0];

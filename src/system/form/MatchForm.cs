@@ -367,15 +367,15 @@ namespace system.form
 				// Slots 0..USER_MAX-1 are users and slot USER_MAX is the command row. Up and down
 				// wrap around, so from 0 the cursor goes to 3 when USER_MAX is 3.
 				int num = USER_MAX + 1;
-				if (canvas_.CheckKeyRepeat(131072))
+				if (canvas_.CheckKeyRepeat(game.Def.KY_UP))
 				{
 					select_ = (select_ - 1 + num) % num;
 				}
-				else if (canvas_.CheckKeyRepeat(524288))
+				else if (canvas_.CheckKeyRepeat(game.Def.KY_DOWN))
 				{
 					select_ = (select_ + 1 + num) % num;
 				}
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(game.Def.KY_ACTION))
 				{
 					if (select_ == num - 1)
 					{

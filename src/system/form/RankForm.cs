@@ -92,7 +92,7 @@ namespace system.form
 				Pop();
 				return Push(SubForm.MakeDialog(LT("通信に失敗しました")));
 			}
-			if (canvas_.CheckKeyPulse(1048576) || IsPushSoftLabel(3))
+			if (canvas_.CheckKeyPulse(game.Def.KY_ACTION) || IsPushSoftLabel(3))
 			{
 				return Pop();
 			}
