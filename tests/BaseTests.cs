@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Saves, tables, archives and secure values of the framework (issue 5).</summary>
+	/// <summary>Saves, tables, archives and secure values of the framework.</summary>
 	[Collection ("Unity")]
 	public class BaseTests : IDisposable
 	{

@@ -57,7 +57,7 @@ namespace Tests
 		/// <summary>The data folder the runs read (the shipped data unless a test changes it).</summary>
 		public string Data = data_;
 
-		/// <summary>src/StreamingAssets beside this file's folder.</summary>
+		/// <summary>Src/StreamingAssets beside this file's folder.</summary>
 		static string DataFolder ([CallerFilePath] string here = "")
 		{
 			return Path.Combine (Path.GetDirectoryName (Path.GetDirectoryName (here)), "src", "StreamingAssets");

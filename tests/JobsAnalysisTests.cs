@@ -5,13 +5,13 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J33's analysis from play (an item of the beach quest analysed in an analysis room, then in
+	/// The analysis from play (an item of the beach quest analysed in an analysis room, then in
 	/// the analysis log), and two slips seen in use: the shop goods list's key scrolling and the
 	/// shops' levels after a restart.
 	/// </summary>
 	public class JobsAnalysisTests : GameRunner
 	{
-		/// <summary>J33: a slime of the beach quest drops an analysis item (魔物の素材, which it always
+		/// <summary>A slime of the beach quest drops an analysis item (魔物の素材, which it always
 		/// drops), which the quest's results put in the warehouse; a recruit of the bar, a
 		/// ship member in no party, analyses it in the analysis room beside the
 		/// warehouse: its telop (解析完了) slides in at the main screen's right edge, and the analysis log
@@ -35,7 +35,7 @@ namespace Tests
 			for (int f = 320; f <= 760; f += 40) {
 				script += f + " key Return\n";
 			}
-			// The bar (酒場) at the island list's end, as J13 recruits there.
+			// The bar (酒場) at the island list's end, as the merchants' test recruits there.
 			script += "850 key F2\n870 tap 48 222\n895 key DownArrow\n910 key DownArrow\n925 key DownArrow\n940 tap 71 140\n" +
 				"1000 key Return\n1060 key Return\n1120 key Return\n1180 key Return\n1240 key Return\n1280 key F2\n1300 key F2\n1320 key F2\n";
 			for (int f = 1400; f < 2300; f += 10) {
@@ -52,7 +52,7 @@ namespace Tests
 			Assert.Matches ("\"[0-9]{2}日 ?[0-9]{2}:[0-9]{2}\"", log);
 		}
 
-		/// <summary>Slip a: key scrolling in the goods list (52) of 道具屋 brings its last goods into
+		/// <summary>Key scrolling in the goods list (52) of 道具屋 brings its last goods into
 		/// view (卵のかけら, the 62nd), and a tap on it opens its purchase.</summary>
 		[Fact]
 		public void ShopGoodsListScrollsToItsLastGoods ()
@@ -66,7 +66,7 @@ namespace Tests
 			Assert.Contains ("\"卵のかけらの購入\"", Screen (output));
 		}
 
-		/// <summary>Slip b: with the egg shop's lot at level 12 in the save (as J22 sets it), the
+		/// <summary>With the egg shop's lot at level 12 in the save (as the lottery test sets it), the
 		/// continued game's egg shop (71) opens on its modes (おみくじ) at once: the shops' levels are
 		/// counted when the game is loaded.</summary>
 		[Fact]

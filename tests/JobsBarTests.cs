@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job J8 (recruit crew) at the port's bar (酒場) of a continued new game.</summary>
+	/// <summary>Recruiting crew at the port's bar (酒場) of a continued new game.</summary>
 	public class JobsBarTests : GameRunner
 	{
 		/// <summary>島内 (21) scrolled three rows down to the bar, which a tap opens (47); 仲間を集める
@@ -17,7 +17,7 @@ namespace Tests
 			return frame + " key Return\n" + (frame + 60) + " key Return\n" + (frame + 120) + " key Return\n" + (frame + 180) + " key Return\n" + (frame + 220) + " key F2\n";
 		}
 
-		/// <summary>J8: two recruits join the crew (1 → 3 of 10) and take 2 medals each, so the new
+		/// <summary>Two recruits join the crew (1 → 3 of 10) and take 2 medals each, so the new
 		/// game's 5 medals are too few for a third.</summary>
 		[Fact]
 		public void TwoRecruitsJoinAndSpendTheMedals ()

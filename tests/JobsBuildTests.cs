@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs J5-J7, J13, J14 and J20 (the main screen's storeys, the ship's facilities, the port's
+	/// Jobs (the main screen's storeys, the ship's facilities, the port's
 	/// lots, its shop, the prisoners and the palace), driven from a continued new game once the
 	/// ship's arrival (SubForm 26) is over: the view is the deck, with the port above it.
 	/// </summary>
@@ -20,10 +20,10 @@ namespace Tests
 		/// <summary>Map (地図) in the main menu, then two storeys down: inside the ship (upper floor).</summary>
 		const string INSIDE = "440 key F2\n460 tap 144 222\n500 key DownArrow\n530 key DownArrow\n560 key Return\n";
 
-		/// <summary>J5: the storey select of the map button takes the view from the deck inside the
+		/// <summary>The storey select of the map button takes the view from the deck inside the
 		/// ship, where its rooms are drawn; a tap on the bedroom (寝室) opens its information (40).</summary>
 		[Fact]
-		public void J5MapSelectShowsTheInsideOfTheShip ()
+		public void MapSelectShowsTheInsideOfTheShip ()
 		{
 			string output = Continued (600, "435 print\n" + INSIDE + "575 print\n580 tap 12 138\n600 print\n", true);
 			Assert.DoesNotContain ("\"ship_room\"", Screen (output, 435));
@@ -52,11 +52,11 @@ namespace Tests
 			Assert.Equal (new[] { 0, 0, 0 }, Enumerable.Range (0, 3).Select (i => GetInt (humans, humans.Length - 41 + 4 * i)));
 		}
 
-		/// <summary>J6: Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor
+		/// <summary>Build (建築) lists the facilities; a dining room (食堂, 200G) put on a free floor
 		/// cell stands there as a room, and the game saved then (back leaves the build mode, then the main
 		/// menu, F1) holds 200G less.</summary>
 		[Fact]
-		public void J6BuiltRoomAppearsOnTheShipMap ()
+		public void BuiltRoomAppearsOnTheShipMap ()
 		{
 			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
 			string output = Continued (760, INSIDE + "580 key F2\n600 tap 8 222\n620 print\n640 key Return\n665 print\n670 tap 90 154\n690 print\n700 key F2\n715 key F2\n730 key F1\n760 print\n", true);
@@ -73,11 +73,11 @@ namespace Tests
 			Assert.Contains ("\"300G\"", Screen (Run (200, "")));
 		}
 
-		/// <summary>J6: a dining room put from the build list stands as a building site; a recruit of
+		/// <summary>A dining room put from the build list stands as a building site; a recruit of
 		/// the bar (a ship member) changed to a carpenter (仲間リスト, its page of ship members → ｼﾞｮﾌﾞﾁｪﾝｼﾞ
 		/// → 大工) walks to the site and builds it, and the room stands finished on the upper floor.</summary>
 		[Fact]
-		public void J6BuiltRoomIsFinishedByACarpenter ()
+		public void BuiltRoomIsFinishedByACarpenter ()
 		{
 			const string room = "image 60,123 60x45 #ffffffff \"ship_room\"";
 			string output = Continued (2800, INSIDE + "580 key F2\n600 tap 8 222\n640 key Return\n670 tap 90 154\n700 key F2\n715 key F2\n730 key F2\n750 print\n" +
@@ -95,10 +95,10 @@ namespace Tests
 			Assert.Contains (room, built);
 		}
 
-		/// <summary>J7: the empty lot offers the shops the player owns; building one (300G) starts
+		/// <summary>The empty lot offers the shops the player owns; building one (300G) starts
 		/// the work, whose remaining time the lot then shows; the game saved then holds 200G.</summary>
 		[Fact]
-		public void J7EmptyLotStartsBuildingAShop ()
+		public void EmptyLotStartsBuildingAShop ()
 		{
 			string output = Continued (600, PORT + "460 tap 46 114\n480 print\n490 key Return\n510 print\n520 key Return\n540 print\n550 key F2\n570 key F1\n600 print\n");
 			string choose = Screen (output, 480);
@@ -113,10 +113,10 @@ namespace Tests
 			Assert.Contains ("\"200G\"", Screen (Run (200, "")));
 		}
 
-		/// <summary>J13: the shop lot → 買い物をする → 買う lists its goods; buying one herb (薬草, 20G)
+		/// <summary>The shop lot → 買い物をする → 買う lists its goods; buying one herb (薬草, 20G)
 		/// shows it as owned, and the game saved then holds 480G.</summary>
 		[Fact]
-		public void J13ShopSellsAnHerb ()
+		public void ShopSellsAnHerb ()
 		{
 			string output = Continued (750, PORT + "460 tap 46 54\n480 print\n490 key Return\n530 key Return\n560 print\n570 key Return\n600 key Return\n630 key Return\n650 print\n" +
 				"660 key F2\n680 key F2\n700 key F2\n720 key F1\n750 print\n");
@@ -132,10 +132,10 @@ namespace Tests
 			Assert.Contains ("\"480G\"", Screen (Run (200, "")));
 		}
 
-		/// <summary>J14: a tap on the prison room (牢屋) inside the ship opens the captives' list (38),
+		/// <summary>A tap on the prison room (牢屋) inside the ship opens the captives' list (38),
 		/// which without captives yet says the prison is empty.</summary>
 		[Fact]
-		public void J14PrisonRoomSaysThereAreNoPrisoners ()
+		public void PrisonRoomSaysThereAreNoPrisoners ()
 		{
 			string screen = Screen (Continued (600, INSIDE + "580 tap 60 169\n600 print\n"));
 			Assert.Contains ("forms: GameForm > SubForm(1)\n", screen);
@@ -143,10 +143,10 @@ namespace Tests
 			Assert.Contains ("\"牢屋に囚人がいません\"", screen);
 		}
 
-		/// <summary>J20: at the palace the prizes earned (money of 100G or more) are listed, their 2 medals
+		/// <summary>At the palace the prizes earned (money of 100G or more) are listed, their 2 medals
 		/// and a treasure are granted, and the next visit opens the palace's menu.</summary>
 		[Fact]
-		public void J20PalaceGrantsTheEarnedPrize ()
+		public void PalaceGrantsTheEarnedPrize ()
 		{
 			string output = Continued (860, PORT + "460 tap 166 24\n500 print\n560 key F2\n620 print\n640 key Return\n700 key Return\n740 key Return\n780 tap 166 24\n860 print\n");
 			string earned = Screen (output, 500);

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs J9-J12 through the main menu (F2) of a continued new game: the Crew (仲間) and
+	/// <summary>Jobs through the main menu (F2) of a continued new game: the Crew (仲間) and
 	/// Items (ｱｲﾃﾑ) sub-menus and the port's shops (島内).</summary>
 	public class JobsCrewTests : GameRunner
 	{
@@ -25,7 +25,7 @@ namespace Tests
 			return taps;
 		}
 
-		/// <summary>J9: battle members (17) → the captain's commands → 装備する (16, equipment) → the
+		/// <summary>Battle members (17) → the captain's commands → 装備する (16, equipment) → the
 		/// weapon slot opens the weapon list; the shield slot asks for the shield skill.</summary>
 		[Fact]
 		public void CrewEquipmentOpensFromTheBattleMembers ()
@@ -39,7 +39,7 @@ namespace Tests
 			Assert.Contains ("\"攻撃スキルが発動しやすい\"", screen);
 		}
 
-		/// <summary>J10: crew list (15) → ｼﾞｮﾌﾞﾁｪﾝｼﾞ (63) → 剣士 → はい → result popup closed: the captain's
+		/// <summary>Crew list (15) → ｼﾞｮﾌﾞﾁｪﾝｼﾞ (63) → 剣士 → はい → result popup closed: the captain's
 		/// job is now 剣士.</summary>
 		[Fact]
 		public void JobChangeMakesTheCaptainASwordsman ()
@@ -52,7 +52,7 @@ namespace Tests
 			Assert.Contains ("\"現在の職業です\"", screen);
 		}
 
-		/// <summary>J11: buy a 薬草 at the port's 道具屋 (island list 21 → 47 → 52), then Items →
+		/// <summary>Buy a 薬草 at the port's 道具屋 (island list 21 → 47 → 52), then Items →
 		/// アイテムをみる (29) → 薬草 → はい → 64 heals the crew; the list then shows ×0.</summary>
 		[Fact]
 		public void HerbBoughtAtTheShopIsUsedUp ()
@@ -70,7 +70,7 @@ namespace Tests
 			Assert.Contains ("\"×0\"", Screen (output));
 		}
 
-		/// <summary>J12: buy two 木の剣 at the 武器屋 (21 → 47 → 52), then the 鍛冶屋 (47 → 53): the first
+		/// <summary>Buy two 木の剣 at the 武器屋 (21 → 47 → 52), then the 鍛冶屋 (47 → 53): the first
 		/// 木の剣 takes the second as material (合成開始); a second fusion then lacks weapons.</summary>
 		[Fact]
 		public void SmithFusesASwordIntoAnother ()

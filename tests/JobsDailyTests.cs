@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs that wait on the server time (J28 daily notices, J24 the board game), on the game
+	/// Jobs that wait on the server time (daily notices, the board game), on the game
 	/// server's stand-in (stubs/GameServer.cs): entering the game (new game, continue) has the
 	/// time (SubForm 22).
 	/// </summary>
@@ -51,7 +51,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J28TheNextDaysLoginGivesTheBonusTheNewsTheNoticesAndTheWeeklyBonus ()
+		public void TheNextDaysLoginGivesTheBonusTheNewsTheNoticesAndTheWeeklyBonus ()
 		{
 			// A new game's entering is its first login: after the server time (SubForm 22), one after
 			// another, the login bonus for its first day, the news and the notices (each printed the
@@ -96,7 +96,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24TheBoardGameSellsThrowsMovesThePieceAndGivesTheSquaresPrize ()
+		public void TheBoardGameSellsThrowsMovesThePieceAndGivesTheSquaresPrize ()
 		{
 			// With the server time had on entering (and the opening event over), the wharf's board
 			// game lot (as in JobsShopTests) → 遊んでいく opens the board (69). ｻｲｺﾛを振る buys
@@ -139,7 +139,7 @@ namespace Tests
 		/// a third start plays the event once more and reaches the main screen.
 		/// </summary>
 		[Fact]
-		public void J28AGameMadeOfflineGoesOnAfterItsFirstLoginWithTheServerSavedIt ()
+		public void AGameMadeOfflineGoesOnAfterItsFirstLoginWithTheServerSavedIt ()
 		{
 			string server = Server;
 			Server = null;
@@ -152,7 +152,7 @@ namespace Tests
 			Assert.Contains ("forms: GameForm\n", Screen (third));
 		}
 
-		/// <summary>count DownArrow presses from frame start on, one each 4 frames.</summary>
+		/// <summary>Count DownArrow presses from frame start on, one each 4 frames.</summary>
 		static string Downs (int start, int count)
 		{
 			return string.Concat (Enumerable.Range (0, count).Select (i => (start + i * 4) + " key DownArrow\n"));

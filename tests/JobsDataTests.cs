@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs J13, J18 and J21-J23 on the shipped data (merchants at the ship's shop room, the deck's
+	/// Jobs on the shipped data (merchants at the ship's shop room, the deck's
 	/// cannon and its gunner, an egg from the beach quest hatching on the farm, the lottery, the
 	/// picture book and a monster on a quest with its monster master), driven from a continued new
 	/// game.
@@ -44,11 +44,11 @@ namespace Tests
 			return int.Parse (m.Groups [1].Value.Replace (",", ""));
 		}
 
-		/// <summary>J13: a recruit from the bar (2 medals) lives in the ship's shop room (売店); the
+		/// <summary>A recruit from the bar (2 medals) lives in the ship's shop room (売店); the
 		/// port's merchants walk aboard to it and pay, so the game saved later holds more than the
 		/// new game's 500G.</summary>
 		[Fact]
-		public void J13MerchantsPayTheShipsShop ()
+		public void MerchantsPayTheShipsShop ()
 		{
 			string bar = "450 key F2\n470 tap 48 222\n495 key DownArrow\n510 key DownArrow\n525 key DownArrow\n540 tap 71 140\n" +
 				"600 key Return\n660 key Return\n720 key Return\n780 key Return\n840 key Return\n880 key F2\n900 key F2\n920 key F2\n";
@@ -56,12 +56,12 @@ namespace Tests
 			Assert.InRange (SlotMoney (), 501, 10000);
 		}
 
-		/// <summary>J18: the deck's cannon opens the cannon list (85); the 中型砲 is bought (300G) and
+		/// <summary>The deck's cannon opens the cannon list (85); the 中型砲 is bought (300G) and
 		/// equipped, and its loading (装填) is raised a level (118). The captain changed to a gunner
 		/// (仲間リスト → ｼﾞｮﾌﾞﾁｪﾝｼﾞ → 砲手, the fourth job) then hunts the pirate (as JobsWorldTests does):
 		/// in the ship-to-ship battle (91) he mans the cannon, drawn beside him.</summary>
 		[Fact]
-		public void J18DeckCannonIsBoughtAndStrengthenedAndAGunnerMansIt ()
+		public void DeckCannonIsBoughtAndStrengthenedAndAGunnerMansIt ()
 		{
 			string script = "500 tap 65 42\n530 print\n540 tap 120 100\n560 key Return\n580 print\n590 key Return\n620 key DownArrow\n640 key Return\n670 key Return\n700 print\n" +
 				"720 key Return\n750 key F2\n770 key F2\n800 key F2\n820 tap 190 222\n840 tap 126 124\n870 key Return\n890 tap 60 104\n" +
@@ -87,12 +87,12 @@ namespace Tests
 			Assert.Matches ("forms: GameForm > SubForm\\(91\\)\n((?!== frame).*\n)*?image \\S+ 60x40 #ffffffff \"deck_obj\"\nimage \\S+ 24x32 #ffffffff \"body\"\n", output);
 		}
 
-		/// <summary>J21: the beach quest finds an egg and five 経験の書; at the egg shop the egg goes on
+		/// <summary>The beach quest finds an egg and five 経験の書; at the egg shop the egg goes on
 		/// the farm and takes the five as its materials, which bring its hatching down to the shortest
 		/// (60 s), and hatching starts. The game runs on (saved each run) until the farm's notice
 		/// comes, and the egg hatches into a monster.</summary>
 		[Fact]
-		public void J21EggFromTheQuestHatchesIntoAMonster ()
+		public void EggFromTheQuestHatchesIntoAMonster ()
 		{
 			NewGame ();
 			string script = CONTINUE + IslandEnd (450) + "550 tap 65 31\n580 key Return\n620 key Return\n660 key Return\n680 key F2\n";
@@ -124,14 +124,14 @@ namespace Tests
 			Assert.Matches ("\".+が生まれました\"", born);
 		}
 
-		/// <summary>J22 and J23: with the egg shop raised to level 12 and 10 medals in the saves (a
+		/// <summary>With the egg shop raised to level 12 and 10 medals in the saves (a
 		/// new game reaches neither in a test run), the shop opens on its modes; おみくじ (122) takes
 		/// the medals, the egg chosen gives a level-50 monster on the farm, which goes aboard (船内),
 		/// and the picture book (96) lists it as found. With the captain changed to a monster master
 		/// (魔物使い), the monster goes with him on the beach quest and fights in its battle beside
 		/// him: two monsters (32x32) stand in the battle, the quest's one slime and the crew's.</summary>
 		[Fact]
-		public void J22LotteryDrawsAMonsterThatJ23PictureBookListsAndAMonsterMasterTakesOnAQuest ()
+		public void LotteryDrawsAMonsterThatThePictureBookListsAndAMonsterMasterTakesOnAQuest ()
 		{
 			NewGame ();
 			// The egg shop's lot (wharf area 3) at level index 11: the count, then 22 bytes per area,

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs that issue 17 mended, through the real start: popups that leave, prisoners taken and
+	/// Jobs through the real start: popups that leave, prisoners taken and
 	/// kept, the offer wall's balance, a lost deck fight fought again, the strong ship-to-ship
 	/// battle, the picture quality kept, the shop's answer, and the end after the crash screen.
 	/// </summary>
@@ -35,7 +35,7 @@ namespace Tests
 				(f + 130) + " tap 35 150\n" + (f + 160) + " key Return\n" + (f + 500) + " key Return\n";
 		}
 
-		/// <summary>Item 2: a popup (the dining room's explanation, picked in the build list) leaves
+		/// <summary>A popup (the dining room's explanation, picked in the build list) leaves
 		/// the main screen after a while.</summary>
 		[Fact]
 		public void PopupLeavesTheMainScreen ()
@@ -46,7 +46,7 @@ namespace Tests
 			Assert.DoesNotContain ("食事をとる部屋", Screen (output));
 		}
 
-		/// <summary>Item 4 (J14): with a capture skill (捕獲, which the monster master 魔物使い teaches:
+		/// <summary>With a capture skill (捕獲, which the monster master 魔物使い teaches:
 		/// the captain's job changed to it), the pirate's leader (an apprentice, 見習い) is captured
 		/// in the ship-to-ship battle; from the bounty list it goes to the ship (船へ), and the prison
 		/// list counts it among the prison's 4 places.</summary>
@@ -81,7 +81,7 @@ namespace Tests
 			Assert.Contains ("\"牢屋内の確保者  1/4人\"", prison);
 		}
 
-		/// <summary>Item 5 (J30): an offer-wall balance (5, kept by the Tapjoy part in PlayerPrefs)
+		/// <summary>An offer-wall balance (5, kept by the Tapjoy part in PlayerPrefs)
 		/// becomes medals on the main screen; the game saved then holds them (船の情報: 5 + 5).</summary>
 		[Fact]
 		public void OfferWallBalanceBecomesMedals ()
@@ -99,7 +99,7 @@ namespace Tests
 			Assert.Matches ("\"メダル\"\ntext \\S+ \\S+ \\S+ \"10\"", info);
 		}
 
-		/// <summary>Item 6 (J19): the pirates (their boarders' group, EnemyGroup 0, of 8 slimes in the
+		/// <summary>The pirates (their boarders' group, EnemyGroup 0, of 8 slimes in the
 		/// data) win the deck fight; after
 		/// 回復して再挑戦 the crew go back on deck and fight again, and lose again.</summary>
 		[Fact]
@@ -117,7 +117,7 @@ namespace Tests
 			Assert.Contains ("forms: GameForm > SubForm(42)\n", output.Substring (output.IndexOf ("== frame 2700\n")));
 		}
 
-		/// <summary>Item 7 (J19): a pirate ship of level 30 (rank 11, in the data, with no boarders)
+		/// <summary>A pirate ship of level 30 (rank 11, in the data, with no boarders)
 		/// brings a free group besides its leader to the ship-to-ship battle (91): 2 enemies.</summary>
 		[Fact]
 		public void StrongPirateShipBringsAFreeGroup ()
@@ -137,7 +137,7 @@ namespace Tests
 			Assert.Contains ("text 177,54 18x12 #ffffffff \"2人\"", battle.Value);
 		}
 
-		/// <summary>Item 9 (J32): the picture quality (画面, 中) stepped to 低 and stored with back is
+		/// <summary>The picture quality (画面, 中) stepped to 低 and stored with back is
 		/// what the settings show after the next start.</summary>
 		[Fact]
 		public void SettingsKeepThePictureQuality ()
@@ -150,7 +150,7 @@ namespace Tests
 			Assert.Contains ("text 174,72 12x12 #000000ff \"低\"", again);
 		}
 
-		/// <summary>Item 10 (J13): at the shop, two 経験の書 (400G) leave 100G; the next one is answered
+		/// <summary>At the shop, two 経験の書 (400G) leave 100G; the next one is answered
 		/// "お金が足りないよ" over the goods list, which stays.</summary>
 		[Fact]
 		public void ShopSaysThereIsTooLittleMoney ()
@@ -163,7 +163,7 @@ namespace Tests
 			Assert.Contains ("\"改名の書\"", screen);
 		}
 
-		/// <summary>Item 11 (J36): a crash (every job already found, in the data: the new game's job
+		/// <summary>A crash (no job found yet, in the data: the new game's job
 		/// row has nothing to step through) with # held opens the support screen (SpForm); back leaves
 		/// it, and the app ends.</summary>
 		[Fact]

@@ -10,8 +10,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs that go through the game's own server (J26 friends, J27 campaigns, J34 data migration and
-	/// support transfer, J35 version check and server time), on its stand-in (stubs/GameServer.cs)
+	/// Jobs that go through the game's own server (friends, campaigns, data migration and
+	/// support transfer, version check and server time), on its stand-in (stubs/GameServer.cs)
 	/// started on this runner's server folder: this runner's save folder is player A, a second runner
 	/// on the same server folder is player B. Entering a game has the server time first (SubForm 22),
 	/// so the scripts begin some hundred frames after the continue.
@@ -61,7 +61,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J26TwoPlayersBecomeFriendsAndTheNewFriendGivesMedals ()
+		public void TwoPlayersBecomeFriendsAndTheNewFriendGivesMedals ()
 		{
 			using (GameRunner b = new GameRunner { Server = Server }) {
 				string[] runs = BecomeFriends (b);
@@ -91,7 +91,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J27CampaignWritesTheOwnCountsAndShowsTheFriendsCounts ()
+		public void CampaignWritesTheOwnCountsAndShowsTheFriendsCounts ()
 		{
 			using (GameRunner b = new GameRunner { Server = Server }) {
 				BecomeFriends (b);
@@ -110,7 +110,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J35VersionCheckPassesIntoTheShopAndTheCampaignHasTheServerTime ()
+		public void VersionCheckPassesIntoTheShopAndTheCampaignHasTheServerTime ()
 		{
 			// オススメショップ (Items) is wrapped in the version check (106): the server's version is
 			// the game's own, so the shop (BillingForm) opens. キャンペーン first gets the server time
@@ -123,7 +123,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J35ANewerVersionOnTheServerAsksToUpdate ()
+		public void ANewerVersionOnTheServerAsksToUpdate ()
 		{
 			Directory.CreateDirectory (Server);
 			File.WriteAllText (Path.Combine (Server, "version"), "" + (AppData.APPLI_VERSION + 1));
@@ -139,7 +139,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J34MigrationSendsTheSlotAndAnotherFolderReceivesAndContinuesIt ()
+		public void MigrationSendsTheSlotAndAnotherFolderReceivesAndContinuesIt ()
 		{
 			// Title → データ移行 (127) → ゲームデータを送る, confirmed: the server's code is kept in the
 			// system save and shown on the title.
@@ -193,7 +193,7 @@ namespace Tests
 		static readonly string HASH_HELD = string.Concat (Enumerable.Range (1, 40).Select (f => f + " key Hash\n"));
 
 		[Fact]
-		public void J34SupportTransferSendsTheSlotAfterACrashAndItsCodeBringsItBack ()
+		public void SupportTransferSendsTheSlotAfterACrashAndItsCodeBringsItBack ()
 		{
 			// A crash at the start with # held opens the support form: its first row is the slot,
 			// sent with はい (Return).
@@ -251,7 +251,7 @@ namespace Tests
 		static readonly string Weekly = string.Concat (Enumerable.Range (40, 90).Select (i => i * 10 + " print\n" + (i % 2 == 0 ? "" : (i * 10 - 5) + " key Return\n")));
 
 		/// <summary>
-		/// J25: A, at fleet rank 19 (a save edit for long play), surveys 北の浜: the survey's battle
+		/// A, at fleet rank 19 (a save edit for long play), surveys 北の浜: the survey's battle
 		/// brings rank 20, the rank-up screen (SubForm 59) shows, net battle opens and its ship stands
 		/// at the cleared area's search point (its bonus, お金, drawn beside it). B takes that slot;
 		/// A and B become friends; A, home again, offers its friend battle to B, which uploads A's
@@ -261,7 +261,7 @@ namespace Tests
 		/// force, and A, with the wins for it, the net rank-up.
 		/// </summary>
 		[Fact]
-		public void J25NetBattleOpensAtRank20AndTwoPlayersMeetInItAndRankUpWeekly ()
+		public void NetBattleOpensAtRank20AndTwoPlayersMeetInItAndRankUpWeekly ()
 		{
 			NewGame ();
 			// The stamina array of the player's save: an int length 5, then rank 1 and 0 experience

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs J21, J24, J29, J31, J34 and J35 (the farm, the board game, medals and billing, the
+	/// Jobs (the farm, the board game, medals and billing, the
 	/// system menu's specials, data migration, the version check), driven from a new game. There is no game
 	/// server, no store and no publisher here: their jobs are tested on the path the game takes
 	/// without them.
@@ -29,7 +29,7 @@ namespace Tests
 		static readonly string WHARF = string.Concat (Enumerable.Range (0, 60).Select (i => (420 + i * 3) + " key LeftArrow\n"));
 
 		[Fact]
-		public void J21EggShopShowsTheFarmAndAsksForAnEgg ()
+		public void EggShopShowsTheFarmAndAsksForAnEgg ()
 		{
 			// The egg shop's lot (shop type 7) opens the farm (71); a free slot asks for an egg
 			// from the ship's store, which a new game has none of.
@@ -47,7 +47,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24BoardGameNeedsTheServerTime ()
+		public void BoardGameNeedsTheServerTime ()
 		{
 			// The board game's lot (shop type 10) opens the board game (69), which without the
 			// server's time refuses with its own message.
@@ -59,7 +59,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J29MedalShopIsClosedAndNoMedalIsBought ()
+		public void MedalShopIsClosedAndNoMedalIsBought ()
 		{
 			// メダルをゲット: with billing closed the shop says so; the medal ledger (ﾒﾀﾞﾙ購入履歴,
 			// second page) holds only the new game's 5 free medals, and a paid total of 0.
@@ -77,7 +77,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J35VersionCheckOfflineFailsAndOpensNothing ()
+		public void VersionCheckOfflineFailsAndOpensNothing ()
 		{
 			// オススメショップ is wrapped in the version check (106); with no server it fails with the
 			// game's own message and the shop (BillingForm) never opens.
@@ -91,7 +91,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J34SendingTheGameDataFailsOfflineAndKeepsTheSlot ()
+		public void SendingTheGameDataFailsOfflineAndKeepsTheSlot ()
 		{
 			// Title → データ移行 (127) → ゲームデータを送る, confirmed: with no server the code is never
 			// issued; the game says so and the title still lists the slot.
@@ -106,7 +106,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J31QuitAsksFirstThenEndsTheApp ()
+		public void QuitAsksFirstThenEndsTheApp ()
 		{
 			string no = Continued (540, SYSTEM_END + "500 tap 156 183\n510 print\n520 tap 155 160\n540 print\n");
 			string ask = Screen (no, 510);

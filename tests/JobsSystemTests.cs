@@ -4,8 +4,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs of the System menu: the main menu and its System sub-menu, saving by hand and while sailing (J4), the analysis log
-	/// (J33), the settings (J32) and the update notes (J28), driven from a new game's main screen.
+	/// Jobs of the System menu: the main menu and its System sub-menu, saving by hand and while sailing, the analysis
+	/// log, the settings and the update notes, driven from a new game's main screen.
 	/// </summary>
 	public class JobsSystemTests : GameRunner
 	{

@@ -4,14 +4,14 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs J15-J19 from a new game (its ship event over by frame 1000): sailing, surveys,
+	/// <summary>Jobs from a new game (its ship event over by frame 1000): sailing, surveys,
 	/// quests with their battles and pirate hunts.</summary>
 	public class JobsWorldTests : GameRunner
 	{
 		/// <summary>The main menu (F2) from frame 1000.</summary>
 		const string MENU = "1000 key F2\n";
 
-		/// <summary>J15: System → 島情報 (20) → the third page (the other city) → 出航する → Sail (28);
+		/// <summary>System → 島情報 (20) → the third page (the other city) → 出航する → Sail (28);
 		/// the menus closed, the ship sails and docks: VisitCityEvent (44) names the city for a while.</summary>
 		[Fact]
 		public void ShipSailsToTheOtherCity ()
@@ -27,7 +27,7 @@ namespace Tests
 			Assert.Matches ("SubForm\\(44\\)\n(text .*\n)*text [^\n]*\"ミナトに 到着!!\"", output);
 		}
 
-		/// <summary>J16: Map (地図) → the world map storey → tap the shown land area → LandSearchArea (27)
+		/// <summary>Map (地図) → the world map storey → tap the shown land area → LandSearchArea (27)
 		/// → 出航する; on arrival SurveyStart (17) → 測量開始 (soft key); the boss battle won, the survey
 		/// report (41) shows the area surveyed.</summary>
 		[Fact]
@@ -43,7 +43,7 @@ namespace Tests
 			Assert.Contains ("\"北の浜の測量完了\"", screen);
 		}
 
-		/// <summary>J17 (and J18's battle): 島内 (21), scrolled down to the quest board's row → the quest
+		/// <summary>島内 (21), scrolled down to the quest board's row → the quest
 		/// board (51) → 浜辺の探索 → 出発 (90) → departure (23); the party walks the course, wins its battle
 		/// and comes back: QuestClear (41).</summary>
 		[Fact]
@@ -74,7 +74,7 @@ namespace Tests
 			Assert.Contains ("\"ｸｴｽﾄ経験値\"", screen);
 		}
 
-		/// <summary>J19 (and J18's deck battle): the world map → tap the pirate → PirateShip (81) → 討伐に向かう;
+		/// <summary>The world map → tap the pirate → PirateShip (81) → 討伐に向かう;
 		/// the ship sails, the pirates board, the crew meet them on deck and win, then the ship-to-ship
 		/// battle (91): 81 reports the pirate beaten and its soft key opens the report (41).</summary>
 		[Fact]
@@ -91,7 +91,7 @@ namespace Tests
 			Assert.Contains ("\"海賊船を撃破\"", screen);
 		}
 
-		/// <summary>J19's deck battle: a recruit of the bar (a ship member in no party), once the pirate
+		/// <summary>The deck battle: a recruit of the bar (a ship member in no party), once the pirate
 		/// is beaten, walks to the deck for the boarder's loot (a slime's analysis item, which it always
 		/// drops) and puts it in the warehouse, whence it is analysed: the telop (解析完了) slides in.</summary>
 		[Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Resource sets (images, sebs, sounds) read from a resource record (issue 6).</summary>
+	/// <summary>Resource sets (images, sebs, sounds) read from a resource record.</summary>
 	[Collection ("Unity")]
 	public class ResourceTests
 	{
