@@ -321,8 +321,8 @@ namespace data
 		}
 		
 		/// <summary>
-		/// True only while the prize is unclaimed (isGet_ not 0) and both its find_ and groupOpen_
-		/// flags are 0, and the game state meets the threshold in script_[1].
+		/// True only while the prize is unclaimed (isGet_ not 0) and its find_ or groupOpen_ flag
+		/// is 0, and the game state meets the threshold in script_[1].
 		/// </summary>
 		public bool Check()
 		{

@@ -477,8 +477,8 @@ namespace form
         }
         // 新クエスト開示
         private static SubForm CreateOpenQuestList(WharfArea area, Vector v){
-            // The new form takes ownership of the CourseData vector v. InitOpenQuest hides each
-            // entry as it builds the display list from it.
+            // The new form takes ownership of the CourseData vector v. InitOpenQuest shows each
+            // entry (hide_ 1) as it builds the display list from it.
             SubForm frm = new SubForm(TYPE_OPEN_QUEST);
             frm.wharfArea_ = area;
             frm.ary2_ = v;
