@@ -579,7 +579,7 @@ namespace form
 			}
 			resEvent_.DrawSeb(g, 0, 82, 0);
 			
-			game.Player.DrawKingShit(g, 52, 141, false);
+			game.Player.DrawMyKingAngry(g, 52, 141, false);
 			Balloon.DrawFukidashi(g, 33, TYPE_WHARF_SHOP_BAR, TYPE_FINAL_EVO);
 			for (int n = 0; n < ary4_.Size(); n++) {
 				object[] objAry = (object[])ary4_.ElementAt(n);

@@ -48,12 +48,12 @@ public partial class SubForm
 				g.DrawString(LT("勢力  <0>人", AppData.CommaSeparate(
   apdat_.player_.GetWorldPow())), 120, 72, 2);
 			}
-			game.Player.DrawKingShit(g, 52, 141, false);
-			int drwaingShitArea = 20;
-			if (processStep_ is 1) { drwaingShitArea = 18; }
-			if (processStep_ is 2) { drwaingShitArea = 19; }
-			if (processStep_ is 4) { drwaingShitArea = 33; }
-			data.Balloon.DrawFukidashi(g, drwaingShitArea, TYPE_WHARF_SHOP_BAR, TYPE_FINAL_EVO);
+			game.Player.DrawMyKingAngry(g, 52, 141, false);
+			int balloonArea = 20;
+			if (processStep_ is 1) { balloonArea = 18; }
+			if (processStep_ is 2) { balloonArea = 19; }
+			if (processStep_ is 4) { balloonArea = 33; }
+			data.Balloon.DrawFukidashi(g, balloonArea, TYPE_WHARF_SHOP_BAR, TYPE_FINAL_EVO);
 			for (int fi = 0; fi < ary4_.Size(); fi++) {
 				object[] w = (object[])ary4_.ElementAt(fi);
 				game.Human h = (game.Human)w[0];

@@ -50,7 +50,7 @@ namespace game
 			data.Land.DrawKing(g, x, y, true, left, 0);
 		}
 		
-		public static void DrawKingShit(Graphics g, int x, int y, bool left){
+		public static void DrawMyKingAngry(Graphics g, int x, int y, bool left){
 			data.Land.DrawKing(g, x, y, false, left, 0);
 		}
 
