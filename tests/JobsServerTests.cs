@@ -339,11 +339,11 @@ namespace Tests
 				Assert.Contains ("> SubForm(108)\n", list);
 				Assert.Contains ("\"Alice\"", list);
 				Assert.Contains ("\"Bob\"", list);
-				// The week passes for both (WeekPasses), with A's net experience at rank 2's 5 wins and
-				// B's short of it. Continued, A's week's report (87) tells of B's battle against A's
+				// The week passes for both (WeekPasses), with A's net experience at the 3 wins that rank 1
+				// needs and B's short of it. Continued, A's week's report (87) tells of B's battle against A's
 				// force, with its bonus medal (104); then the rank-up (94), whose Return pays 10 medals
 				// and uploads rank 2. The medal ledger (from the friend list) shows both.
-				WeekPasses (this, 5);
+				WeekPasses (this, 3);
 				WeekPasses (b, -1);
 				string week = Run (1900, CONTINUE + Weekly + SystemRow (1300, 148) + Ledger (1700) + "1900 print\n");
 				Assert.Contains ("\"登録ﾃﾞｰﾀが 1戦 挑まれた!\"", week);

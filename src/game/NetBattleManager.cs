@@ -150,8 +150,8 @@ namespace game{
 		 * @return 次のランクのＥＸＰ（勝利数)
 		 */
 		public static int GetNetRankExp(int lv){
-			// Wins needed for rank lv grow by 2 per rank: lv 1 needs 3, lv 2 needs 5, lv 5 needs
-			// 11.
+			// Wins needed to rise from rank lv grow by 2 per rank: lv 1 needs 3, lv 2 needs 5, lv 5
+			// needs 11.
 			return 3 + (lv - 1) * 2;
 		}
 		
@@ -160,9 +160,9 @@ namespace game{
 		 * @return 次のランクのＥＸＰ（勝利数).
 		 */
 		public int GetNetRankNextExp(){
-			// Remaining wins to the next rank, e.g. rank 1 with 2 exp gives GetNetRankExp(2) - 2 =
-			// 5 - 2 = 3. Zero or below means the target is already met.
-			return GetNetRankExp(netBattleRank_ + 1) - netBattleExp_;
+			// Remaining wins to the next rank, e.g. rank 1 with 2 exp gives GetNetRankExp(1) - 2 =
+			// 3 - 2 = 1. Zero or below means the target is already met.
+			return GetNetRankExp(netBattleRank_) - netBattleExp_;
 		}
 		
 		/**
