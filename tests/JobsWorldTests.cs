@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -29,18 +30,26 @@ namespace Tests
 
 		/// <summary>Map (地図) → the world map storey → tap the shown land area → LandSearchArea (27)
 		/// → 出航する; on arrival SurveyStart (17) → 測量開始 (soft key); the boss battle won, the survey
-		/// report (41) shows the area surveyed.</summary>
+		/// report (41) shows the area surveyed, and the area opens on the map.</summary>
 		[Fact]
 		public void LandAreaIsSurveyed ()
 		{
-			string output = Run (2700, NEW_GAME + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
-				"1130 tap 55 165\n1150 print\n1160 key Return\n1540 print\n1550 key F2\n");
+			string output = Run (3300, NEW_GAME + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
+				"1130 tap 55 165\n1150 print\n1160 key Return\n1540 print\n1550 key F2\n2700 print\n" +
+				string.Concat (Enumerable.Range (0, 10).Select (i => (2705 + i * 40) + " key Return\n")) +
+				string.Concat (Enumerable.Range (271, 60).Select (i => i * 10 + " print\n")), true);
 			Assert.Contains ("forms: GameForm > SubForm(27)\n", Screen (output, 1150));
 			Assert.Contains ("\"北の浜  敵の強さ Lv1\"", Screen (output, 1150));
 			Assert.Contains ("\"測量開始\"", Screen (output, 1540));
-			string screen = Screen (output);
+			string screen = Screen (output, 2700);
 			Assert.Contains ("forms: GameForm > SubForm(41)\n", screen);
 			Assert.Contains ("\"北の浜の測量完了\"", screen);
+			// The report passed, the area opens (55) chip by chip outward; when it closes, its
+			// farthest chips are drawn as land too.
+			int[] frames = Regex.Matches (output, "== frame (\\d+)\n").Select (m => int.Parse (m.Groups [1].Value)).ToArray ();
+			int opening = frames.First (f => Screen (output, f).Contains ("SubForm(55)"));
+			int opened = frames.First (f => f > opening && !Screen (output, f).Contains ("SubForm(55)"));
+			Assert.Contains ("image 190,127 20x9 #ffffffff \"land_chip\"", Screen (output, opened));
 		}
 
 		/// <summary>島内 (21), scrolled down to the quest board's row → the quest

@@ -689,8 +689,8 @@ namespace form
                         }
 
                         // The reveal ends when the farthest chip, the last one after sorting,
-                        // passes frame 8. The remaining frames up to 12 are not waited for.
-                        if( i == ary1_.Size()-1 && 8 < ary[7] ){
+                        // reaches frame 12 and is opened.
+                        if( i == ary1_.Size()-1 && 11 < ary[7] ){
                             allDel = true;
                         }
                     }
