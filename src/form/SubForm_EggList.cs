@@ -229,10 +229,13 @@ namespace form
                     if (!((Monster)selected[1]).CheckSortie())
                     {
                         string hint = StringUtil.Replace(Language.TranslateText("ランク<co=255,0,0><0></co>以上で戦闘に参加できます", true), string.Empty + ((Monster)selected[1]).GetSortieCost());
+                        int originX = g.GetOriginX();
+                        int originY = g.GetOriginY();
                         g.SetOrigin(box[0], box[1]);
                         DrawMiniBox(g, (box[2] - 214) / 2, box[3] + 2, 214);
                         g.SetColor(AppData.COLOR_FONT_BLACK);
                         g.DrawString2(hint, (float)((box[2] - 214) / 2 + TYPE_CAMERA_MOVE_TO_EVENT), (float)(box[3] + 2 + 3), 2);
+                        g.SetOrigin(originX, originY);
                     }
                 }
                 else if (processStep_ == 6)
