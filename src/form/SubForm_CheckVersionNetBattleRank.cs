@@ -488,6 +488,7 @@ namespace form
 					{
 						apdat_.eventList_[(int)value1_].ExeEvent();
 					}
+					scaleFrame_ = 0;
 					processStep_ = 3;
 				}
 			}
