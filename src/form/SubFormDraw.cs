@@ -592,11 +592,8 @@ namespace form
 
 					apdat_.player_.SetShipStorey(1);
 					int cityIndex = apdat_.wharfHideList_[(int)value1_].cityIndex_;
-					if (apdat_.player_.wharf_ != null && apdat_.player_.wharf_.cityIndex_ == cityIndex)
-					{
-						tmpWharf_ = apdat_.player_.wharf_;
-					}
-					if (tmpWharf_ == null)
+					tmpWharf_ = apdat_.player_.wharf_;
+					if (tmpWharf_ == null || tmpWharf_.cityIndex_ != cityIndex)
 					{
 						apdat_.player_.wharf_ = Wharf.Create(cityIndex);
 					}
