@@ -381,6 +381,10 @@ namespace form
 				{
 					this.value1_ = (this.value1_ + 1) % 2;
 				}
+				if (this.th_ != null)
+				{
+					return true;
+				}
 				if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
 					if (this.value1_ != 0)
