@@ -308,6 +308,7 @@ namespace game
 							num4 = Graph.Easing(20, 0, 10, array2[2], 80);
 						}
                         this.DrawAnalyzeItem(g, array4, (float)(posFX + 62), (float)(posFY + 16 + 16 + num4 + num3), 2, false);
+                        g.ClearClip();
 					}
 					else
 					{
@@ -519,8 +520,8 @@ namespace game
 		}
 
 		/// <summary>
-		/// Resets the open/close animation. Closing (state 0) also clears the progress so the bar
-		/// restarts from empty.
+		/// Resets the open/close animation. Opening (state 0, SAILING_BOTTOM_STATE_OPEN) also clears
+		/// the progress so the bar restarts from empty.
 		/// </summary>
 		public void SailingChangeState(int state)
 		{
