@@ -764,8 +764,8 @@ namespace form
 		{
 			ary1_ = new Vector();
 			for (int i = 0; i < apdat_.jobList_.Length; i++) {
-				// Jobs the character cannot take have their find_ reset to 0. Jobs with find_
-				// equal to 1 are left out of the list.
+				// Jobs the character can take (CheckJobChange -1) become found (find_ 0). Jobs
+				// still unknown (find_ 1) are left out of the list.
 				if (jobChangeChar_.CheckJobChange(apdat_.jobList_[i]) == -1) {
 					apdat_.jobList_[i].find_ = 0;
 				}
