@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using bririlin.unity.util;
+using main;
 using Xunit;
 
 // The game runs below start the example as a program of its own, whose server calls run on threads
@@ -182,6 +183,20 @@ namespace Tests
 			p.Load (File.ReadAllBytes (file));
 			edit (p);
 			File.WriteAllBytes (file, p.ToByteArray ());
+		}
+
+		/// <summary>The saved captain's attack and defence raised by 50 (his added params, after his
+		/// model id, name, type and their count), as long play would, so that the pirate's leader, who
+		/// wins the ship-to-ship battle now and then, is beaten.</summary>
+		public void StrengthenCaptain ()
+		{
+			EditRecord (AppData.RSSYS_SAVE1, p => {
+				byte[] taro = { 0, 0, 0, 0, 0, 0, 0, 4, (byte)'T', (byte)'a', (byte)'r', (byte)'o', 0, 0, 0, 0, 0, 0, 0, 6 };
+				byte[] crew = p.bins.Single (b => b != null && b.AsSpan ().IndexOf (taro) >= 0);
+				int param = crew.AsSpan ().IndexOf (taro) + taro.Length;
+				PutInt (crew, param + 8, 50);
+				PutInt (crew, param + 12, 50);
+			});
 		}
 
 		/// <summary>The big-endian int at offset of bytes (StreamUtil's order).</summary>

@@ -54,15 +54,7 @@ namespace Tests
 		public void CapturedEnemyIsKeptInThePrison ()
 		{
 			NewGame ();
-			// The captain's attack and defence raised by 50 (his added params, after his model id, name,
-			// type and their count), as long play would, so that the hunt is won.
-			EditRecord (AppData.RSSYS_SAVE1, p => {
-				byte[] taro = { 0, 0, 0, 0, 0, 0, 0, 4, (byte)'T', (byte)'a', (byte)'r', (byte)'o', 0, 0, 0, 0, 0, 0, 0, 6 };
-				byte[] crew = p.bins.Single (b => b != null && b.AsSpan ().IndexOf (taro) >= 0);
-				int param = crew.AsSpan ().IndexOf (taro) + taro.Length;
-				PutInt (crew, param + 8, 50);
-				PutInt (crew, param + 12, 50);
-			});
+			StrengthenCaptain ();
 			// The captain changed to a monster master (MONSTER_MASTER); then the pirate hunt, won by frame
 			// 2300; its report (41) from frame 2600.
 			string script = CONTINUE + MONSTER_MASTER + PirateHunt (950) + "2600 key F2\n";

@@ -83,13 +83,16 @@ namespace Tests
 			Assert.Contains ("\"ｸｴｽﾄ経験値\"", screen);
 		}
 
-		/// <summary>The world map → tap the pirate → PirateShip (81) → 討伐に向かう;
+		/// <summary>With the captain strengthened (StrengthenCaptain), the world map → tap the pirate →
+		/// PirateShip (81) → 討伐に向かう;
 		/// the ship sails, the pirates board, the crew meet them on deck and win, then the ship-to-ship
 		/// battle (91): 81 reports the pirate beaten and its soft key opens the report (41).</summary>
 		[Fact]
 		public void PirateShipIsBeaten ()
 		{
-			string output = Run (3600, NEW_GAME + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
+			NewGame ();
+			StrengthenCaptain ();
+			string output = Run (3600, CONTINUE + MENU + "1020 tap 138 222\n1060 key Return\n1080 key UpArrow\n1100 key Return\n" +
 				"1130 tap 35 150\n1150 print\n1160 key Return\n1490 print\n1500 key Return\n3400 print\n3450 key F2\n");
 			Assert.Contains ("forms: GameForm > SubForm(81)\n", Screen (output, 1150));
 			Assert.Contains ("\"討伐に向かう\"", Screen (output, 1150));
@@ -101,8 +104,9 @@ namespace Tests
 		}
 
 		/// <summary>The deck battle: a recruit of the bar (a ship member in no party), once the pirate
-		/// is beaten, walks to the deck for the boarder's loot (a slime's analysis item, which it always
-		/// drops) and puts it in the warehouse, whence it is analysed: the telop (解析完了) slides in.</summary>
+		/// is beaten (by the strengthened captain), walks to the deck for the boarder's loot (a slime's
+		/// analysis item, which it always drops) and puts it in the warehouse, whence it is analysed:
+		/// the telop (解析完了) slides in.</summary>
 		[Fact]
 		public void DeckLootIsPickedUpByAShipMember ()
 		{
@@ -115,6 +119,7 @@ namespace Tests
 				script += f + " print\n";
 			}
 			NewGame ();
+			StrengthenCaptain ();
 			string output = Run (5600, script);
 			Assert.Contains ("\"Lv 1 海賊船 撃破\"", Screen (output, 3400));
 			Assert.Contains ("\"解析完了\"", output.Substring (output.IndexOf ("== frame 4420\n")));
