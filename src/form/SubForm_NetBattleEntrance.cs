@@ -377,13 +377,13 @@ namespace form
 			}
 			else if (this.mode_ == 1)
 			{
-				if (base.canvas_.CheckKeyPulse(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
-				{
-					this.value1_ = (this.value1_ + 1) % 2;
-				}
 				if (this.th_ != null)
 				{
 					return true;
+				}
+				if (base.canvas_.CheckKeyPulse(Def.KY_UP) || base.canvas_.CheckKeyRepeat(Def.KY_DOWN))
+				{
+					this.value1_ = (this.value1_ + 1) % 2;
 				}
 				if (base.canvas_.CheckKeyPulse(Def.KY_ACTION))
 				{
